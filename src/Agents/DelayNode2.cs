@@ -32,10 +32,10 @@ namespace Agents
 			{
 				// For example delay 2000 and diff 500 give a value between 1.5 and 2.5 seconds.
 				float delay = ni.utils.math.NIMathUtils.randomNormal(myDelay - myDiff, myDelay + myDiff) / 1000f;
-				nodeData.myFloat = GameConfig.InputBlocker.E(true) + delay;
+				nodeData.myFloat = GameConfig.InputBlocker.elapsedTimeTotal(true) + delay;
 			}
 
-			if (GameConfig.InputBlocker.E(true) < nodeData.myFloat)
+			if (GameConfig.InputBlocker.elapsedTimeTotal(true) < nodeData.myFloat)
 			{
 				return ni.ai.b3.NodeResult.Running;
 			}

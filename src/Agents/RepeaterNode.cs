@@ -23,6 +23,10 @@ namespace Agents
 		public override NodeResult Execute(Entity ai, BehaviorTreeRunner tree, NodeResult result = NodeResult.Running)
 		{
 			BehaviorTreeRunner.StackEntry entry = tree.CurrentStackEntry();
+			if (result != NodeResult.Running && ++entry.myInt == myCount)
+			{
+				return NodeResult.Success;
+			}
 			tree.PushNode(myContent);
 			NodeResult r = myContent.Execute(ai, tree, NodeResult.Running);
 

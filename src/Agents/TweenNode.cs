@@ -7,7 +7,7 @@ namespace Agents
 	{
 		private readonly float myDelay;
 		
-		public TweenNode(int duration, b.j easing) : base("TweenNode")
+		public TweenNode(int duration, GameConfig.TweenEase easing) : base("TweenNode")
 		{
 			// The duration is in milliseconds, so 500 becomes 0.5 seconds.
 			myDelay = duration / (float) 1000;
@@ -19,10 +19,10 @@ namespace Agents
 			// As in DelayNode2, zero means the deadline has not been set for this run.
 			if (nodeData.myFloat == 0)
 			{
-				nodeData.myFloat = GameConfig.InputBlocker.E(true) + myDelay;
+				nodeData.myFloat = GameConfig.InputBlocker.elapsedTimeTotal(true) + myDelay;
 			}
 
-			if (nodeData.myFloat - GameConfig.InputBlocker.E(true) < 0)
+			if (nodeData.myFloat - GameConfig.InputBlocker.elapsedTimeTotal(true) < 0)
 			{
 				return ni.ai.b3.NodeResult.Success;
 			}

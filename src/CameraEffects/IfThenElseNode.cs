@@ -53,6 +53,7 @@ namespace CameraEffects
 				if (result == NodeResult.Success)
 				{
 					tree.PushNode(myThen);
+					entry.myNode = myThen;
 					result = myThen.Execute(ai, tree, NodeResult.Running);
 
 					if (result == NodeResult.Running)
@@ -65,6 +66,7 @@ namespace CameraEffects
 				else
 				{
 					tree.PushNode(myElse);
+					entry.myNode = myElse;
 					result = myElse.Execute(ai, tree, NodeResult.Running);
 
 					if (result == NodeResult.Running)

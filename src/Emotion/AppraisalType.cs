@@ -77,7 +77,7 @@ namespace Emotion
         /// </summary>
         public double ComputeSimilarity(Personality other)
         {
-            return other.Openness * myInfluence.Openness + other.Conscientiousness * myInfluence.Conscientiousness + other.Extroversion * myInfluence.Extroversion + other.Agreeableness * myInfluence.Agreeableness + other.Neuroticism * myInfluence.Neuroticism;
+                        return other.Openness() * myInfluence.Openness() + other.Conscientiousness() * myInfluence.Conscientiousness() + other.Extroversion() * myInfluence.Extroversion() + other.Agreeableness() * myInfluence.Agreeableness() + other.Neuroticism() * myInfluence.Neuroticism();
         }
     }
 }

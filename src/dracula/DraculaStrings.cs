@@ -2,23 +2,17 @@ using UnityEngine;
 
 using ni.utils;
 using ni.utils.str;
-using ni.utils.xml;
-using ni.utils.assets;
 
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.gameresources;
-using ni.game.gameresources.gamelogic.building;
-using ni.game.gameresources.timerprocessor;
-using ni.game.achievements;
 using ni.game.gameresources.events;
 using ni.game.based.fx;
 using User;
 
 using ni.events;
 using ni.game.based.render;
-using ni.game.gameresources.gamelogic.building.jobs;
 using ni.ui;
 			
 namespace dracula

@@ -13,7 +13,7 @@ namespace App.Popups
         protected override void onCreated()
         {
             base.onCreated();
-            GameContext.audioManager.A("flying scrolls", false, 8, false);
+            GameContext.audioManager.playSound("flying scrolls", false, 8, false);
             NIButton niButton = this.getChildByName<NIButton>("OK_btn");
 
             // A window without an OK button still opens, but this code gives it no way to close.
@@ -26,7 +26,7 @@ namespace App.Popups
         }
 		private void OnOkButtonPressed(NIButtonBase button)
 		{
-			GameContext.audioManager.A("flying scrolls_1", false, 8, false);
+			GameContext.audioManager.playSound("flying scrolls_1", false, 8, false);
 			// Closing plays its own sound, then removes the window.
 			this.destroy();
 		}

@@ -35,7 +35,7 @@ namespace dracula.ui
 			myClickToContinueText = getChildByName<TextObjectTMP>("ClickToContinueText");
 			
 			myClickToContinueTextTween = new TweenSequence(
-				TweenFactory.createAlphableFadeTween(myClickToContinueText, false, 1f, 0f, 1f)
+				TweenFactory.tweenAlpha(myClickToContinueText, false, 1f, 0f, 1f, null)
 			).play(true);
 			
 			TweenManager.playTweenNow(myClickToContinueTextTween);

@@ -4,7 +4,6 @@ using b;
 using c;
 using ni.utils;
 using ni.utils.str;
-using ni.manuscript;
 using ni.game.based;
 using ni.game.based.ui;
 using ni.game.based.text;

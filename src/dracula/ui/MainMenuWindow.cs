@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using App.Events;
 using b;
 using c;
 using GameConfig;
@@ -34,9 +35,9 @@ namespace dracula.ui
     public class MainMenuWindow : UIWindowBase
     {
         /// <summary>
-        /// Holds entries for the play-mode buttons and also for the hover zone and the play
-        /// buttons. lockAllPlayModeButtons pairs entries by index with myPlayModeButtonList, which
-        /// only holds the mode buttons, so the order in which these lists are filled matters.
+        /// Holds entries for the play buttons, the hover zone and then the play-mode buttons.
+        /// lockAllPlayModeButtons pairs the last entries by index with myPlayModeButtonList, which
+        /// only holds the mode buttons, so the mode buttons must be added last.
         /// </summary>
         private readonly List<VoidCallback> myHoverEnterDelegateList = new List<VoidCallback>();
         private readonly List<NIButtonMesh> myPlayModeButtonList = new List<NIButtonMesh>();
@@ -574,7 +575,7 @@ namespace dracula.ui
         {
             for (int i = 0; i < myPlayModeButtonList.Count; i++)
             {
-                myPlayModeButtonList[i].removeOnHoverEnterDelegate(myHoverEnterDelegateList[i]);
+                myPlayModeButtonList[i].removeOnHoverEnterDelegate(myHoverEnterDelegateList[myHoverEnterDelegateList.Count - myPlayModeButtonList.Count + i]);
                 myPlayModeButtonList[i].setEnabled(false);
 
             }

@@ -8,7 +8,7 @@ namespace ni.game.tutorial
 		protected override void onUpdateEvent()
 		{
 			base.onUpdateEvent();
-			GameConfig.PositionHelper.A(this.transform, 10);
+			GameConfig.PositionHelper.setTransformLocalZPosition(this.transform, 10);
 		}
 	}
 }

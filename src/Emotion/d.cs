@@ -1,0 +1,8 @@
+namespace Emotion
+{
+	public class d<K, V> : ni.utils.HashMap<K, V>
+	{
+		public void a(K key, V value) { put(key, value); }
+		public V B(K key) { return get(key); }
+	}
+}

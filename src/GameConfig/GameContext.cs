@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using b;
+using ni.core;
+using ni.events;
+using ni.game.based;
+using ni.game.gameresources;
+using ni.ui;
+using ni.utils.str;
+using User;
+using App.Events;
+
+namespace GameConfig
+{
+	/// <summary>
+	/// The static hub of the framework's managers; init creates them all.
+	/// </summary>
+	public static class GameContext
+	{
+		public static EventRouter eventRouter;
+		public static JobProcessor jobProcessor;
+		public static JobProcessor gameplayProcessor;
+		public static UserProfile userProfile;
+		public static Locale locale;
+		public static AudioManager audioManager;
+		public static WindowManager windowManager;
+
+		private static readonly List<BaseObject> myObjects = new List<BaseObject>();
+		private static readonly List<Str> myGameplayModes = new List<Str>();
+		private static Str myCurrentGameplayMode;
+
+		public static void init()
+		{
+			eventRouter = new EventRouter();
+			jobProcessor = new JobProcessor();
+			gameplayProcessor = new JobProcessor();
+			userProfile = new UserProfile();
+			locale = new Locale(GameConfig2.getLanguage());
+			audioManager = new AudioManager();
+			windowManager = new WindowManager();
+			myObjects.Clear();
+			myGameplayModes.Clear();
+			myCurrentGameplayMode = null;
+			TweenManager.clear();
+		}
+
+		/// <summary>
+		/// One frame of the framework: jobs, then tweens.
+		/// </summary>
+		public static void update(float deltaTime)
+		{
+			jobProcessor.update(deltaTime);
+			gameplayProcessor.update(deltaTime);
+			TweenManager.update(deltaTime);
+		}
+
+		/// <summary>
+		/// Keeps an object that belongs to no window, such as a shared tooltip.
+		/// </summary>
+		public static void addObject(BaseObject obj)
+		{
+			myObjects.Add(obj);
+		}
+
+		public static void registerGameplayMode(Str mode)
+		{
+			myGameplayModes.Add(mode);
+			if (myCurrentGameplayMode == null)
+			{
+				myCurrentGameplayMode = mode;
+			}
+		}
+
+		public static Str currentGameplayMode()
+		{
+			return myCurrentGameplayMode;
+		}
+
+		public static int currentUserGameplayMode()
+		{
+			return myGameplayModes.IndexOf(myCurrentGameplayMode);
+		}
+
+		public static Str gameplayModeAt(int index)
+		{
+			return myGameplayModes[index];
+		}
+
+		public static int gameplayModesCount()
+		{
+			return myGameplayModes.Count;
+		}
+
+		public static void setCurrentGameplayMode(Str mode, bool fireEvent)
+		{
+			myCurrentGameplayMode = mode;
+			if (fireEvent)
+			{
+				eventRouter.fireEvent(new GameplayModeChangedEvent(mode));
+			}
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace GameConfig
+{
+	/// <summary>
+	/// Clamps for colour components: hue to [0, 360], the others to [0, 1].
+	/// </summary>
+	public static class J
+	{
+		public static float a(float hue)
+		{
+			return UnityEngine.Mathf.Clamp(hue, 0f, 360f);
+		}
+
+		public static float A(float component)
+		{
+			return UnityEngine.Mathf.Clamp01(component);
+		}
+	}
+}

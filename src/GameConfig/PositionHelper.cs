@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace GameConfig
+{
+	public static class PositionHelper
+	{
+		public static void setTransformLocalZPosition(Transform transform, float z)
+		{
+			Vector3 position = transform.localPosition;
+			transform.localPosition = new Vector3(position.x, position.y, z);
+		}
+	}
+}

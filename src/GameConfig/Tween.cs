@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using ni.events;
+using ni.game.based.fx;
+using UnityEngine;
+
+namespace GameConfig
+{
+	/// <summary>
+	/// A change over time, driven by the frame clock through TweenManager. A new tween is ready
+	/// to play from its start; a looping one starts over when it ends.
+	/// </summary>
+	public abstract class Tween
+	{
+		private float myElapsed;
+		private bool myLoop;
+		private bool myPlaying = true;
+		private VoidCallback myCompleteDelegate;
+
+		public abstract float getDuration();
+
+		/// <summary>
+		/// Shows the tween as it is the given seconds after its start.
+		/// </summary>
+		public abstract void applyAt(float time);
+
+		public Tween play()
+		{
+			myElapsed = 0;
+			myPlaying = true;
+			applyAt(0);
+			return this;
+		}
+
+		public Tween play(bool loop)
+		{
+			myLoop = loop;
+			return play();
+		}
+
+		public bool isPlaying()
+		{
+			return myPlaying;
+		}
+
+		public void setCompleteDelegate(VoidCallback callback)
+		{
+			myCompleteDelegate = callback;
+		}
+
+		/// <summary>
+		/// Stops where it is, or at its end when complete is asked for.
+		/// </summary>
+		public void stop(bool complete)
+		{
+			myPlaying = false;
+			if (complete)
+			{
+				applyAt(getDuration());
+			}
+		}
+
+		public void destroy(bool complete)
+		{
+			stop(complete);
+			myCompleteDelegate = null;
+		}
+
+		/// <summary>
+		/// Moves the tween on; true when it has ended.
+		/// </summary>
+		public bool update(float deltaTime)
+		{
+			if (!myPlaying)
+			{
+				return true;
+			}
+			myElapsed += deltaTime;
+			float duration = getDuration();
+			if (myElapsed < duration)
+			{
+				applyAt(myElapsed);
+				return false;
+			}
+			if (myLoop && duration > 0)
+			{
+				myElapsed %= duration;
+				applyAt(myElapsed);
+				return false;
+			}
+			applyAt(duration);
+			myPlaying = false;
+			if (myCompleteDelegate != null)
+			{
+				myCompleteDelegate();
+			}
+			return true;
+		}
+	}
+
+	public static class TweenManager
+	{
+		private static readonly List<Tween> myTweens = new List<Tween>();
+
+		public static void add(Tween tween)
+		{
+			if (!myTweens.Contains(tween))
+			{
+				myTweens.Add(tween);
+			}
+		}
+
+		public static void remove(Tween tween)
+		{
+			myTweens.Remove(tween);
+		}
+
+		public static void playTweenNow(Tween tween)
+		{
+			tween.play();
+			add(tween);
+		}
+
+		public static void stopTween(Tween tween)
+		{
+			tween.stop(false);
+			remove(tween);
+		}
+
+		public static bool isRunning(Tween tween)
+		{
+			return myTweens.Contains(tween);
+		}
+
+		public static void clear()
+		{
+			myTweens.Clear();
+		}
+
+		public static void update(float deltaTime)
+		{
+			foreach (Tween tween in myTweens.ToArray())
+			{
+				if (myTweens.Contains(tween) && tween.update(deltaTime))
+				{
+					myTweens.Remove(tween);
+				}
+			}
+		}
+	}
+
+	public static class TweenFactory
+	{
+		/// <summary>
+		/// Fades the target from one alpha to another; reversed, the other way round.
+		/// </summary>
+		public static Tween tweenAlpha(IAlphable target, bool reverse, float from, float to, float duration, VoidCallback onComplete)
+		{
+			Tween tween = new c.FloatTween(duration, reverse ? to : from, reverse ? from : to, null, value => target.setAlpha((float)value));
+			tween.setCompleteDelegate(onComplete);
+			return tween;
+		}
+
+		/// <summary>
+		/// A short fade in (fade out when reversed), as windows and hovered buttons show.
+		/// </summary>
+		public static Tween animateAlpha(IAlphable target, bool reverse)
+		{
+			return tweenAlpha(target, reverse, 0f, 1f, 0.3f, null);
+		}
+
+		public static Tween tweenScale(Transform target, float from, float to, bool reverse, float duration)
+		{
+			return new c.FloatTween(duration, reverse ? to : from, reverse ? from : to, null, value =>
+			{
+				float v = (float)value;
+				target.localScale = new Vector3(v, v, target.localScale.z);
+			});
+		}
+	}
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using GameConfig;
+using ni.game.gameresources.events;
+
+namespace User
+{
+	/// <summary>
+	/// The players and their saved values, kept in one file. The folder is the PROGRAM_SAVE_DIR
+	/// environment variable when set, else the user's local application data.
+	/// </summary>
+	public class UserProfile
+	{
+		private const string FLAG_PREFIX = "FLAG_";
+		private Dictionary<string, Dictionary<string, string>> myPlayers = new Dictionary<string, Dictionary<string, string>>();
+		private string myCurrentPlayer;
+
+		public UserProfile()
+		{
+			string file = getSaveFile();
+			if (File.Exists(file))
+			{
+				SaveData data = JsonSerializer.Deserialize<SaveData>(File.ReadAllText(file));
+				myPlayers = data.players;
+				myCurrentPlayer = data.current;
+			}
+		}
+
+		public static string getSaveFile()
+		{
+			string folder = System.Environment.GetEnvironmentVariable("PROGRAM_SAVE_DIR");
+			if (string.IsNullOrEmpty(folder))
+			{
+				folder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Program");
+			}
+			return Path.Combine(folder, "profile.json");
+		}
+
+		public bool isCreated()
+		{
+			return myCurrentPlayer != null;
+		}
+
+		public string getName()
+		{
+			return myCurrentPlayer;
+		}
+
+		public List<string> getPlayers()
+		{
+			return new List<string>(myPlayers.Keys);
+		}
+
+		/// <summary>
+		/// Adds the player if new, makes it the current one and tells the game.
+		/// </summary>
+		public void setCurrentPlayer(string name)
+		{
+			if (!myPlayers.ContainsKey(name))
+			{
+				myPlayers.Add(name, new Dictionary<string, string>());
+			}
+			myCurrentPlayer = name;
+			GameContext.eventRouter.fireEvent(new PlayerChangedEvent());
+		}
+
+		private Dictionary<string, string> values()
+		{
+			if (myCurrentPlayer == null)
+			{
+				throw new InvalidOperationException("No player");
+			}
+			return myPlayers[myCurrentPlayer];
+		}
+
+		public void setStringValue(string key, string value)
+		{
+			values()[key] = value;
+		}
+
+		public string getStringValue(string key)
+		{
+			string value;
+			return myCurrentPlayer != null && values().TryGetValue(key, out value) ? value : null;
+		}
+
+		public void setIntValue(string key, int value)
+		{
+			setStringValue(key, value.ToString());
+		}
+
+		public int getIntValue(string key)
+		{
+			int value;
+			return int.TryParse(getStringValue(key), out value) ? value : 0;
+		}
+
+		public void setBoolValue(string key, bool value)
+		{
+			setStringValue(key, value ? "true" : "false");
+		}
+
+		public bool getBool(string key, bool defaultValue)
+		{
+			string value = getStringValue(key);
+			return value == null ? defaultValue : value == "true";
+		}
+
+		public void setFlag(string name, bool value)
+		{
+			setBoolValue(FLAG_PREFIX + name, value);
+		}
+
+		public bool isFlagSet(string name)
+		{
+			return getBool(FLAG_PREFIX + name, false);
+		}
+
+		/// <summary>
+		/// Writes the file at once, whether or not the caller asks to wait for it.
+		/// </summary>
+		public void save(bool wait)
+		{
+			string file = getSaveFile();
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			SaveData data = new SaveData();
+			data.players = myPlayers;
+			data.current = myCurrentPlayer;
+			File.WriteAllText(file, JsonSerializer.Serialize(data));
+		}
+
+		private class SaveData
+		{
+			public string current { get; set; }
+			public Dictionary<string, Dictionary<string, string>> players { get; set; }
+		}
+	}
+}

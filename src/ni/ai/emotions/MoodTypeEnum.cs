@@ -1,0 +1,15 @@
+namespace ni.ai.emotions
+{
+	public enum MoodTypeEnum
+	{
+		Neutral,
+		Exuberant,
+		Dependent,
+		Relaxed,
+		Docile,
+		Hostile,
+		Anxious,
+		Disdainful,
+		Bored
+	}
+}

@@ -1,0 +1,47 @@
+using ni.game.based.fx;
+using ni.utils.str;
+using UnityEngine;
+
+namespace ni.animation.mesh
+{
+	/// <summary>
+	/// Plays a named sequence of mesh frames with a transparency.
+	/// </summary>
+	public class MeshAnimator : MonoBehaviour, IAlphable
+	{
+		private Str mySequence;
+		private int myFrame;
+		private float myAlpha = 1f;
+
+		public void setSequence(Str sequence)
+		{
+			mySequence = sequence;
+			myFrame = 0;
+		}
+
+		public Str getSequence()
+		{
+			return mySequence;
+		}
+
+		public int getFrame()
+		{
+			return myFrame;
+		}
+
+		public float getAlpha()
+		{
+			return myAlpha;
+		}
+
+		public void setAlpha(float alpha)
+		{
+			myAlpha = alpha;
+		}
+
+		public bool isAlive()
+		{
+			return this != null;
+		}
+	}
+}

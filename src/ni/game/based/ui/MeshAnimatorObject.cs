@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using ni.animation.mesh;
+using ni.events;
+
+namespace ni.game.based.ui
+{
+	/// <summary>
+	/// An object drawn by a mesh animator, telling its hover delegates when the mouse enters and
+	/// leaves it.
+	/// </summary>
+	public class MeshAnimatorObject : BaseObject
+	{
+		public MeshAnimator myMeshAnimator;
+		private readonly List<VoidCallback> myHoverEnterDelegates = new List<VoidCallback>();
+		private readonly List<VoidCallback> myHoverLeaveDelegates = new List<VoidCallback>();
+
+		protected override void init()
+		{
+			myMeshAnimator = gameObject.AddComponent<MeshAnimator>();
+		}
+
+		public override void setAlpha(float alpha)
+		{
+			base.setAlpha(alpha);
+			myMeshAnimator.setAlpha(alpha);
+		}
+
+		public void addOnHoverEnterDelegate(VoidCallback callback)
+		{
+			myHoverEnterDelegates.Add(callback);
+		}
+
+		public void removeOnHoverEnterDelegate(VoidCallback callback)
+		{
+			myHoverEnterDelegates.Remove(callback);
+		}
+
+		public void addOnHoverLeaveDelegate(VoidCallback callback)
+		{
+			myHoverLeaveDelegates.Add(callback);
+		}
+
+		public void OnMouseEnter()
+		{
+			foreach (VoidCallback callback in myHoverEnterDelegates.ToArray())
+			{
+				callback();
+			}
+		}
+
+		public void OnMouseExit()
+		{
+			foreach (VoidCallback callback in myHoverLeaveDelegates.ToArray())
+			{
+				callback();
+			}
+		}
+	}
+}
