@@ -44,10 +44,14 @@ namespace GameConfig
 		}
 
 		/// <summary>
-		/// One frame of the framework: jobs, then tweens.
+		/// One frame of the framework: the mouse click, jobs, then tweens.
 		/// </summary>
 		public static void update(float deltaTime)
 		{
+			if (UnityEngine.Input.GetMouseButtonDown(0))
+			{
+				eventRouter.fireEvent(new MouseClickEvent());
+			}
 			jobProcessor.update(deltaTime);
 			gameplayProcessor.update(deltaTime);
 			TweenManager.update(deltaTime);

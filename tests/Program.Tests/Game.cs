@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameConfig;
+using ni.game.based;
+using ni.game.gameresources.events;
+using ni.utils.str;
+using UnityEngine;
+
+namespace Tests
+{
+	/// <summary>
+	/// Starts the framework as the boot manager does and plays Unity's part: frames, and the
+	/// mouse messages the host sends.
+	/// </summary>
+	static class Game
+	{
+		public static readonly List<string> actions = new List<string>();
+
+		public static void start()
+		{
+			System.Environment.SetEnvironmentVariable("PROGRAM_SAVE_DIR", Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid()));
+			restart();
+		}
+
+		/// <summary>
+		/// A new start of the game on the same save folder.
+		/// </summary>
+		public static void restart()
+		{
+			foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>(true))
+			{
+				UnityEngine.Object.Destroy(obj.gameObject);
+			}
+			GameContext.init();
+			GameConfig2.setEdition("standard");
+			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
+			GameContext.registerGameplayMode(dracula.DraculaStrings.str_expert);
+			GameContext.registerGameplayMode(dracula.DraculaStrings.str_relax);
+			actions.Clear();
+			GameContext.eventRouter.registerListener<ActionEvent>(evt => actions.Add(evt.ACTION));
+		}
+
+		public static void frames(int milliseconds)
+		{
+			for (float t = 0; t < milliseconds / 1000f; t += 1 / 60f)
+			{
+				Time.advance(1 / 60f);
+				GameContext.update(Time.deltaTime);
+				foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>())
+				{
+					obj.Update();
+				}
+			}
+		}
+
+		public static void click(BaseObject obj)
+		{
+			Input.pressMouseButton();
+			foreach (string message in new[] { "OnMouseEnter", "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
+			{
+				obj.gameObject.SendMessage(message);
+			}
+			frames(1);
+		}
+
+		public static void hover(BaseObject obj)
+		{
+			obj.gameObject.SendMessage("OnMouseEnter");
+		}
+
+		public static void leave(BaseObject obj)
+		{
+			obj.gameObject.SendMessage("OnMouseExit");
+		}
+
+		public static T open<T>(string path, ni.game.based.IObjectFabric fabric = null) where T : ni.ui.UIWindowBaseObject
+		{
+			if (fabric != null)
+			{
+				GameContext.windowManager.registerWindowFabric(Str.create(path), fabric);
+			}
+			return (T)GameContext.windowManager.openWindow<ni.ui.UIWindowBaseObject>(Str.create(path), ni.ui.WindowType.HUD, null, false);
+		}
+
+		public static T window<T>() where T : ni.ui.UIWindowBaseObject
+		{
+			return GameContext.windowManager.getWindows().OfType<T>().LastOrDefault();
+		}
+	}
+}
