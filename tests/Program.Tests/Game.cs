@@ -77,10 +77,11 @@ namespace Tests
 
 		public static T open<T>(string path, ni.game.based.IObjectFabric fabric = null) where T : ni.ui.UIWindowBaseObject
 		{
-			if (fabric != null)
+			if (fabric == null)
 			{
-				GameContext.windowManager.registerWindowFabric(Str.create(path), fabric);
+				return GameContext.windowManager.openWindow<T>(Str.create(path), ni.ui.WindowType.HUD, null, false);
 			}
+			GameContext.windowManager.registerWindowFabric(Str.create(path), fabric);
 			return (T)GameContext.windowManager.openWindow<ni.ui.UIWindowBaseObject>(Str.create(path), ni.ui.WindowType.HUD, null, false);
 		}
 
