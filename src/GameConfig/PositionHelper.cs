@@ -9,5 +9,10 @@ namespace GameConfig
 			Vector3 position = transform.localPosition;
 			transform.localPosition = new Vector3(position.x, position.y, z);
 		}
+
+		public static Vector3 setX(Vector3 position, float x)
+		{
+			return new Vector3(x, position.y, position.z);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using ni.camera;
 using ni.game.based;
 using UnityEngine;
 
@@ -16,6 +17,14 @@ namespace dracula.ui
 			{
 				logo.transform.localPosition = myLogoPosition;
 			}
+		}
+
+		/// <summary>
+		/// Puts a button in the screen's bottom left corner.
+		/// </summary>
+		public static void setLeftBottomButtonPosition(BaseObject button)
+		{
+			button.transform.position = new Vector3(CameraUtils.getMinX() + 0.8f, CameraUtils.getMinY() + 0.6f, button.transform.position.z);
 		}
 	}
 }

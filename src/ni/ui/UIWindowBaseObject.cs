@@ -48,16 +48,17 @@ namespace ni.ui
 	/// </summary>
 	public class UIWindowBase : UIWindowBaseObject
 	{
-		private ni.game.based.ui.NIButtonBase myBackButton;
-		private BaseObject myLogo;
+		protected ni.game.based.ui.NIButtonBase myBackButtonMesh;
+		protected BaseObject myLogo;
 
 		protected override void onCreated()
 		{
 			base.onCreated();
-			myBackButton = getChildByName<ni.game.based.ui.NIButtonBase>("BackButton");
-			if (myBackButton != null)
+			myBackButtonMesh = getChildByName<ni.game.based.ui.NIButtonBase>("BackButton");
+			if (myBackButtonMesh != null)
 			{
-				myBackButton.addListener(button => onBackButtonPressed());
+				myBackButtonMesh.addListener(button => processBackButtonPress(button.BUTTON_ACTION));
+				setBackButtonPosition();
 			}
 			myLogo = getChildByName<BaseObject>("Logo");
 			if (myLogo != null)
@@ -66,9 +67,16 @@ namespace ni.ui
 			}
 		}
 
-		protected virtual void onBackButtonPressed()
+		/// <summary>
+		/// Closes the window; the button's own action, if any, goes out after this.
+		/// </summary>
+		protected virtual void processBackButtonPress(string buttonAction)
 		{
 			destroy();
+		}
+
+		protected virtual void setBackButtonPosition()
+		{
 		}
 
 		protected virtual void setLogoPosition()
@@ -78,11 +86,6 @@ namespace ni.ui
 		public BaseObject getLogo()
 		{
 			return myLogo;
-		}
-
-		public ni.game.based.ui.NIButtonBase getBackButton()
-		{
-			return myBackButton;
 		}
 	}
 }

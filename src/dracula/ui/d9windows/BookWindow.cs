@@ -21,13 +21,13 @@ namespace dracula.ui.d9windows
 			{
 				myBookInfoPopup = BaseObject.createObject<MapInfoPopup>(null);
 				myBookInfoPopup.initialize(ConfigValues.MapInfoPopupShowTimeout(), ConfigValues.MapInfoPopupHideTimeout(), 0.25f);
-				GameContext.setLogic(myBookInfoPopup);
+				GameContext.addObject(myBookInfoPopup);
 			}
             // The shared popup may still be showing from an earlier window, so it is hidden on
             // open and again when this window is destroyed.
-            myBookInfoPopup.hidePopup();
+            myBookInfoPopup.hidePopup(true, -1);
 			addDestroyHandler(new HookHandler(() => {
-				myBookInfoPopup.hidePopup();
+				myBookInfoPopup.hidePopup(true, -1);
             }));
 
 			int foundBooks = getBooksFound();

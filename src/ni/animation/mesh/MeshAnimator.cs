@@ -39,6 +39,14 @@ namespace ni.animation.mesh
 			myAlpha = alpha;
 		}
 
+		/// <summary>
+		/// Shows or hides the mesh.
+		/// </summary>
+		public void setActive(bool active)
+		{
+			enabled = active;
+		}
+
 		public bool isAlive()
 		{
 			return this != null;

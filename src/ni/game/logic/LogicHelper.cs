@@ -32,13 +32,27 @@ namespace ni.game.logic
 		/// </summary>
 		public static int getFirstNotPassedLevel()
 		{
+			return getFirstLevelWithoutStars(1, GameConfig2.getMaxRegularMaps());
+		}
+
+		private static int getFirstLevelWithoutStars(int first, int last)
+		{
 			string player = GameContext.userProfile.getName();
-			int level = 1;
-			while (level <= GameConfig2.getMaxRegularMaps() && GameContext.userProfile.getIntValue(player + "_STARS_LEVEL_" + level) > 0)
+			int level = first;
+			while (level <= last && GameContext.userProfile.getIntValue(player + "_STARS_LEVEL_" + level) > 0)
 			{
 				level++;
 			}
 			return level;
+		}
+
+		/// <summary>
+		/// The first extra level, numbered after the regular ones, without stars for the current
+		/// player, or one past the last.
+		/// </summary>
+		public static int getFirstNotPassedExtraLevel()
+		{
+			return getFirstLevelWithoutStars(GameConfig2.getMaxRegularMaps() + 1, GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps());
 		}
 
 		/// <summary>

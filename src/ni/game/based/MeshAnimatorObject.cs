@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using ni.animation.mesh;
 using ni.events;
 
-namespace ni.game.based.ui
+namespace ni.game.based
 {
 	/// <summary>
 	/// An object drawn by a mesh animator, telling its hover delegates when the mouse enters and
