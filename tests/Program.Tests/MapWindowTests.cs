@@ -65,6 +65,5 @@ namespace Tests
 			Assert.True(window.getChildByName<MeshAnimatorObject>("clockface").isActive());
 			Assert.False(window.getChildByName<MeshAnimatorObject>("goldenstring").isActive());
 		}
-
 	}
 }
