@@ -126,11 +126,6 @@ namespace GameConfig
 			remove(tween);
 		}
 
-		public static bool isRunning(Tween tween)
-		{
-			return myTweens.Contains(tween);
-		}
-
 		public static void clear()
 		{
 			myTweens.Clear();

@@ -48,11 +48,6 @@ namespace User
 			return myCurrentPlayer;
 		}
 
-		public List<string> getPlayers()
-		{
-			return new List<string>(myPlayers.Keys);
-		}
-
 		/// <summary>
 		/// Adds the player if new, makes it the current one and tells the game.
 		/// </summary>

@@ -20,11 +20,6 @@ namespace b
 			myName = name;
 			myRepeat = repeat;
 		}
-
-		public bool isFinished()
-		{
-			return myFinished;
-		}
 	}
 
 	/// <summary>

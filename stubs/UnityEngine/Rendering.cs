@@ -28,13 +28,12 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Keeps what is set; reading a property never set gives 0, clear or zero.
+	/// Keeps what is set; reading a property never set gives 0 or clear.
 	/// </summary>
 	public class Material : Object
 	{
 		private readonly Dictionary<string, float> myFloats = new Dictionary<string, float>();
 		private readonly Dictionary<string, Color> myColors = new Dictionary<string, Color>();
-		private readonly Dictionary<string, Vector4> myVectors = new Dictionary<string, Vector4>();
 
 		public Material(Shader shader)
 		{
@@ -64,18 +63,6 @@ namespace UnityEngine
 		{
 			Color value;
 			myColors.TryGetValue(name, out value);
-			return value;
-		}
-
-		public void SetVector(string name, Vector4 value)
-		{
-			myVectors[name] = value;
-		}
-
-		public Vector4 GetVector(string name)
-		{
-			Vector4 value;
-			myVectors.TryGetValue(name, out value);
 			return value;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Vector2, Vector3, Vector4 and Quaternion: plain arithmetic, no engine.
+// Stand-in for UnityEngine's Vector2, Vector3 and Quaternion: plain arithmetic, no engine.
 using System;
 using System.Globalization;
 
@@ -286,71 +286,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-		}
-	}
-
-	public struct Vector4 : IEquatable<Vector4>
-	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public Vector4(float x, float y, float z, float w)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-			this.w = w;
-		}
-
-		public static Vector4 zero
-		{
-			get { return new Vector4(0f, 0f, 0f, 0f); }
-		}
-
-		public static implicit operator Vector4(Vector3 v)
-		{
-			return new Vector4(v.x, v.y, v.z, 0f);
-		}
-
-		public static implicit operator Vector3(Vector4 v)
-		{
-			return new Vector3(v.x, v.y, v.z);
-		}
-
-		public static bool operator ==(Vector4 a, Vector4 b)
-		{
-			float dx = a.x - b.x;
-			float dy = a.y - b.y;
-			float dz = a.z - b.z;
-			float dw = a.w - b.w;
-			return dx * dx + dy * dy + dz * dz + dw * dw < 1e-10f;
-		}
-
-		public static bool operator !=(Vector4 a, Vector4 b)
-		{
-			return !(a == b);
-		}
-
-		public bool Equals(Vector4 other)
-		{
-			return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-		}
-
-		public override bool Equals(object other)
-		{
-			return other is Vector4 && Equals((Vector4)other);
-		}
-
-		public override int GetHashCode()
-		{
-			return HashCode.Combine(x, y, z, w);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
 		}
 	}
 

@@ -5,19 +5,18 @@ using ni.game.based.ui;
 namespace ni.ui
 {
 	/// <summary>
-	/// A question with an action and a cancel button; either closes the window after its
-	/// delegate.
+	/// A question with an action and a cancel button; either closes the window, the action
+	/// after its delegate.
 	/// </summary>
 	public class ConfirmationWindowMesh : UIWindowBase
 	{
 		private VoidCallback myActionDelegate;
-		private VoidCallback myCancelDelegate;
 
 		protected override void onCreated()
 		{
 			base.onCreated();
 			getChildByName<NIButtonBase>("ActionButton").addListener(button => close(myActionDelegate));
-			getChildByName<NIButtonBase>("CancelButton").addListener(button => close(myCancelDelegate));
+			getChildByName<NIButtonBase>("CancelButton").addListener(button => destroy());
 		}
 
 		private void close(VoidCallback callback)
@@ -49,10 +48,6 @@ namespace ni.ui
 			myActionDelegate = callback;
 		}
 
-		public void setCancelDelegate(VoidCallback callback)
-		{
-			myCancelDelegate = callback;
-		}
 	}
 
 	/// <summary>

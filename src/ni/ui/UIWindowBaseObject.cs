@@ -1,5 +1,4 @@
 using ni.game.based;
-using ni.utils.str;
 
 namespace ni.ui
 {
@@ -17,23 +16,16 @@ namespace ni.ui
 	/// </summary>
 	public class UIWindowBaseObject : BaseObject
 	{
-		private Str myPath;
 		private WindowType myWindowType;
 
-		internal void create(Str path, WindowType windowType)
+		internal void create(WindowType windowType)
 		{
-			myPath = path;
 			myWindowType = windowType;
 			onCreated();
 		}
 
 		protected virtual void onCreated()
 		{
-		}
-
-		public Str getPath()
-		{
-			return myPath;
 		}
 
 		public WindowType getWindowType()

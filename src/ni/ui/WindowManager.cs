@@ -57,7 +57,7 @@ namespace ni.ui
 			{
 				window.addDestroyHandler(() => fog.destroy());
 			}
-			window.create(path, windowType);
+			window.create(windowType);
 			GameContext.eventRouter.fireEvent(new UIWindowLoadedEvent(path, window));
 			return window;
 		}

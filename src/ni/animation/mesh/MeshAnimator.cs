@@ -10,23 +10,16 @@ namespace ni.animation.mesh
 	public class MeshAnimator : MonoBehaviour, IAlphable
 	{
 		private Str mySequence;
-		private int myFrame;
 		private float myAlpha = 1f;
 
 		public void setSequence(Str sequence)
 		{
 			mySequence = sequence;
-			myFrame = 0;
 		}
 
 		public Str getSequence()
 		{
 			return mySequence;
-		}
-
-		public int getFrame()
-		{
-			return myFrame;
 		}
 
 		public float getAlpha()

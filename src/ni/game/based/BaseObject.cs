@@ -67,12 +67,6 @@ namespace ni.game.based
 			return !myDestroyed && this != null;
 		}
 
-		public BaseObject getParent()
-		{
-			Transform parent = transform.parent;
-			return parent == null ? null : parent.GetComponent<BaseObject>();
-		}
-
 		/// <summary>
 		/// The first descendant of that name, at any depth, that is of type T.
 		/// </summary>
