@@ -1,9 +1,25 @@
-// Stand-in for UnityEngine's Input: the host presses the mouse button for the coming frame.
+// Stand-in for UnityEngine's Input: the host presses the mouse button or turns the wheel for the coming frame.
 namespace UnityEngine
 {
 	public static class Input
 	{
 		private static int myMouseDownFrame = -1;
+		private static int myScrollFrame = -1;
+		private static float myScroll;
+
+		/// <summary>
+		/// Turns the mouse wheel by that many steps in the coming frame.
+		/// </summary>
+		public static void scrollMouseWheel(float steps)
+		{
+			myScrollFrame = Time.frameCount + 1;
+			myScroll = steps;
+		}
+
+		public static Vector2 mouseScrollDelta
+		{
+			get { return new Vector2(0f, myScrollFrame == Time.frameCount ? myScroll : 0f); }
+		}
 
 		public static void pressMouseButton()
 		{

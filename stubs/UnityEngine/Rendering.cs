@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Shader and Material: names and property values kept in memory, nothing drawn.
+// Stand-in for UnityEngine's Shader, Material and Texture: names and property values kept in memory, nothing drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -65,5 +65,15 @@ namespace UnityEngine
 			myColors.TryGetValue(name, out value);
 			return value;
 		}
+	}
+
+	/// <summary>
+	/// A picture's data: only its size is kept.
+	/// </summary>
+	public class Texture : Object
+	{
+		public int width { get; set; }
+
+		public int height { get; set; }
 	}
 }

@@ -292,6 +292,22 @@ namespace UnityEngine
 	/// <summary>
 	/// Unit quaternion. Euler angles are degrees applied as Unity does: z, then x, then y.
 	/// </summary>
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+	}
+
 	public struct Quaternion
 	{
 		public float x;

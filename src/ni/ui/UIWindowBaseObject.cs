@@ -12,7 +12,8 @@ namespace ni.ui
 	}
 
 	/// <summary>
-	/// A window: built by the window manager from its layout, then told onCreated.
+	/// A window: built by the window manager from its layout, then told onCreated; shown and hidden
+	/// at once by showNow and hideNow.
 	/// </summary>
 	public class UIWindowBaseObject : BaseObject
 	{
@@ -25,6 +26,26 @@ namespace ni.ui
 		}
 
 		protected virtual void onCreated()
+		{
+		}
+
+		public void showNow()
+		{
+			setActive(true);
+			onShow();
+		}
+
+		public void hideNow()
+		{
+			setActive(false);
+			onHide();
+		}
+
+		protected virtual void onShow()
+		{
+		}
+
+		protected virtual void onHide()
 		{
 		}
 
@@ -73,6 +94,11 @@ namespace ni.ui
 
 		protected virtual void setLogoPosition()
 		{
+		}
+
+		public ni.game.based.ui.NIButtonBase getBackButtonMesh()
+		{
+			return myBackButtonMesh;
 		}
 
 		public BaseObject getLogo()

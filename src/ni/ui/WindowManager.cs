@@ -79,7 +79,7 @@ namespace ni.ui
 			return openWindow<FogScreen>(str_FogScreen, windowType, null, false);
 		}
 
-		private static void createChildren(BaseObject parent, JsonSerializer layout)
+		internal static void createChildren(BaseObject parent, JsonSerializer layout)
 		{
 			JsonSerializer.Array children = layout.getArray("children");
 			for (int i = 0; children != null && i < children.size(); i++)

@@ -5,12 +5,24 @@ using UnityEngine;
 namespace ni.animation.mesh
 {
 	/// <summary>
-	/// Plays a named sequence of mesh frames with a transparency.
+	/// Plays a named sequence of a named mesh with a transparency.
 	/// </summary>
 	public class MeshAnimator : MonoBehaviour, IAlphable
 	{
 		private Str mySequence;
+		private Str myMesh;
 		private float myAlpha = 1f;
+		public readonly RendererHolder rendererHolder = new RendererHolder();
+
+		public void setMesh(Str mesh)
+		{
+			myMesh = mesh;
+		}
+
+		public Str getMesh()
+		{
+			return myMesh;
+		}
 
 		public void setSequence(Str sequence)
 		{

@@ -70,7 +70,7 @@ namespace ni.game.based
 		/// <summary>
 		/// The first descendant of that name, at any depth, that is of type T.
 		/// </summary>
-		public T getChildByName<T>(string name) where T : BaseObject
+		public T getChildByName<T>(string name) where T : Component
 		{
 			foreach (Transform child in transform)
 			{

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ni.animation.mesh;
 using ni.events;
+using ni.utils.str;
 
 namespace ni.game.based
 {
@@ -17,6 +18,24 @@ namespace ni.game.based
 		protected override void init()
 		{
 			myMeshAnimator = gameObject.AddComponent<MeshAnimator>();
+		}
+
+		public void setMesh(Str mesh)
+		{
+			myMeshAnimator.setMesh(mesh);
+		}
+
+		public void setSequence(Str sequence)
+		{
+			myMeshAnimator.setSequence(sequence);
+		}
+
+		/// <summary>
+		/// Plays the mesh's sequence of that number, named idle0, idle1 and so on.
+		/// </summary>
+		public void setSequence(int index)
+		{
+			myMeshAnimator.setSequence(Str.create("idle" + index));
 		}
 
 		public override void setAlpha(float alpha)

@@ -30,6 +30,11 @@ namespace ni.game.based.ui
 			myListeners.Add(listener);
 		}
 
+		public void removeAllListeners()
+		{
+			myListeners.Clear();
+		}
+
 		public void setEnabled(bool enabled)
 		{
 			myEnabled = enabled;
