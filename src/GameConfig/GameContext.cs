@@ -27,9 +27,14 @@ namespace GameConfig
 		private static readonly List<BaseObject> myObjects = new List<BaseObject>();
 		private static readonly List<Str> myGameplayModes = new List<Str>();
 		private static Str myCurrentGameplayMode;
+		private static BaseBootManager myBootManager;
 
-		public static void init()
+		/// <summary>
+		/// Creates the managers; the boot manager that calls it holds the game's data.
+		/// </summary>
+		public static void init(BaseBootManager bootManager)
 		{
+			myBootManager = bootManager;
 			eventRouter = new EventRouter();
 			jobProcessor = new JobProcessor();
 			gameplayProcessor = new JobProcessor();
@@ -41,6 +46,11 @@ namespace GameConfig
 			myGameplayModes.Clear();
 			myCurrentGameplayMode = null;
 			TweenManager.clear();
+		}
+
+		public static BaseBootManager getBootManager()
+		{
+			return myBootManager;
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ namespace Tests
 			{
 				UnityEngine.Object.Destroy(obj.gameObject);
 			}
-			GameContext.init();
+			GameContext.init(BaseObject.createObject<ni.core.BaseBootManager>());
 			GameConfig2.setEdition("standard");
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_expert);

@@ -1,14 +1,22 @@
+using ni.game.based;
 using ni.utils.str;
 using UnityEngine;
 
 namespace ni.core
 {
 	/// <summary>
-	/// Starts the framework and the game.
+	/// Starts the framework and the game, and holds the game's data.
 	/// </summary>
-	public class BaseBootManager : MonoBehaviour
+	public class BaseBootManager : BaseObject
 	{
 		public static readonly Str str_DataWindows_options = Str.create("Data/Windows/options");
+
+		private readonly GameDataModel myGameDataModel = new GameDataModel();
+
+		public GameDataModel getGameDataModel()
+		{
+			return myGameDataModel;
+		}
 
 		public static void quit()
 		{
