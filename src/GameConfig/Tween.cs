@@ -163,6 +163,14 @@ namespace GameConfig
 			return tweenAlpha(target, reverse, 0f, 1f, 0.3f, null);
 		}
 
+		/// <summary>
+		/// The fade of a window shown over the fog screen.
+		/// </summary>
+		public static Tween fogScreenTween(IAlphable target, bool reverse)
+		{
+			return tweenAlpha(target, reverse, 0f, 1f, 0.5f, null);
+		}
+
 		public static Tween tweenScale(Transform target, float from, float to, bool reverse, float duration)
 		{
 			return new c.FloatTween(duration, reverse ? to : from, reverse ? from : to, null, value =>

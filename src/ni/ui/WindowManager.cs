@@ -74,6 +74,11 @@ namespace ni.ui
 			return window;
 		}
 
+		public T openWindowWithShadingTween<T>(Str path, WindowType windowType) where T : UIWindowBaseObject
+		{
+			return openWindowWithFog<T>(path, windowType, TweenFactory.fogScreenTween);
+		}
+
 		public FogScreen createFogScreen(WindowType windowType)
 		{
 			return openWindow<FogScreen>(str_FogScreen, windowType, null, false);
