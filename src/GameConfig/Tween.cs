@@ -14,6 +14,7 @@ namespace GameConfig
 		private float myElapsed;
 		private bool myLoop;
 		private bool myPlaying = true;
+		private bool myCorrect;
 		private VoidCallback myCompleteDelegate;
 
 		public abstract float getDuration();
@@ -42,6 +43,14 @@ namespace GameConfig
 			return myPlaying;
 		}
 
+		/// <summary>
+		/// Whether a tween stopped before its end puts its target back as it was at its start.
+		/// </summary>
+		public void setCorrect(bool correct)
+		{
+			myCorrect = correct;
+		}
+
 		public void setCompleteDelegate(VoidCallback callback)
 		{
 			myCompleteDelegate = callback;
@@ -56,6 +65,10 @@ namespace GameConfig
 			if (complete)
 			{
 				applyAt(getDuration());
+			}
+			else if (myCorrect)
+			{
+				applyAt(0);
 			}
 		}
 
@@ -169,6 +182,23 @@ namespace GameConfig
 		public static Tween fogScreenTween(IAlphable target, bool reverse)
 		{
 			return tweenAlpha(target, reverse, 0f, 1f, 0.5f, null);
+		}
+
+		/// <summary>
+		/// A looping pulse of the mesh's brightness, a second long; reversed, it starts bright.
+		/// Stopped early, it puts the mesh back at its start.
+		/// </summary>
+		public static Tween createTween(ni.animation.mesh.MeshAnimator target, bool reverse)
+		{
+			float from = reverse ? 0.3f : 0f;
+			c.FloatUpdateCallback brightness = value =>
+			{
+				target.rendererHolder.setHSBA(new Vector4(0f, 0f, (float)value, 1f));
+				target.rendererHolder.updateShader();
+			};
+			Tween tween = new c.TweenSequence(new c.FloatTween(0.5f, from, 0.3f - from, null, brightness), new c.FloatTween(0.5f, 0.3f - from, from, null, brightness));
+			tween.setCorrect(true);
+			return tween.play(true);
 		}
 
 		public static Tween tweenScale(Transform target, float from, float to, bool reverse, float duration)

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using dracula.ui.d9windows;
 using GameConfig;
 using ni.game.based;
 using ni.game.based.text;
+using ni.game.based.ui;
+using ni.game.briefings;
 using ni.ui;
 using ni.utils.str;
 using Xunit;
@@ -64,6 +67,67 @@ namespace Tests
 			Assert.Equal("5/5", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			Assert.True(window.getChildByName<MeshAnimatorObject>("clockface").isActive());
 			Assert.False(window.getChildByName<MeshAnimatorObject>("goldenstring").isActive());
+		}
+
+		private static StonesWindow openStones()
+		{
+			return GameContext.windowManager.openWindowWithShadingTween<StonesWindow>(Str.create("Data/Windows/StonesWindow"), WindowType.Popup);
+		}
+
+		[Fact]
+		public void StonesShowTheGroupsOfTheTierReached()
+		{
+			Game.start();
+			GameContext.userProfile.setCurrentPlayer("Ann");
+			passLevels(1, 26);
+
+			StonesWindow window = openStones();
+
+			Assert.Equal("31/128", window.getChildByName<TextObjectTMP>("CounterText").getText());
+			Assert.Equal(new[] { true, true, true, false, false },
+				new[] { "shard13", "shard60", "shard16", "shard31", "shard36" }.Select(n => window.getChildByName<MeshAnimatorObject>(n).isActive()));
+		}
+
+		[Fact]
+		public void StonePuzzleTurnsBrokenShardsUntilSolvedThenPlaysTheComic()
+		{
+			Game.start();
+			GameContext.userProfile.setCurrentPlayer("Ann");
+			passLevels(1, 48);
+			StonesWindow window = openStones();
+			Assert.Equal("128/128", window.getChildByName<TextObjectTMP>("CounterText").getText());
+			NIButtonBase back = window.getChildByName<NIButtonBase>("BackButton");
+			List<MeshAnimatorObject> shards = new List<MeshAnimatorObject>();
+			window.forEachChildren<MeshAnimatorObject>(obj => { shards.Add((MeshAnimatorObject)obj); return true; }, false);
+			MeshAnimatorObject[] broken = shards.Where(s => s.TransformDataComponent.getRotationAngle() > 0).ToArray();
+			Assert.Equal(32, broken.Length);
+			foreach (MeshAnimatorObject shard in broken)
+			{
+				float angle = shard.TransformDataComponent.getRotationAngle();
+				Assert.Equal(0, angle % 60);
+				Game.click(shard);
+				Assert.Equal((angle + 60) % 360, shard.transform.localEulerAngles.z, 3);
+				while (shard.TransformDataComponent.getRotationAngle() < 360)
+				{
+					Assert.True(back.isEnabled());
+					Game.click(shard);
+				}
+				Game.click(shard);
+				Assert.Equal(360, shard.TransformDataComponent.getRotationAngle());
+			}
+
+			Assert.False(back.isEnabled());
+			Game.frames(2500);
+			Assert.True(back.isEnabled());
+			Assert.True(Comics.isActive);
+			Game.frames(9100);
+			Assert.False(Comics.isActive);
+
+			Game.restart();
+			window = openStones();
+			MeshAnimatorObject solved = window.getChildByName<MeshAnimatorObject>(broken[0].getName());
+			Game.click(solved);
+			Assert.Equal(0, solved.TransformDataComponent.getRotationAngle());
 		}
 	}
 }

@@ -18,6 +18,14 @@ namespace ni.core
 			return myGameDataModel;
 		}
 
+		/// <summary>
+		/// Plays the comic over the game, then calls back.
+		/// </summary>
+		public void processComics(ni.game.briefings.Comics comics, b.JobCallback callback)
+		{
+			comics.play(this, callback);
+		}
+
 		public static void quit()
 		{
 			Application.Quit();

@@ -302,7 +302,7 @@ namespace dracula.ui.d9windows
 				else
 				{
 					Tween t = TweenFactory.createTween(shardMA, false);
-					TweenManager.addTweenToProcess(t);
+					TweenManager.add(t);
 					shardMA.addCollider();
 					shardMA.CheckMeshAnimationSystem = false;
 					shardMA.addLBClickListener(() => {
@@ -335,8 +335,8 @@ namespace dracula.ui.d9windows
 		{
 			// The flag is saved at once so the puzzle does not appear again, even if the game
 			// closes during the ending sequence.
-			GameContext.userProfile.setBool("STONE_PUZZLE_COMPLETED", true);
-			GameContext.userProfile.flushIfNecessary(false);
+			GameContext.userProfile.setBoolValue("STONE_PUZZLE_COMPLETED", true);
+			GameContext.userProfile.save(false);
 
 			// The back button stays off until the 2500 ms ending job finishes, so the window
 			// cannot close while its tweens are still running.
@@ -349,11 +349,11 @@ namespace dracula.ui.d9windows
 				shardMA.rendererHolder.updateShader();
 
 				Tween tweenColor = TweenFactory.createTween(shardMA, false);
-				TweenManager.addTweenToProcess(tweenColor);
+				TweenManager.add(tweenColor);
 				myTweensToKill.Add(tweenColor);
 			}
 			
-			GameContext.jobProcessor.doAfter(2500, () => {
+			GameContext.jobProcessor.addJob(2500, () => {
 				for (int i = 0; i < myTweensToKill.Count; i++)
 				{
 					myTweensToKill[i].setCorrect(false);

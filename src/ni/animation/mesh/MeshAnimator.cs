@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using ni.events;
 using ni.game.based.fx;
 using ni.utils.str;
 using UnityEngine;
@@ -13,6 +15,13 @@ namespace ni.animation.mesh
 		private Str myMesh;
 		private float myAlpha = 1f;
 		public readonly RendererHolder rendererHolder = new RendererHolder();
+		private readonly List<VoidCallback> myLBClickListeners = new List<VoidCallback>();
+
+		/// <summary>
+		/// While set, clicks on the mesh are left to the mesh animation system; cleared, the
+		/// animator's own left-button listeners get them.
+		/// </summary>
+		public bool CheckMeshAnimationSystem = true;
 
 		public void setMesh(Str mesh)
 		{
@@ -55,6 +64,36 @@ namespace ni.animation.mesh
 		public bool isAlive()
 		{
 			return this != null;
+		}
+
+		public void addCollider()
+		{
+			if (GetComponent<Collider>() == null)
+			{
+				gameObject.AddComponent<SphereCollider>();
+			}
+		}
+
+		public void addLBClickListener(VoidCallback listener)
+		{
+			myLBClickListeners.Add(listener);
+		}
+
+		public void removeAllLBClickListeners()
+		{
+			myLBClickListeners.Clear();
+		}
+
+		public void OnMouseUpAsButton()
+		{
+			if (CheckMeshAnimationSystem)
+			{
+				return;
+			}
+			foreach (VoidCallback listener in myLBClickListeners.ToArray())
+			{
+				listener();
+			}
 		}
 	}
 }

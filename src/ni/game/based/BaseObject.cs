@@ -16,6 +16,12 @@ namespace ni.game.based
 		private readonly List<IListenerHolder> myListeners = new List<IListenerHolder>();
 		private bool myDestroyed;
 		protected float myAlpha = 1f;
+		private e.MeshComponent myTransformData;
+
+		public e.MeshComponent TransformDataComponent
+		{
+			get { return myTransformData ?? (myTransformData = new e.MeshComponent(transform)); }
+		}
 
 		public static T createObject<T>(BaseObject parent = null, bool active = true) where T : BaseObject
 		{

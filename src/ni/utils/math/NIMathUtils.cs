@@ -31,6 +31,19 @@ namespace ni.utils.math
 		}
 
 		/// <summary>
+		/// A whole number from min up to, not including, max, distributed as the float one.
+		/// </summary>
+		public static int randomNormal(int min, int max)
+		{
+			return Math.Min((int)randomNormal((float)min, (float)max), max - 1);
+		}
+
+		public static bool equal(float a, float b)
+		{
+			return Math.Abs(a - b) < 0.0001f;
+		}
+
+		/// <summary>
 		/// The difference of two uniform values: in [-1, 1], most often near 0.
 		/// </summary>
 		public static float randomBinomial()
