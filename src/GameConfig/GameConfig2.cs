@@ -47,9 +47,9 @@ namespace GameConfig
 			return (int)myConfig.getFloat("maxExtraMaps", 0);
 		}
 
-		public static string getLanguage()
+		public static Str getLanguage()
 		{
-			return myConfig.getString("language", "en");
+			return Str.create(myConfig.getString("language", "en"));
 		}
 	}
 }

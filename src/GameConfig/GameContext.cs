@@ -39,7 +39,7 @@ namespace GameConfig
 			jobProcessor = new JobProcessor();
 			gameplayProcessor = new JobProcessor();
 			userProfile = new UserProfile();
-			locale = new Locale(GameConfig2.getLanguage());
+			locale = new Locale(GameConfig2.getLanguage().String);
 			audioManager = new AudioManager();
 			windowManager = new WindowManager();
 			myObjects.Clear();

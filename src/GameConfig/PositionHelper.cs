@@ -14,5 +14,10 @@ namespace GameConfig
 		{
 			return new Vector3(x, position.y, position.z);
 		}
+
+		public static Vector3 changeY(Vector3 position, float y)
+		{
+			return new Vector3(position.x, y, position.z);
+		}
 	}
 }

@@ -125,7 +125,7 @@ namespace dracula.ui
 			if (myShowQueueJob == null)
 			{
 				myShowQueueJob = GameContext.gameplayProcessor.addJob(2500, delegate {
-					if (!isWindowShown && !InputBlocker.isActive() && !TutorialManager.isTutorialActive())
+					if (!isWindowShown && !InputBlocker.isBlocked() && !TutorialManager.isTutorialActive())
 					{
 						if (AchieveManager.isShowQueueEmpty())
 						{
@@ -187,7 +187,7 @@ namespace dracula.ui
 				if (myClickToContinueTextTween == null)
 				{
 					myClickToContinueTextTween = new TweenSequence(
-						TweenFactory.createAlphableFadeTween(myClickToContinueText, false, 1f, 0f, 1f)
+						TweenFactory.tweenAlpha(myClickToContinueText, false, 1f, 0f, 1f, null)
 					).play(true);
 				}
 				

@@ -4,6 +4,7 @@ using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.achievements;
+using ni.ui;
 using ni.utils;
 using ni.utils.str;
 using ni.utils.math;

@@ -20,6 +20,14 @@ namespace dracula.ui
 		}
 
 		/// <summary>
+		/// The small logo of the menu windows stands in the screen's top left corner.
+		/// </summary>
+		public static void setSmallLogoPosition(BaseObject logo)
+		{
+			logo.transform.position = new Vector3(CameraUtils.getMinX() + 1.2f, CameraUtils.HALF_HEIGHT - 0.6f, -1f);
+		}
+
+		/// <summary>
 		/// Puts a button in the screen's bottom left corner.
 		/// </summary>
 		public static void setLeftBottomButtonPosition(BaseObject button)

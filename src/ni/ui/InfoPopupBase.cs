@@ -85,7 +85,7 @@ namespace ni.ui
 		public virtual void layout()
 		{
 			myTitleHolder.applyAlignment();
-			myMultilineBack.setContentSize(myTitleHolder.Text.getWidth() + 2 * myHorizontalIndent, myTitleHolder.Text.getHeight() + 2 * myVerticalIndent);
+			myMultilineBack.setContentSize(myTitleHolder.Text.getWidth() + 2 * myHorizontalIndent, myTitleHolder.Text.getTextHeight() + 2 * myVerticalIndent);
 			myMultilineBack.applyModifications();
 		}
 

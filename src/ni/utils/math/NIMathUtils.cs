@@ -17,6 +17,11 @@ namespace ni.utils.math
 			return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 		}
 
+		public static float roundXdigits(float value, int digits)
+		{
+			return (float)Math.Round(value, digits);
+		}
+
 		/// <summary>
 		/// A normally distributed value centred between min and max, with the bounds three
 		/// deviations away, clamped to them.

@@ -105,7 +105,7 @@ namespace ni.game.based.text
 			return myFitToWidth > 0 ? System.Math.Min(width, myFitToWidth / 100f) : width;
 		}
 
-		public float getHeight()
+		public float getTextHeight()
 		{
 			return getLineCount() * LINE_HEIGHT;
 		}

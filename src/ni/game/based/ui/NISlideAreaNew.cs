@@ -195,7 +195,7 @@ namespace ni.game.based.ui
 		private const float WHEEL_STEP = 0.5f;
 		private NIGridLayout myContent;
 		private SphereCollider myHoverCollider;
-		private bool myWheelEnabled;
+		private bool myWheelEnabled = true;
 
 		protected override void init()
 		{

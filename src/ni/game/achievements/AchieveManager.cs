@@ -1,0 +1,164 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameConfig;
+using ni.events;
+using ni.game.gameresources.events;
+using ni.serialization;
+using ni.utils.str;
+
+namespace ni.game.achievements
+{
+	public class Achieve
+	{
+		private readonly string myNameKey;
+		private readonly string myDescriptionKey;
+		private readonly Str myIcon;
+		internal readonly int myId;
+		/// <summary>
+		/// The level whose completion completes the achievement, or 0 for none.
+		/// </summary>
+		internal readonly int myLevel;
+		internal bool myCompleted;
+
+		internal Achieve(JsonSerializer json)
+		{
+			myId = (int)json.getFloat("id", -1);
+			myNameKey = json.getString("name", "");
+			myDescriptionKey = json.getString("description", "");
+			myIcon = json.getStr("icon");
+			myLevel = (int)json.getFloat("level", 0);
+		}
+
+		public string getNameKey()
+		{
+			return myNameKey;
+		}
+
+		public string getDescriptionKey()
+		{
+			return myDescriptionKey;
+		}
+
+		public Str getIcon()
+		{
+			return myIcon;
+		}
+
+		public bool getCompleted()
+		{
+			return myCompleted;
+		}
+	}
+
+	/// <summary>
+	/// The achievements of Config/&lt;name&gt; and the current player's progress, kept in the profile
+	/// under that name. Newly completed ones wait in a queue until the game shows them.
+	/// </summary>
+	public static class AchieveManager
+	{
+		private static readonly Dictionary<int, Achieve> myAchieves = new Dictionary<int, Achieve>();
+		private static readonly Queue<Achieve> myShowQueue = new Queue<Achieve>();
+		private static IListenerHolder myLevelListener;
+
+		public static void loadConfig(string name)
+		{
+			myAchieves.Clear();
+			JsonSerializer.Array list = JsonSerializer.createFromTextFile(Str.create("Config/" + name), true).getArray("achieves");
+			for (int i = 0; i < list.size(); i++)
+			{
+				Achieve achieve = new Achieve(list.getItem(i));
+				myAchieves[achieve.myId] = achieve;
+			}
+		}
+
+		/// <summary>
+		/// Takes the current player's progress from the profile and empties the show queue.
+		/// </summary>
+		public static void reset(string name)
+		{
+			myShowQueue.Clear();
+			string saved = GameContext.userProfile.getStringValue(name) ?? "";
+			List<string> completed = saved.Split(',').ToList();
+			foreach (Achieve achieve in myAchieves.Values)
+			{
+				achieve.myCompleted = completed.Contains(achieve.myId.ToString());
+			}
+		}
+
+		public static void save(string name)
+		{
+			GameContext.userProfile.setStringValue(name, string.Join(",", myAchieves.Values.Where(a => a.myCompleted).Select(a => a.myId)));
+		}
+
+		/// <summary>
+		/// While listening on a level, its completion completes the achievements of that level.
+		/// </summary>
+		public static void startListen(int levelNum)
+		{
+			stopListen();
+			myLevelListener = GameContext.eventRouter.registerListener<ActionEvent>(delegate(ActionEvent evt)
+			{
+				if (evt.ACTION == "levelCompleted")
+				{
+					foreach (Achieve achieve in myAchieves.Values.Where(a => a.myLevel == levelNum).ToList())
+					{
+						setAchieveCompleted(achieve.myId, true);
+					}
+				}
+			});
+		}
+
+		public static void stopListen()
+		{
+			if (myLevelListener != null)
+			{
+				myLevelListener.unlisten();
+				myLevelListener = null;
+			}
+		}
+
+		/// <summary>
+		/// A newly completed achievement is queued for showing and the game is told to show it.
+		/// </summary>
+		public static void setAchieveCompleted(int id, bool completed)
+		{
+			Achieve achieve = getAchieve(id);
+			if (achieve == null || achieve.myCompleted == completed)
+			{
+				return;
+			}
+			achieve.myCompleted = completed;
+			if (completed)
+			{
+				myShowQueue.Enqueue(achieve);
+				GameContext.eventRouter.fireEvent(new ActionEvent("showAchieveWindow"));
+			}
+		}
+
+		public static Achieve getAchieve(int id)
+		{
+			Achieve achieve;
+			return myAchieves.TryGetValue(id, out achieve) ? achieve : null;
+		}
+
+		public static int getAchievesCount()
+		{
+			return myAchieves.Count;
+		}
+
+		public static int getCompletedAchievesCount()
+		{
+			return myAchieves.Values.Count(a => a.myCompleted);
+		}
+
+		public static bool isShowQueueEmpty()
+		{
+			return myShowQueue.Count == 0;
+		}
+
+		public static Achieve getAchieveToShow()
+		{
+			return myShowQueue.Dequeue();
+		}
+	}
+}
