@@ -27,6 +27,14 @@ namespace GameConfig
 			return myConfig.getBool("debug", false);
 		}
 
+		/// <summary>
+		/// In debug, opens every level whatever the progress.
+		/// </summary>
+		public static bool unlockAllLevels()
+		{
+			return myConfig.getBool("unlockAllLevels", false);
+		}
+
 		public static bool skipExtraUnlockingAnimation()
 		{
 			return myConfig.getBool("skipExtraUnlockingAnimation", false);

@@ -3,6 +3,7 @@ using b;
 using ni.core;
 using ni.events;
 using ni.game.based;
+using ni.game.logic;
 using ni.game.gameresources;
 using ni.ui;
 using ni.utils.str;
@@ -23,9 +24,14 @@ namespace GameConfig
 		public static Locale locale;
 		public static AudioManager audioManager;
 		public static WindowManager windowManager;
+		public static ResourceManager resourceManager;
+		public static LogicManager logicManager;
+		public const string COMPANY_NAME = "Program Team";
+		public const string PRODUCT_NAME = "Program";
 
 		private static readonly List<BaseObject> myObjects = new List<BaseObject>();
 		private static readonly List<Str> myGameplayModes = new List<Str>();
+		private static readonly List<Str> myTimedGameplayModes = new List<Str>();
 		private static Str myCurrentGameplayMode;
 		private static BaseBootManager myBootManager;
 
@@ -42,8 +48,11 @@ namespace GameConfig
 			locale = new Locale(GameConfig2.getLanguage());
 			audioManager = new AudioManager();
 			windowManager = new WindowManager();
+			resourceManager = new ResourceManager();
+			logicManager = new LogicManager();
 			myObjects.Clear();
 			myGameplayModes.Clear();
+			myTimedGameplayModes.Clear();
 			myCurrentGameplayMode = null;
 			TweenManager.clear();
 		}
@@ -64,6 +73,7 @@ namespace GameConfig
 			}
 			jobProcessor.update(deltaTime);
 			gameplayProcessor.update(deltaTime);
+			audioManager.update(deltaTime);
 			TweenManager.update(deltaTime);
 		}
 
@@ -75,13 +85,38 @@ namespace GameConfig
 			myObjects.Add(obj);
 		}
 
-		public static void registerGameplayMode(Str mode)
+		/// <summary>
+		/// Adds a mode; in a mode with a timer, levels are timed against their best times.
+		/// </summary>
+		public static void registerGameplayMode(Str mode, bool withTimer = true)
 		{
 			myGameplayModes.Add(mode);
+			if (withTimer)
+			{
+				myTimedGameplayModes.Add(mode);
+			}
 			if (myCurrentGameplayMode == null)
 			{
 				myCurrentGameplayMode = mode;
 			}
+		}
+
+		public static bool isLevelTimerActive()
+		{
+			return myTimedGameplayModes.Contains(myCurrentGameplayMode);
+		}
+
+		public static Str currentPlayerName()
+		{
+			return Str.create(userProfile.getName());
+		}
+
+		/// <summary>
+		/// The folder of the player's saves.
+		/// </summary>
+		public static string getSavePath()
+		{
+			return System.IO.Path.GetDirectoryName(UserProfile.getSaveFile());
 		}
 
 		public static Str currentGameplayMode()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: the host presses the mouse button or turns the wheel for the coming frame.
+// Stand-in for UnityEngine's Input: the host presses the mouse button or turns the wheel for the coming frame, and places the mouse.
 namespace UnityEngine
 {
 	public static class Input
@@ -6,6 +6,11 @@ namespace UnityEngine
 		private static int myMouseDownFrame = -1;
 		private static int myScrollFrame = -1;
 		private static float myScroll;
+
+		/// <summary>
+		/// The mouse's place on the screen in pixels, from the bottom left.
+		/// </summary>
+		public static Vector3 mousePosition { get; set; }
 
 		/// <summary>
 		/// Turns the mouse wheel by that many steps in the coming frame.

@@ -80,12 +80,14 @@ namespace UnityEngine
 		private static readonly string[] ourTextExtensions = { ".json", ".txt" };
 
 		/// <summary>
-		/// Only text assets exist: Resources/&lt;path&gt;.json, or else .txt, under the program's
-		/// folder. Anything else, or a missing file, gives null.
+		/// Text assets are Resources/&lt;path&gt;.json, or else .txt, under the program's folder; a
+		/// texture is a blank picture of the "width" and "height" such a file gives. Anything else,
+		/// or a missing file, gives null.
 		/// </summary>
 		public static T Load<T>(string path) where T : Object
 		{
-			if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
+			bool texture = typeof(T) == typeof(Texture);
+			if (!texture && !typeof(T).IsAssignableFrom(typeof(TextAsset)))
 			{
 				return null;
 			}
@@ -95,12 +97,18 @@ namespace UnityEngine
 				string file = basePath + extension;
 				if (File.Exists(file))
 				{
-					TextAsset asset = new TextAsset(File.ReadAllText(file));
+					Object asset = texture ? loadTexture(file) : new TextAsset(File.ReadAllText(file));
 					asset.name = Path.GetFileName(path);
-					return (T)(Object)asset;
+					return (T)asset;
 				}
 			}
 			return null;
+		}
+
+		private static Texture loadTexture(string file)
+		{
+			System.Text.Json.JsonElement size = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+			return new Texture { width = size.GetProperty("width").GetInt32(), height = size.GetProperty("height").GetInt32() };
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Tests
 			GameConfig2.setEdition("standard");
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_expert);
-			GameContext.registerGameplayMode(dracula.DraculaStrings.str_relax);
+			GameContext.registerGameplayMode(dracula.DraculaStrings.str_relax, false);
 			actions.Clear();
 			GameContext.eventRouter.registerListener<ActionEvent>(evt => actions.Add(evt.ACTION));
 		}

@@ -1,3 +1,8 @@
+using System;
+using System.Globalization;
+using ni.serialization;
+using ni.utils.str;
+
 namespace ni.core
 {
 	/// <summary>
@@ -5,5 +10,56 @@ namespace ni.core
 	/// </summary>
 	public class GameDataModel
 	{
+		private JsonSerializer myLevels;
+
+		private JsonSerializer getLevels()
+		{
+			if (myLevels == null)
+			{
+				myLevels = JsonSerializer.createFromTextFile(Str.create("Data/levels"), true);
+			}
+			return myLevels;
+		}
+
+		/// <summary>
+		/// The level of that number, from 1, or null past the last.
+		/// </summary>
+		public LevelData getLevelData(int levelNum)
+		{
+			JsonSerializer.Array levels = getLevels().getArray("levels");
+			return levelNum < 1 || levelNum > levels.size() ? null : new LevelData(levels.getItem(levelNum - 1));
+		}
+
+		/// <summary>
+		/// The place of a resource in the level's resource slots, or -1 for none.
+		/// </summary>
+		public int getResourceOrder(Str name)
+		{
+			return (int)getLevels().getObject("resourceOrder").getFloat(name.String, -1);
+		}
+	}
+
+	/// <summary>
+	/// A level's data: its three-star time in seconds and the amounts of its variables.
+	/// </summary>
+	public class LevelData
+	{
+		public readonly int ThreeStarsLevelTime;
+		private readonly JsonSerializer myVariables;
+
+		public LevelData(JsonSerializer data)
+		{
+			ThreeStarsLevelTime = (int)data.getFloat("ThreeStarsLevelTime", 0);
+			myVariables = data.getObject("variables");
+		}
+
+		/// <summary>
+		/// The variable's amount, or null when the level has none.
+		/// </summary>
+		public IComparable getVariableValue(Str name)
+		{
+			string value = myVariables.getString(name.String, null);
+			return value == null ? null : (IComparable)float.Parse(value, CultureInfo.InvariantCulture);
+		}
 	}
 }

@@ -96,6 +96,11 @@ namespace ni.ui
 		{
 		}
 
+		public void setTextAsIs(string childName, string text)
+		{
+			getChildByName<ni.game.based.text.TextObjectTMP>(childName).setTextAsIs(text);
+		}
+
 		public ni.game.based.ui.NIButtonBase getBackButtonMesh()
 		{
 			return myBackButtonMesh;

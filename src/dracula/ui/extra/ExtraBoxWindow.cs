@@ -23,7 +23,7 @@ namespace dracula.ui.extra
 {
     public class ExtraBoxWindow : UIWindowBase
     {
-        public static string EXTRA_CONTENT_SAVES_PATH = GameContext.b() + "/Extra Content";
+        public static string EXTRA_CONTENT_SAVES_PATH = GameContext.getSavePath() + "/Extra Content";
         
         private static readonly Str str_DataWindows_ExtraBoxArtView = Str.create("Data/Windows/extra/ExtraBoxArtView");
         private static readonly Str str_btnExtraChosen = Str.create("btn0");
@@ -117,8 +117,8 @@ namespace dracula.ui.extra
             if (backgroundFill != null)
             {
                 backgroundFill.myMeshAnimator.transform.rotation = Quaternion.Euler(0f, 0f, 45f);
-                var d9White = GameContext.resourceManager.b<Texture>(SystemStrings.str_whitePixelPath);
-                backgroundFill.myMeshAnimator.rendererHolder.setTexture(d9White.B());
+                var d9White = GameContext.resourceManager.getAsset<Texture>(SystemStrings.str_whitePixelPath);
+                backgroundFill.myMeshAnimator.rendererHolder.setTexture(d9White.get());
                 backgroundFill.myMeshAnimator.rendererHolder.setRGBT(new Vector4(0.2706f, 0.2627f, 0.4784f, 1.0f));
                 backgroundFill.myMeshAnimator.rendererHolder.updateShader();
             }
@@ -133,7 +133,7 @@ namespace dracula.ui.extra
                     // rebuilds the whole list for that tab.
                     button.addListener(btn =>
                     {
-                        myActiveButtonName = btn.getName();
+                        myActiveButtonName = Str.create(btn.getName());
                         setup();
                     });
                 }
@@ -229,7 +229,7 @@ namespace dracula.ui.extra
                 // The bar is shifted left by half its width and the text is placed at half width
                 // and half height inside it; the bar's bottom edge then sits one bar height above
                 // the camera's lowest visible Y.
-                myTextBar.transform.position = PositionHelper.A(myTextBar.transform.position, -textBarTextWidth / 2f);
+                myTextBar.transform.position = PositionHelper.setX(myTextBar.transform.position, -textBarTextWidth / 2f);
                 var localPos = myTextBarInfoText.transform.localPosition;
                 myTextBarInfoText.transform.localPosition = new Vector3(textBarTextWidth / 2f, -textBarTextHeight / 2f, localPos.z);
                 var tarPos = myTextBar.transform.localPosition;
@@ -248,12 +248,12 @@ namespace dracula.ui.extra
             textLabel.setActive(true);
             // The localized "%level_number%" pattern is used as a string.Format template, so it
             // must contain a {0} placeholder for the level title.
-            textLabel.setTextAsIs(string.Format(GameContext.locale.a(Str.create("%level_number%")), EELevelObject.getLevelTitle(levelNumber)));
+            textLabel.setTextAsIs(string.Format(GameContext.locale.getText(Str.create("%level_number%")), EELevelObject.getLevelTitle(levelNumber)));
             
-            var savedUserName = GameContext.g();
+            var savedUserName = GameContext.currentPlayerName();
             
             //--- отображаем количество звезд
-            var stars = GameContext.userProfile.a(savedUserName + "_STARS_LEVEL_" + levelNumber);
+            var stars = GameContext.userProfile.getIntValue(savedUserName + "_STARS_LEVEL_" + levelNumber);
             // Three star slots are shown; a slot lights up when its index is below the saved star
             // count, so 2 stars gives star0 and star1 lit and star2 dark.
             for (var i = 0; i < 3; i++)
@@ -274,7 +274,7 @@ namespace dracula.ui.extra
             }
             var levelButton = item.getChildByName<NIButtonMesh>("level_btn");
             // The first GameConfig2 condition unlocks every level regardless of progress.
-            if (GameConfig2.B() && GameConfig2.af() || isLevelAvailable)
+            if (GameConfig2.isDebug() && GameConfig2.unlockAllLevels() || isLevelAvailable)
             {
                 if (levelButton != null)
                 {
@@ -305,18 +305,18 @@ namespace dracula.ui.extra
         public void showGuideForLevel(int levelNumber, BaseObject parent, NISlideAreaNew slideArea)
         {
             parent.getChildByName<TextObjectTMP>("subTitle")
-                .setTextAsIs(GameContext.locale.A("%level_guide_label%").Replace("{}", EELevelObject.getLevelTitle(levelNumber).ToString()));
+                .setTextAsIs(GameContext.locale.localize("%level_guide_label%").Replace("{}", EELevelObject.getLevelTitle(levelNumber).ToString()));
             slideArea.resetContent();
             var contentContainer = slideArea.getContentContainer();
             contentContainer.setGridItemTemplate("Data/Windows/extra/ExtraPassingLevel");
             contentContainer.setParameters(1, 0, 0.1f, 0.1f);
             //--- оценка высоты, нужна для корректного размера контейнера с текстом
-            var guideTextString = GameContext.locale.A("%level_" + levelNumber + "_guide%");
+            var guideTextString = GameContext.locale.localize("%level_" + levelNumber + "_guide%");
             
             // Korean text gets a larger height per character because the per-length estimate
             // undershoots for that locale; e.g. 500 characters give 14.5 in Korean versus 8.5
             // otherwise.
-            if (GameConfig2.Z() == strKoLocalekey)
+            if (GameConfig2.getLanguage() == strKoLocalekey.String)
             {
                 contentContainer.setItemHeight(4.5f + (guideTextString.Length * 0.02f));
             }
@@ -335,12 +335,12 @@ namespace dracula.ui.extra
                     guideLogo.setMesh(Str.create("d9extraguide" + levelNumber));
                     correctStencilMask(guideLogo.myMeshAnimator);
                 }
-                var levelData = GameContext.E().getGameDataModel().getLevelData(levelNumber);
+                var levelData = GameContext.getBootManager().getGameDataModel().getLevelData(levelNumber);
                 var resources = GameContext.logicManager.getVariables(SystemStrings.str_resource);
                 for (var i = 0; i < resources.Count; i++)
                 {
                     var varName = resources[i].getName();
-                    var varOrder = GameContext.E().getGameDataModel().getResourceOrder(varName);
+                    var varOrder = GameContext.getBootManager().getGameDataModel().getResourceOrder(varName);
                     // Resources with a negative order have no slot in the template and are
                     // skipped.
                     if (varOrder >= 0)
@@ -426,9 +426,9 @@ namespace dracula.ui.extra
                     setupNavigationButtons(prevLevelNumber);
                 });
                 // Right is enabled only below the last level, and only for levels before the first
-                // unpassed one unless the unlock-all config condition is set.
-                myRightButton.setEnabled(levelNumber < GameConfig2.@as() + GameConfig2.ad() && 
-                                         (levelNumber < LogicHelper.getFirstNotPassedLevel() || GameConfig2.B() && GameConfig2.af()));
+                // unpassed one of their set unless the unlock-all config condition is set.
+                myRightButton.setEnabled(levelNumber < GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps() && 
+                                         (levelNumber < (levelNumber > GameConfig2.getMaxRegularMaps() ? myFirstNotPassedLevel : LogicHelper.getFirstNotPassedLevel()) || GameConfig2.isDebug() && GameConfig2.unlockAllLevels()));
                 myRightButton.addListener(b =>  
                 {
                     var nextLevelNumber = levelNumber + 1;
@@ -503,10 +503,10 @@ namespace dracula.ui.extra
                 }
                 else
                 {
-                    // When audio reports f(), the track is treated as paused, so the last saved
+                    // When audio reports isMusicStopped(), the track is treated as paused, so the last saved
                     // percentage is shown with a Play button; otherwise live progress is shown
                     // with Pause.
-                    if (GameContext.audioManager.f())
+                    if (GameContext.audioManager.isMusicStopped())
                     {
                         updatePlayingItemUI(item, mySavedPercentage);
                         showPlayButton(item);
@@ -529,7 +529,7 @@ namespace dracula.ui.extra
             var trackScroll = playingItem.getChildByName<NIScrollMesh>("TrackScroll");
             var scrollProgress = playingItem.getChildByName<NIProgressbarMesh>("scrollProgress");
             var trackTime = playingItem.getChildByName<TextObjectTMP>("trackTime");
-            var percentage = GameContext.audioManager.B();
+            var percentage = GameContext.audioManager.getMusicPosition();
             // Only a positive override replaces the live position, so the default -1 and an
             // override of exactly 0 both fall back to the audio manager's value.
             if (setPercentage > 0f)
@@ -554,13 +554,13 @@ namespace dracula.ui.extra
             {
                 // Elapsed time is total length in seconds times the fraction played; e.g. 180 s at
                 // 0.25 shows 00:45.
-                trackTime.setTextAsIs(StringUtils.millisecondsToMMSSTimeString((int)(GameContext.audioManager.C() * 1000f * percentage)));
+                trackTime.setTextAsIs(StringUtils.millisecondsToMMSSTimeString((int)(GameContext.audioManager.getMusicLength() * 1000f * percentage)));
             }
         }
 
         private void openCollectionCategory()
         {
-            setTextAsIs("subTitle", GameContext.locale.A("%collection_btn%"));
+            setTextAsIs("subTitle", GameContext.locale.localize("%collection_btn%"));
             mySlider.resetContent();
             var contentContainer = mySlider.getContentContainer();
             contentContainer.setGridItemTemplate("Data/Windows/extra/ExtraBoxCollection");
@@ -594,7 +594,7 @@ namespace dracula.ui.extra
                     var itemDescriptionText = item.getChildByName<TextObjectTMP>("item_desc");
                     if (itemDescriptionText != null)
                     {
-                        itemDescriptionText.setText(StringUtils.asLocalizationKey(itemDescriptionName));
+                        itemDescriptionText.setText(itemDescriptionName);
                     }
                 }
             );
@@ -610,32 +610,32 @@ namespace dracula.ui.extra
             switch (id)
             {
                 case 0:
-                    return userProfile.a("gnome1_collected") > 0;;
+                    return userProfile.getIntValue("gnome1_collected") > 0;;
                 case 1:
-                    return userProfile.a("gnome2_collected") > 0;;
+                    return userProfile.getIntValue("gnome2_collected") > 0;;
                 case 2:
-                    return userProfile.a("gnome3_collected") > 0;;
+                    return userProfile.getIntValue("gnome3_collected") > 0;;
                 case 3:
-                    return userProfile.a("gnome4_collected") > 0;;
+                    return userProfile.getIntValue("gnome4_collected") > 0;;
                 case 4:
-                    return userProfile.a("gnome5_collected") > 0;;
+                    return userProfile.getIntValue("gnome5_collected") > 0;;
                 case 5:
-                    return userProfile.a("gnome6_collected") > 0;;
+                    return userProfile.getIntValue("gnome6_collected") > 0;;
                 case 6:
-                    return userProfile.a("gnome7_collected") > 0;;
+                    return userProfile.getIntValue("gnome7_collected") > 0;;
                 case 7:
-                    return userProfile.a("gnome8_collected") > 0;;
+                    return userProfile.getIntValue("gnome8_collected") > 0;;
             }
             return false;
         }
 
         private void openConceptArtCategory()
         {
-            setTextAsIs("subTitle", GameContext.locale.A("%concept_art_btn%"));
+            setTextAsIs("subTitle", GameContext.locale.localize("%concept_art_btn%"));
             myExtraArtFileNames = ArtNames.GetArtNames();
             
             // Full-size art is loaded from a per-locale folder named by the locale code.
-            var artBigPath = "Extra/Textures/ArtBig/" + GameConfig2.Z();
+            var artBigPath = "Extra/Textures/ArtBig/" + GameConfig2.getLanguage();
             mySlider.resetContent();
             var contentContainer = mySlider.getContentContainer();
             contentContainer.setGridItemTemplate("Data/Windows/extra/ExtraBoxArt");
@@ -667,10 +667,10 @@ namespace dracula.ui.extra
                         {
                             Directory.CreateDirectory(EXTRA_CONTENT_SAVES_PATH);
                         }
-                        var savedPath = EXTRA_CONTENT_SAVES_PATH + "/" + GameContext.locale.A("%ProductName%").Replace(":", ".") + " " +
+                        var savedPath = EXTRA_CONTENT_SAVES_PATH + "/" + GameContext.locale.localize("%ProductName%").Replace(":", ".") + " " +
                                         myExtraArtFileNames[id] + ".jpg";
-                        GameContext.resourceManager.a(Str.create(artBigPath + Path.DirectorySeparatorChar + myExtraArtFileNames[id]), savedPath);
-                        var localizedMessage = GameContext.locale.A("%extra_art_saved_to%");
+                        GameContext.resourceManager.copyResourceToFile(Str.create(artBigPath + Path.DirectorySeparatorChar + myExtraArtFileNames[id]), savedPath);
+                        var localizedMessage = GameContext.locale.localize("%extra_art_saved_to%");
                         localizedMessage = StringUtils.replaceFirst(localizedMessage, "{}", savedPath);
                         setupHorizontalBar(localizedMessage);
                         if (myTextBar != null)
@@ -678,11 +678,11 @@ namespace dracula.ui.extra
                             // Any pending hide job is cancelled first so a new save message stays
                             // visible for the full 5 seconds rather than being hidden by the
                             // previous save's timer.
-                            GameContext.jobProcessor.A(myCancelShowTextBarMultilineJob);
+                            GameContext.jobProcessor.removeJob(myCancelShowTextBarMultilineJob);
                             myTextBar.setActive(true);
                         }
                         // The save message bar hides itself 5000 ms after the last save.
-                        myCancelShowTextBarMultilineJob = GameContext.jobProcessor.A(5000, () =>
+                        myCancelShowTextBarMultilineJob = GameContext.jobProcessor.addJob(5000, () =>
                         {
                             if (myTextBar != null)
                             {
@@ -730,13 +730,13 @@ namespace dracula.ui.extra
 
         private void openMusicCategory()
         {
-            setTextAsIs("subTitle", GameContext.locale.A("%music_btn%"));
+            setTextAsIs("subTitle", GameContext.locale.localize("%music_btn%"));
             myExtraMusicFileNames = SceneNames.GetSceneNames();
             myExtraMusicTimes = LevelTimes.GetLevelTimes();
             // The current game music name and path are saved here so restoreMusic can resume it
             // after previews.
-            mySavedMusicName = GameContext.audioManager.A();
-            mySavedMusicPath = GameContext.audioManager.apy();
+            mySavedMusicName = GameContext.audioManager.getMusicName();
+            mySavedMusicPath = GameContext.audioManager.getMusicFolder();
             mySlider.resetContent();
             var contentContainer = mySlider.getContentContainer();
             contentContainer.setGridItemTemplate("Data/Windows/extra/ExtraBoxMusic");
@@ -763,21 +763,21 @@ namespace dracula.ui.extra
                             {
                                 Directory.CreateDirectory(EXTRA_CONTENT_SAVES_PATH);
                             }
-                            var trackName = GameContext.locale.A(StringUtils.asLocalizationKey("MUSIC_FILE_" + myExtraMusicFileNames[id]));
-                            var savedPath = EXTRA_CONTENT_SAVES_PATH + "/" + GameContext.locale.A("%ProductName%").Replace(":", ".") + " " +
+                            var trackName = GameContext.locale.localize(StringUtils.asLocalizationKey("MUSIC_FILE_" + myExtraMusicFileNames[id]));
+                            var savedPath = EXTRA_CONTENT_SAVES_PATH + "/" + GameContext.locale.localize("%ProductName%").Replace(":", ".") + " " +
                                             trackName + ".mp3";
-                            GameContext.resourceManager.wo(Str.create("Extra/Audio/Bin/" + myExtraMusicFileNames[id]), savedPath);
+                            GameContext.resourceManager.copyResourceToFile(Str.create("Extra/Audio/Bin/" + myExtraMusicFileNames[id]), savedPath);
 
-                            var localizedMessage = GameContext.locale.A("%extra_music_saved_to%");
+                            var localizedMessage = GameContext.locale.localize("%extra_music_saved_to%");
                             localizedMessage = StringUtils.replaceFirst(localizedMessage, "{}", savedPath);
                             setupHorizontalBar(localizedMessage);
                             if (myTextBar != null)
                             {
-                                GameContext.jobProcessor.A(myCancelShowTextBarMultilineJob);
+                                GameContext.jobProcessor.removeJob(myCancelShowTextBarMultilineJob);
                                 myTextBar.setActive(true);
                             }
 
-                            myCancelShowTextBarMultilineJob = GameContext.jobProcessor.A(5000, () =>
+                            myCancelShowTextBarMultilineJob = GameContext.jobProcessor.addJob(5000, () =>
                             {
                                 if (myTextBar != null)
                                 {
@@ -795,14 +795,14 @@ namespace dracula.ui.extra
                         {
                             // Pausing stores the current position so the row can show it after
                             // being rebuilt while paused.
-                            mySavedPercentage = GameContext.audioManager.B();
-                            GameContext.audioManager.B(false);
+                            mySavedPercentage = GameContext.audioManager.getMusicPosition();
+                            GameContext.audioManager.setMusicPlaying(false);
                             showPlayButton(item);
                             // The progress job is stopped while paused so it does not overwrite
                             // the saved position.
                             if (myUpdateMusicTimeJob != null)
                             {
-                                GameContext.jobProcessor.A(myUpdateMusicTimeJob);
+                                GameContext.jobProcessor.removeJob(myUpdateMusicTimeJob);
                             }
                         });
                     }
@@ -818,13 +818,13 @@ namespace dracula.ui.extra
                             // first resets the position to 0 so it starts from the beginning.
                             if (prevTrackID == id)
                             {
-                                GameContext.audioManager.A(myExtraMusicFileNames[id], false, "Extra/Audio/Mp3");
+                                GameContext.audioManager.playMusic(myExtraMusicFileNames[id], false, "Extra/Audio/Mp3");
                             }
                             else
                             {
-                                GameContext.audioManager.A(0f);
+                                GameContext.audioManager.setMusicPosition(0f);
                                 
-                                GameContext.audioManager.A(myExtraMusicFileNames[id], false, "Extra/Audio/Mp3");
+                                GameContext.audioManager.playMusic(myExtraMusicFileNames[id], false, "Extra/Audio/Mp3");
                             }
                             myPlayedTrackID = id;
 
@@ -847,7 +847,7 @@ namespace dracula.ui.extra
                             {
                                 trackScroll.setChangeCompletedScrollDelegate(() =>
                                 {
-                                    GameContext.audioManager.A(trackScroll.getPercentage());
+                                    GameContext.audioManager.setMusicPosition(trackScroll.getPercentage());
                                 });
 
                                 trackScroll.setChangeScrollDelegate(() =>
@@ -863,11 +863,11 @@ namespace dracula.ui.extra
                             // one is started.
                             if (myUpdateMusicTimeJob != null)
                             {
-                                GameContext.jobProcessor.A(myUpdateMusicTimeJob);
+                                GameContext.jobProcessor.removeJob(myUpdateMusicTimeJob);
                             }
                             // Repeating 200 ms job that refreshes the playing row's progress while
                             // the music tab is active.
-                            myUpdateMusicTimeJob = GameContext.jobProcessor.A(200, () =>
+                            myUpdateMusicTimeJob = GameContext.jobProcessor.addJob(200, () =>
                             {
                                 if (myActiveButtonName.String == "MusicButton" && myPlayedTrackID != -1)
                                 {
@@ -879,19 +879,19 @@ namespace dracula.ui.extra
                                         updatePlayingItemUI(playingItem);
                                     }
                                 
-                                    // When audio reports f() during playback the track is treated
+                                    // When audio reports isMusicStopped() during playback the track is treated
                                     // as finished: the row is reset, the saved position cleared
                                     // and this job cancels itself.
-                                    if (GameContext.audioManager.f())
+                                    if (GameContext.audioManager.isMusicStopped())
                                     {
                                         mySavedPercentage = -1.0f;
                                         var tempId = myPlayedTrackID;
-                                        GameContext.audioManager.B(false);
+                                        GameContext.audioManager.setMusicPlaying(false);
                                         myPlayedTrackID = -1;
                                         resetMusicItem(tempId, mySlider.getContentContainer().getVisibleItemView(tempId));
                                         if (myUpdateMusicTimeJob != null)
                                         {
-                                            GameContext.jobProcessor.A(myUpdateMusicTimeJob);
+                                            GameContext.jobProcessor.removeJob(myUpdateMusicTimeJob);
                                         }
                                     }
                                 }
@@ -908,21 +908,21 @@ namespace dracula.ui.extra
 
         private void openGuideCategory()
         {
-            setTextAsIs("subTitle", GameContext.locale.A("%level_guide_btn%"));
+            setTextAsIs("subTitle", GameContext.locale.localize("%level_guide_btn%"));
             mySlider.resetContent();
             var contentContainer = mySlider.getContentContainer();
             contentContainer.setGridItemTemplate("Data/Windows/extra/ExtraBoxGuideButton");
             contentContainer.setParameters(1, 0, 0.1f, 0);
             // The list has one row per level of both level sets plus one extra row used as a text
             // label between them.
-            contentContainer.setup((uint)(GameConfig2.@as() + GameConfig2.ad() + 1), delegate(int id, IWindowControl control)
+            contentContainer.setup((uint)(GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps() + 1), delegate(int id, IWindowControl control)
             {
                 var item = (BaseObject) control;
                 var textLabel = item.getChildByName<TextObjectTMP>("TextLabel");
                 updateButtonBack(item, id);
-                // The row at index @as() is the separator label, so stars, button and level text
+                // The row at index getMaxRegularMaps() is the separator label, so stars, button and level text
                 // are hidden on it.
-                if (id == GameConfig2.@as())
+                if (id == GameConfig2.getMaxRegularMaps())
                 {
                     textLabel.setActive(true);
                     item.getChildByName<MeshAnimatorObject>("star0").setActive(false);
@@ -940,9 +940,9 @@ namespace dracula.ui.extra
                     item.getChildByName<NIButtonMesh>("level_btn").setActive(true);
                     item.getChildByName<TextObjectTMP>("level_txt").setActive(true);
                     // Rows before the separator show levels id+1; rows after it show level id,
-                    // since the separator takes one index. E.g. with @as()=10, row 0 is level 1,
+                    // since the separator takes one index. E.g. with getMaxRegularMaps()=10, row 0 is level 1,
                     // row 10 is the label and row 11 is level 11.
-                    setupGuideButton((id < GameConfig2.@as()) ? id + 1 : id, item);
+                    setupGuideButton((id < GameConfig2.getMaxRegularMaps()) ? id + 1 : id, item);
                 }
             });
         }
@@ -953,8 +953,8 @@ namespace dracula.ui.extra
             if (backgroundFill != null)
             {
                 backgroundFill.myMeshAnimator.transform.rotation = Quaternion.Euler(0f, 0f, 45f);
-                var d9White = GameContext.resourceManager.b<Texture>(SystemStrings.str_whitePixelPath);
-                backgroundFill.myMeshAnimator.rendererHolder.setTexture(d9White.B());;
+                var d9White = GameContext.resourceManager.getAsset<Texture>(SystemStrings.str_whitePixelPath);
+                backgroundFill.myMeshAnimator.rendererHolder.setTexture(d9White.get());;
                 
                 backgroundFill.myMeshAnimator.transform.rotation = Quaternion.Euler(0f, 0f, 45f);
                 // Alternating rows use two shades so neighbouring rows are visually distinct.
@@ -994,7 +994,7 @@ namespace dracula.ui.extra
         {
             for (var i = 0; i < myButtons.Count; i++)
             {
-                if (myButtons[i].getName() == myActiveButtonName)
+                if (myButtons[i].getName() == myActiveButtonName.String)
                 {
                     myButtons[i].setMesh(str_btnExtraChosen);
                 }
@@ -1010,12 +1010,12 @@ namespace dracula.ui.extra
         
         private void setTimeValues(int levelNumber, BaseObject item)
         {
-            var savedUserName = GameContext.g();
-            // When f() is false the best-time and own-time labels and values are hidden rather
+            var savedUserName = GameContext.currentPlayerName();
+            // When isLevelTimerActive() is false the best-time and own-time labels and values are hidden rather
             // than filled.
-            if (GameContext.f())
+            if (GameContext.isLevelTimerActive())
             {
-                var levelData = GameContext.E().getGameDataModel().getLevelData(levelNumber);
+                var levelData = GameContext.getBootManager().getGameDataModel().getLevelData(levelNumber);
                 var levelTime = 0;
                 if (levelData != null)
                 {
@@ -1028,7 +1028,7 @@ namespace dracula.ui.extra
                     // best time is already in milliseconds.
                     bestTimeValue.setTextAsIs(StringUtils.millisecondsToMMSSTimeString(levelTime * 1000));
                 }
-                var levelGameTime = GameContext.userProfile.a(savedUserName + "_BEST_TIME_LEVEL_" + levelNumber);
+                var levelGameTime = GameContext.userProfile.getIntValue(savedUserName + "_BEST_TIME_LEVEL_" + levelNumber);
                 var myTimeValue = item.getChildByName<TextObjectTMP>("my_time_value");
                 if (myTimeValue != null)
                 {
@@ -1068,14 +1068,14 @@ namespace dracula.ui.extra
         {
             if (!Str.isNullOrEmpty(mySavedMusicName))
             {
-                GameContext.audioManager.A(mySavedMusicName, true, mySavedMusicPath);
+                GameContext.audioManager.playMusic(mySavedMusicName, true, mySavedMusicPath);
                 mySavedMusicName = Str.Empty;
                 mySavedMusicPath = "";
             }
             myPlayedTrackID = -1;
             if (myUpdateMusicTimeJob != null)
             {
-                GameContext.jobProcessor.A(myUpdateMusicTimeJob);
+                GameContext.jobProcessor.removeJob(myUpdateMusicTimeJob);
                 myUpdateMusicTimeJob = null;
             }
         }

@@ -1,4 +1,5 @@
 using ni.game.based.fx;
+using ni.game.based.text;
 using ni.utils.str;
 using UnityEngine;
 
@@ -50,6 +51,21 @@ namespace ni.animation.mesh
 		public void setActive(bool active)
 		{
 			enabled = active;
+		}
+
+		/// <summary>
+		/// The size of the window this mesh draws around the text it holds.
+		/// </summary>
+		public float getWindowWidth()
+		{
+			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
+			return text == null ? 0f : text.getWidth();
+		}
+
+		public float getWindowHeight()
+		{
+			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
+			return text == null ? 0f : text.getHeight();
 		}
 
 		public bool isAlive()

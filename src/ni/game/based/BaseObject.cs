@@ -10,7 +10,7 @@ namespace ni.game.based
 	/// The framework's scene object: a named node with children, an active state, event listeners
 	/// that end with it, and handlers run when it is destroyed.
 	/// </summary>
-	public class BaseObject : MonoBehaviour, IAlphable
+	public class BaseObject : MonoBehaviour, IAlphable, ni.game.based.ui.IWindowControl
 	{
 		private readonly List<HookHandler> myDestroyHandlers = new List<HookHandler>();
 		private readonly List<IListenerHolder> myListeners = new List<IListenerHolder>();

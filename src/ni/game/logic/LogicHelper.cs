@@ -1,5 +1,6 @@
 using App.Events;
 using GameConfig;
+using ni.utils.str;
 
 namespace ni.game.logic
 {
@@ -37,13 +38,29 @@ namespace ni.game.logic
 
 		private static int getFirstLevelWithoutStars(int first, int last)
 		{
-			string player = GameContext.userProfile.getName();
 			int level = first;
-			while (level <= last && GameContext.userProfile.getIntValue(player + "_STARS_LEVEL_" + level) > 0)
+			while (level <= last && isLevelWasCompletedFullNumber(level))
 			{
 				level++;
 			}
 			return level;
+		}
+
+		/// <summary>
+		/// Whether the current player has stars on the level, numbered through the regular and
+		/// the extra levels.
+		/// </summary>
+		public static bool isLevelWasCompletedFullNumber(int level)
+		{
+			return GameContext.userProfile.getIntValue(GameContext.userProfile.getName() + "_STARS_LEVEL_" + level) > 0;
+		}
+
+		/// <summary>
+		/// The mesh of a variable's icon.
+		/// </summary>
+		public static Str getIconName(Str variableName)
+		{
+			return Str.create(variableName + "_icon");
 		}
 
 		/// <summary>

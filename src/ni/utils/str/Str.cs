@@ -37,6 +37,11 @@ namespace ni.utils.str
 			}
 		}
 
+		public static bool isNullOrEmpty(Str text)
+		{
+			return ReferenceEquals(text, null) || text.myText.Length == 0;
+		}
+
 		public string String
 		{
 			get { return myText; }

@@ -6,6 +6,15 @@ using ni.utils.str;
 namespace ni.game.based.ui
 {
 	/// <summary>
+	/// The looks of a button: up is its normal look, down the pressed one.
+	/// </summary>
+	public enum NIButtonStates
+	{
+		up,
+		down
+	}
+
+	/// <summary>
 	/// A clickable object: when enabled, a click calls its listeners, then fires its
 	/// BUTTON_ACTION, if any, as an ActionEvent.
 	/// </summary>
@@ -15,6 +24,7 @@ namespace ni.game.based.ui
 
 		private static readonly Str str_enabled = Str.create("enabled");
 		private static readonly Str str_disabled = Str.create("disabled");
+		private static readonly Str str_down = Str.create("down");
 		private readonly List<onButtonPressed> myListeners = new List<onButtonPressed>();
 		private bool myEnabled = true;
 		public string BUTTON_ACTION;
@@ -44,6 +54,11 @@ namespace ni.game.based.ui
 		public bool isEnabled()
 		{
 			return myEnabled;
+		}
+
+		public void setState(NIButtonStates state)
+		{
+			myMeshAnimator.setSequence(state == NIButtonStates.down ? str_down : myEnabled ? str_enabled : str_disabled);
 		}
 
 		public void OnMouseUpAsButton()
