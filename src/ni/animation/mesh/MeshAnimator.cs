@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ni.events;
 using ni.game.based.fx;
+using ni.game.based.text;
 using ni.utils.str;
 using UnityEngine;
 
@@ -59,6 +60,21 @@ namespace ni.animation.mesh
 		public void setActive(bool active)
 		{
 			enabled = active;
+		}
+
+		/// <summary>
+		/// The size of the window this mesh draws around the text it holds.
+		/// </summary>
+		public float getWindowWidth()
+		{
+			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
+			return text == null ? 0f : text.getWidth();
+		}
+
+		public float getWindowHeight()
+		{
+			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
+			return text == null ? 0f : text.getTextHeight();
 		}
 
 		public bool isAlive()
