@@ -426,9 +426,9 @@ namespace dracula.ui.extra
                     setupNavigationButtons(prevLevelNumber);
                 });
                 // Right is enabled only below the last level, and only for levels before the first
-                // unpassed one of their set unless the unlock-all config condition is set.
+                // unpassed one unless the unlock-all config condition is set.
                 myRightButton.setEnabled(levelNumber < GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps() && 
-                                         (levelNumber < (levelNumber > GameConfig2.getMaxRegularMaps() ? myFirstNotPassedLevel : LogicHelper.getFirstNotPassedLevel()) || GameConfig2.isDebug() && GameConfig2.unlockAllLevels()));
+                                         (levelNumber < LogicHelper.getFirstNotPassedLevel() || GameConfig2.isDebug() && GameConfig2.unlockAllLevels()));
                 myRightButton.addListener(b =>  
                 {
                     var nextLevelNumber = levelNumber + 1;

@@ -1,5 +1,3 @@
-using dracula.logic;
-using dracula.map;
 using GameConfig;
 using ni.game.based;
 using ni.game.based.ui;

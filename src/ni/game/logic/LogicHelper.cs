@@ -29,11 +29,12 @@ namespace ni.game.logic
 		}
 
 		/// <summary>
-		/// The first level without stars for the current player, or one past the last level.
+		/// The first level without stars for the current player, the regular levels and then the
+		/// extra ones, or one past the last level.
 		/// </summary>
 		public static int getFirstNotPassedLevel()
 		{
-			return getFirstLevelWithoutStars(1, GameConfig2.getMaxRegularMaps());
+			return getFirstLevelWithoutStars(1, GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps());
 		}
 
 		private static int getFirstLevelWithoutStars(int first, int last)
