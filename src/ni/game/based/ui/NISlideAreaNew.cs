@@ -32,7 +32,7 @@ namespace ni.game.based.ui
 		IWindowControl getVisibleItemView(int id);
 	}
 
-	public class NIGridItem : BaseObject, IWindowControl
+	public class NIGridItem : BaseObject
 	{
 	}
 
