@@ -119,9 +119,9 @@ namespace Agents
 			// Zero marks an unstarted delay, so the deadline is set once per entry.
 			if(entry.myFloat == 0.0f)
 			{
-				entry.myFloat = InputBlocker.GetTime(true) + myDelay;
+				entry.myFloat = InputBlocker.elapsedTimeTotal(true) + myDelay;
 			}
-			if (InputBlocker.GetTime(true) < entry.myFloat)
+			if (InputBlocker.elapsedTimeTotal(true) < entry.myFloat)
 			{
 				return NodeResult.Running;
 			}
@@ -251,10 +251,10 @@ namespace Agents
 			// Zero marks the first call, which only waits out the delay before turning starts.
 			if (NIMathUtils.zero(entry.myFloat))
 			{
-				entry.myFloat = InputBlocker.GetTime(true) + myDelay;
+				entry.myFloat = InputBlocker.elapsedTimeTotal(true) + myDelay;
 			}
 
-			if (entry.myFloat - InputBlocker.GetTime(true) >= 0)
+			if (entry.myFloat - InputBlocker.elapsedTimeTotal(true) >= 0)
 			{
 				return NodeResult.Running;
 			}
@@ -294,7 +294,7 @@ namespace Agents
 			r.setDirection(direction);
 
 			//time into future
-			entry.myFloat = InputBlocker.GetTime(true) + myDelay;
+			entry.myFloat = InputBlocker.elapsedTimeTotal(true) + myDelay;
 			return NodeResult.Running;
 		}
 	}

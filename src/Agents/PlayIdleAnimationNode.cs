@@ -32,10 +32,10 @@ namespace Agents
 		
 		public override ni.ai.b3.NodeResult Execute(D.Entity entity, Emotion.BehaviorTreeRunner blackboard, ni.ai.b3.NodeResult result = ni.ai.b3.NodeResult.Running)
 		{
-			e.i entityBlackboardComponent = entity.a<e.i>(e.i.index);
+			e.BlackboardComponent entityBlackboardComponent = entity.getComponent<e.BlackboardComponent>(e.BlackboardComponent.index);
 			// Starts only when the working process reports worker actions complete, so the
 			// animation and its end hook are set up once, not on every tick.
-			if (entityBlackboardComponent.myBlackboard.B(ni.game.logic.SystemStrings.str_workingProcess) == AfterWorkNode.str_workerActionsComplete)
+			if (entityBlackboardComponent.myBlackboard.getValue(ni.game.logic.SystemStrings.str_workingProcess) == AfterWorkNode.str_workerActionsComplete)
 			{
 				e.SequenceComponent meshAnimatorComponent;
 				e.BoosterEffect deltaTimeUpdaterComponent;
@@ -43,10 +43,10 @@ namespace Agents
 
 				// Moving the state off the start value first stops a later tick from starting the
 				// animation again.
-				entityBlackboardComponent.myBlackboard.A(ni.game.logic.SystemStrings.str_workingProcess, str_workerAnimationRunning);
-				meshAnimatorComponent = entity.a<e.SequenceComponent>(e.SequenceComponent.index);
-				deltaTimeUpdaterComponent = entity.a<e.BoosterEffect>(e.BoosterEffect.index);
-				ni.utils.str.Str role = entity.a<e.k>(e.k.index).myGameObjectDescriptor.getRole();
+				entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_workingProcess, str_workerAnimationRunning);
+				meshAnimatorComponent = entity.getComponent<e.SequenceComponent>(e.SequenceComponent.index);
+				deltaTimeUpdaterComponent = entity.getComponent<e.BoosterEffect>(e.BoosterEffect.index);
+				ni.utils.str.Str role = entity.getComponent<e.DescriptorComponent>(e.DescriptorComponent.index).myGameObjectDescriptor.getRole();
 				idle = null;
 				if (role == ni.game.logic.SystemStrings.str_worker)
 				{
@@ -70,37 +70,37 @@ namespace Agents
 					new b.VoidCallback(() =>
 					{
 						ni.utils.EntityUtils.setCamera(entity, 6);
-						meshAnimatorComponent.C().setSequence(idle.name);
-						GameConfig.GameContext.audioManager.A("worker_happy", false, 3);
+						meshAnimatorComponent.getAnimator().setSequence(idle.name);
+						GameConfig.GameContext.audioManager.playSound("worker_happy", false, 3);
 						deltaTimeUpdaterComponent.G();
 					}));
 
 				// The counter is reset before the end hook is installed, so every loop counts from
 				// zero.
-				entityBlackboardComponent.myBlackboard.A(ni.game.logic.SystemStrings.str_idleCount, (int) 0);
-				meshAnimatorComponent.C().setEndAnimationHook(new b.VoidCallback(() =>
+				entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_idleCount, (int) 0);
+				meshAnimatorComponent.getAnimator().setEndAnimationHook(new b.VoidCallback(() =>
 				{
-					int idleCount = (int) entityBlackboardComponent.myBlackboard.B(ni.game.logic.SystemStrings.str_idleCount);
+					int idleCount = (int) entityBlackboardComponent.myBlackboard.getValue(ni.game.logic.SystemStrings.str_idleCount);
 					idleCount++;
 					// For example work6 has idleCount 3: the third time the animation ends, the
 					// state becomes complete and the counter is removed.
 					if (idleCount >= idle.idleCount)
 					{
-						entityBlackboardComponent.myBlackboard.A(ni.game.logic.SystemStrings.str_workingProcess, str_workerAnimationComplete);
-						entityBlackboardComponent.myBlackboard.b(ni.game.logic.SystemStrings.str_idleCount);
+						entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_workingProcess, str_workerAnimationComplete);
+						entityBlackboardComponent.myBlackboard.remove(ni.game.logic.SystemStrings.str_idleCount);
 					}
 					else
 					{
-						entityBlackboardComponent.myBlackboard.A(ni.game.logic.SystemStrings.str_idleCount, idleCount);
+						entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_idleCount, idleCount);
 					}
 				}));
 			}
 
 			// A missing state also counts as done, so the node never stays Running when there is
 			// nothing left to wait for.
-			if (entityBlackboardComponent.myBlackboard.B(ni.game.logic.SystemStrings.str_workingProcess) == null || entityBlackboardComponent.myBlackboard.B(ni.game.logic.SystemStrings.str_workingProcess) == str_workerAnimationComplete)
+			if (entityBlackboardComponent.myBlackboard.getValue(ni.game.logic.SystemStrings.str_workingProcess) == null || entityBlackboardComponent.myBlackboard.getValue(ni.game.logic.SystemStrings.str_workingProcess) == str_workerAnimationComplete)
 			{
-				entityBlackboardComponent.myBlackboard.b(ni.game.logic.SystemStrings.str_workingProcess);
+				entityBlackboardComponent.myBlackboard.remove(ni.game.logic.SystemStrings.str_workingProcess);
 				return ni.ai.b3.NodeResult.Success;
 			}
 

@@ -18,7 +18,7 @@ namespace Agents
 		
 		public override ni.ai.b3.NodeResult Execute(D.Entity entity, Emotion.BehaviorTreeRunner blackboard, ni.ai.b3.NodeResult result = ni.ai.b3.NodeResult.Running)
 		{
-			e.SequenceComponent meshAnimatorComponent = entity.a<e.SequenceComponent>(e.SequenceComponent.index);
+			e.SequenceComponent meshAnimatorComponent = entity.getComponent<e.SequenceComponent>(e.SequenceComponent.index);
 			if (myAnimation != null)
 			{
 				// In blackboard mode myAnimation names the variable; when it is unset, control
@@ -28,19 +28,19 @@ namespace Agents
 					string animation = blackboard.GetStringVariable(myAnimation);
 					if (animation != null)
 					{
-						meshAnimatorComponent.C().setSequence(ni.utils.str.Str.create(animation));
+						meshAnimatorComponent.getAnimator().setSequence(ni.utils.str.Str.create(animation));
 						return ni.ai.b3.NodeResult.Success;
 					}
 				}
 				else
 				{
-					meshAnimatorComponent.C().setSequence(myAnimation);
+					meshAnimatorComponent.getAnimator().setSequence(myAnimation);
 					return ni.ai.b3.NodeResult.Success;
 				}
 			}
 			// Reached for a null animation or a missing variable, and resets to the default
 			// sequence.
-			meshAnimatorComponent.C().setSequence(meshAnimatorComponent.C().getDefaultSequence());
+			meshAnimatorComponent.getAnimator().setSequence(meshAnimatorComponent.getAnimator().getDefaultSequence());
 			return ni.ai.b3.NodeResult.Success;
 		}
 	}

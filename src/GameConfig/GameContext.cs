@@ -26,6 +26,9 @@ namespace GameConfig
 		public static WindowManager windowManager;
 		public static ResourceManager resourceManager;
 		public static LogicManager logicManager;
+		public static D.EntityEngine entityEngine;
+		public static GameObjectDescriptorManager gameObjectDescriptorManager;
+		public static LevelManager levelManager;
 		public const string COMPANY_NAME = "Program Team";
 		public const string PRODUCT_NAME = "Program";
 
@@ -50,6 +53,9 @@ namespace GameConfig
 			windowManager = new WindowManager();
 			resourceManager = new ResourceManager();
 			logicManager = new LogicManager();
+			entityEngine = new D.EntityEngine();
+			gameObjectDescriptorManager = new GameObjectDescriptorManager();
+			levelManager = new LevelManager();
 			myObjects.Clear();
 			myGameplayModes.Clear();
 			myTimedGameplayModes.Clear();
@@ -73,6 +79,8 @@ namespace GameConfig
 			}
 			jobProcessor.update(deltaTime);
 			gameplayProcessor.update(deltaTime);
+			entityEngine.update(deltaTime);
+			levelManager.update(deltaTime);
 			audioManager.update(deltaTime);
 			TweenManager.update(deltaTime);
 		}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using b;
 using ni.events;
 using ni.game.based.fx;
 using UnityEngine;

@@ -4,6 +4,8 @@ namespace b
 {
 	public delegate void JobCallback();
 
+	public delegate void VoidCallback();
+
 	public class JobHandle
 	{
 		public readonly string myName;

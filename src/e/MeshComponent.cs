@@ -3,16 +3,80 @@ using UnityEngine;
 namespace e
 {
 	/// <summary>
-	/// An object's transform data, written to its Unity transform when made dirty.
+	/// An object's transform data: position, depth, scale and rotation of its Unity transform;
+	/// for an entity, also the mesh that draws it.
 	/// </summary>
 	public class MeshComponent
 	{
-		private readonly Transform myTransform;
+		public const int index = 0;
+		private Transform myTransform;
+		private ni.animation.mesh.MeshAnimator myMesh;
 		private float myRotationAngle;
+
+		public MeshComponent()
+		{
+		}
 
 		public MeshComponent(Transform transform)
 		{
 			myTransform = transform;
+		}
+
+		public void setMesh(ni.animation.mesh.MeshAnimator mesh)
+		{
+			myMesh = mesh;
+			myTransform = mesh.transform;
+		}
+
+		public ni.animation.mesh.MeshAnimator getMesh()
+		{
+			return myMesh;
+		}
+
+		public float x
+		{
+			get { return myTransform.localPosition.x; }
+			set { myTransform.localPosition = new Vector3(value, y, z); }
+		}
+
+		public float y
+		{
+			get { return myTransform.localPosition.y; }
+			set { myTransform.localPosition = new Vector3(x, value, z); }
+		}
+
+		public float z
+		{
+			get { return myTransform.localPosition.z; }
+			set { myTransform.localPosition = new Vector3(x, y, value); }
+		}
+
+		public Vector2 i()
+		{
+			return new Vector2(x, y);
+		}
+
+		public Vector3 I()
+		{
+			return myTransform.localPosition;
+		}
+
+		public void setPosition(Vector3 position)
+		{
+			myTransform.localPosition = position;
+		}
+
+		/// <summary>
+		/// Puts the object on a layer: the layer is its depth.
+		/// </summary>
+		public void a(int layer)
+		{
+			z = layer;
+		}
+
+		public void setScale(float scaleX, float scaleY)
+		{
+			myTransform.localScale = new Vector3(scaleX, scaleY, myTransform.localScale.z);
 		}
 
 		public void setRotationAngle(float angle)

@@ -248,6 +248,11 @@ namespace UnityEngine
 			myActiveSelf = value;
 		}
 
+		/// <summary>
+		/// The layer the object is drawn on, which cameras draw it.
+		/// </summary>
+		public int layer { get; set; }
+
 		internal override bool isActiveInScene()
 		{
 			return activeInHierarchy;

@@ -7,8 +7,6 @@ namespace ni.events
 	{
 	}
 
-	public delegate void VoidCallback();
-
 	public delegate void HookHandler();
 
 	public delegate void EventListener<T>(T evt) where T : AbstractEvent;

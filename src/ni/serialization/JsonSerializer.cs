@@ -145,6 +145,14 @@ namespace ni.serialization
 			return arr == null ? null : new Array(arr);
 		}
 
+		public System.Collections.Generic.IEnumerable<string> getKeys()
+		{
+			foreach (System.Collections.Generic.KeyValuePair<string, JsonNode> property in myObject)
+			{
+				yield return property.Key;
+			}
+		}
+
 		public override string ToString()
 		{
 			return myObject.ToJsonString();
@@ -167,6 +175,16 @@ namespace ni.serialization
 			public JsonSerializer getItem(int index)
 			{
 				return new JsonSerializer(myArray[index].AsObject());
+			}
+
+			public string getString(int index)
+			{
+				return myArray[index].ToString();
+			}
+
+			public float getFloat(int index)
+			{
+				return float.Parse(myArray[index].ToString(), CultureInfo.InvariantCulture);
 			}
 		}
 	}

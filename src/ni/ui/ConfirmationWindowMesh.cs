@@ -1,3 +1,4 @@
+using b;
 using ni.events;
 using ni.game.based.text;
 using ni.game.based.ui;

@@ -43,7 +43,7 @@ namespace dracula.logic.features
 			base.process(feature, entity, complete);
 			if (checkAllConditions(entity))
 			{
-				List<SequencePart> parts = entity.Get<SequenceComponent>(SequenceComponent.index).getSequenceDescriptions().getParts();
+				List<SequencePart> parts = entity.getComponent<SequenceComponent>(SequenceComponent.index).getSequenceDescriptions().getParts();
 				if (searchFoolName)
 				{
 					for (int i = 0; i < parts.Count; i++)

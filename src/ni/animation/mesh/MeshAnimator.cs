@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using b;
 using ni.events;
 using ni.game.based.fx;
 using ni.game.based.text;
@@ -12,8 +13,16 @@ namespace ni.animation.mesh
 	/// </summary>
 	public class MeshAnimator : MonoBehaviour, IAlphable
 	{
+		private static readonly Str str_shadow = Str.create("shadow");
+		private const int SequenceFrames = 10;
+		private const int DefaultFPS = 10;
 		private Str mySequence;
+		private Str myDefaultSequence;
 		private Str myMesh;
+		private float mySequenceTime;
+		private VoidCallback myEndAnimationHook;
+		private readonly Dictionary<Str, int> mySequenceFPS = new Dictionary<Str, int>();
+		private readonly SequenceDescriptions mySequenceDescriptions = new SequenceDescriptions();
 		private float myAlpha = 1f;
 		public readonly RendererHolder rendererHolder = new RendererHolder();
 		private readonly List<VoidCallback> myLBClickListeners = new List<VoidCallback>();
@@ -37,8 +46,89 @@ namespace ni.animation.mesh
 		public void setSequence(Str sequence)
 		{
 			mySequence = sequence;
+			mySequenceTime = 0;
 		}
 
+		public void setSequence(Str sequence, SequenceSwitchType switchType)
+		{
+			setSequence(sequence);
+		}
+
+		public void setDefaultSequence(Str sequence)
+		{
+			myDefaultSequence = sequence;
+			setSequence(sequence);
+		}
+
+		public Str getDefaultSequence()
+		{
+			return myDefaultSequence;
+		}
+
+		public void setSequenceFPS(Str sequence, int fps)
+		{
+			mySequenceFPS[sequence] = fps;
+		}
+
+		/// <summary>
+		/// Called each time the playing sequence reaches its end and starts over.
+		/// </summary>
+		public void setEndAnimationHook(VoidCallback hook)
+		{
+			myEndAnimationHook = hook;
+		}
+
+		/// <summary>
+		/// Plays the sequence on: each has ten frames, at ten a second unless set otherwise.
+		/// </summary>
+		public void advance(float deltaTime)
+		{
+			int fps;
+			float length = SequenceFrames / (float)(mySequence != null && mySequenceFPS.TryGetValue(mySequence, out fps) ? fps : DefaultFPS);
+			mySequenceTime += deltaTime;
+			if (mySequenceTime >= length)
+			{
+				mySequenceTime -= length;
+				if (myEndAnimationHook != null)
+				{
+					myEndAnimationHook();
+				}
+			}
+		}
+
+		public SequenceDescriptions getSequenceDescriptions()
+		{
+			return mySequenceDescriptions;
+		}
+
+		/// <summary>
+		/// Adds a part of the look: an animator of its own, named after the part, under this one.
+		/// </summary>
+		public MeshAnimator addPart(Str name)
+		{
+			ni.game.based.MeshAnimatorObject part = ni.game.based.BaseObject.createObject<ni.game.based.MeshAnimatorObject>(GetComponent<ni.game.based.BaseObject>());
+			part.setName(name.String);
+			part.setMesh(name);
+			mySequenceDescriptions.getParts().Add(new SequencePart(name, part.myMeshAnimator));
+			return part.myMeshAnimator;
+		}
+
+		public MeshAnimator getPart(Str name)
+		{
+			SequencePart part = mySequenceDescriptions.getParts().Find(p => p.mySequenceName == name);
+			return part == null ? null : (MeshAnimator)part.mySequencePart;
+		}
+
+		public ni.game.based.BaseObject getShadow()
+		{
+			MeshAnimator shadow = getPart(str_shadow);
+			return shadow == null ? null : shadow.GetComponent<ni.game.based.BaseObject>();
+		}
+
+		public e.MeshComponent TransformDataComponent
+		{
+			get { return GetComponent<ni.game.based.BaseObject>().TransformDataComponent; }
+		}
 		public Str getSequence()
 		{
 			return mySequence;
@@ -60,6 +150,11 @@ namespace ni.animation.mesh
 		public void setActive(bool active)
 		{
 			enabled = active;
+		}
+
+		public bool isActive()
+		{
+			return enabled;
 		}
 
 		/// <summary>
@@ -110,6 +205,36 @@ namespace ni.animation.mesh
 			{
 				listener();
 			}
+		}
+	}
+
+	public enum SequenceSwitchType
+	{
+		Normal
+	}
+
+	/// <summary>
+	/// A named part of a look, drawn by its own animator.
+	/// </summary>
+	public class SequencePart
+	{
+		public readonly Str mySequenceName;
+		public readonly Component mySequencePart;
+
+		public SequencePart(Str name, Component part)
+		{
+			mySequenceName = name;
+			mySequencePart = part;
+		}
+	}
+
+	public class SequenceDescriptions
+	{
+		private readonly List<SequencePart> myParts = new List<SequencePart>();
+
+		public List<SequencePart> getParts()
+		{
+			return myParts;
 		}
 	}
 }

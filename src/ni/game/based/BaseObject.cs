@@ -122,6 +122,14 @@ namespace ni.game.based
 			return true;
 		}
 
+		/// <summary>
+		/// Moves the object under this one, keeping where it is on the screen.
+		/// </summary>
+		public void addChild(Component child)
+		{
+			child.transform.SetParent(transform, true);
+		}
+
 		public IListenerHolder listenEvents<T>(EventListener<T> listener) where T : AbstractEvent
 		{
 			IListenerHolder holder = GameConfig.GameContext.eventRouter.registerListener(listener);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ni.animation.mesh;
+using b;
 using ni.events;
 using ni.utils.str;
 

@@ -19,7 +19,7 @@ namespace ni.game.gameresources
 		private float myMusicTime;
 		private float myMusicLength;
 
-		public void playSound(string name, bool loop, int channel, bool stopOthers)
+		public void playSound(string name, bool loop, int channel, bool stopOthers = false)
 		{
 			if (stopOthers)
 			{

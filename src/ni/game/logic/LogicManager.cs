@@ -10,7 +10,9 @@ namespace ni.game.logic
 	/// </summary>
 	public class LogicManager
 	{
+		private static readonly string GlobalPrefix = "global.";
 		private readonly Dictionary<Str, List<CalcVarBase>> myGroups = new Dictionary<Str, List<CalcVarBase>>();
+		private readonly Dictionary<Str, CalcVarBase> myVariables = new Dictionary<Str, CalcVarBase>();
 
 		public LogicManager()
 		{
@@ -22,7 +24,7 @@ namespace ni.game.logic
 				{
 					myGroups.Add(group, new List<CalcVarBase>());
 				}
-				myGroups[group].Add(new CalcVarBase(variables.getItem(i).getStr("name")));
+				myGroups[group].Add(getVariable(variables.getItem(i).getStr("name")));
 			}
 		}
 
@@ -30,6 +32,58 @@ namespace ni.game.logic
 		{
 			List<CalcVarBase> variables;
 			return myGroups.TryGetValue(group, out variables) ? variables : new List<CalcVarBase>();
+		}
+	
+		/// <summary>
+		/// The variable of that name, made at 0 when there is none yet.
+		/// </summary>
+		public CalcVarBase getVariable(Str name)
+		{
+			CalcVarBase variable = tryGetVariable(name);
+			if (variable == null)
+			{
+				variable = new CalcVarBase(name);
+				myVariables.Add(name, variable);
+			}
+			return variable;
+		}
+
+		public CalcVarBase tryGetVariable(Str name)
+		{
+			CalcVarBase variable;
+			myVariables.TryGetValue(name, out variable);
+			return variable;
+		}
+
+		public void setVariableValue(Str name, float value)
+		{
+			getVariable(name).setValue(value);
+		}
+
+		public int getVariableValueAsInt(Str name)
+		{
+			return (int)getVariable(name).getValue();
+		}
+
+		/// <summary>
+		/// A level starts from its own values: every variable but the global ones goes back to 0,
+		/// then takes the value the level gives it.
+		/// </summary>
+		public void setLevelValues(Dictionary<Str, float> values)
+		{
+			foreach (CalcVarBase variable in new List<CalcVarBase>(myVariables.Values))
+			{
+				if (!variable.getName().String.StartsWith(GlobalPrefix))
+				{
+					variable.setDefaultValue(0);
+					variable.setDefaultValue();
+				}
+			}
+			foreach (KeyValuePair<Str, float> value in values)
+			{
+				getVariable(value.Key).setDefaultValue(value.Value);
+				getVariable(value.Key).setDefaultValue();
+			}
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace ni.game.units
 			// ground layer's depth as one.
 			myPark = ni.game.based.BaseObject.createObject<ni.game.based.BaseObject>();
 			myPark.name = "BirdsHolder";
-			GameConfig.GameContext.A(myPark);
+			GameConfig.GameContext.addObject(myPark);
 		}
 
 		public void deactivate()
@@ -48,7 +48,7 @@ namespace ni.game.units
 			// Cancelling the pending job stops the self-rescheduling chain in activate.
 			if (myJob != null)
 			{
-				GameConfig.GameContext.gameplayProcessor.A(myJob);
+				GameConfig.GameContext.gameplayProcessor.removeJob(myJob);
 				myJob = null;
 			}
 			
@@ -57,7 +57,7 @@ namespace ni.game.units
 				D.Entity bird = myBirds[i];
 				if (bird.isAlive())
 				{
-					bird.a<e.MeshComponent>(e.MeshComponent.index).d().setActive(false);
+					bird.getComponent<e.MeshComponent>(e.MeshComponent.index).getMesh().setActive(false);
 				}
 			}
 			// Clearing the list drops pooled birds, so the next activation creates new entities.
@@ -69,18 +69,18 @@ namespace ni.game.units
 			// Cancels any pending job first so that repeated calls never leave two timers running.
 			if (myJob != null)
 			{
-				GameConfig.GameContext.gameplayProcessor.A(myJob);
+				GameConfig.GameContext.gameplayProcessor.removeJob(myJob);
 				myJob = null;
 			}
 
 			// The delay is random between the min and max appearance times, passed as given to the
 			// processor.
-			myJob = GameConfig.GameContext.gameplayProcessor.A(ni.utils.math.NIMathUtils.randomNormal(myMinTimeAppearance, myMaxTimeAppearance),
+			myJob = GameConfig.GameContext.gameplayProcessor.addJob(ni.utils.math.NIMathUtils.randomNormal(myMinTimeAppearance, myMaxTimeAppearance),
 				() =>
 				{
 					D.Entity bird = getBird();
 					
-					e.n pathFollowComponent = bird.a<e.n>(e.n.index);
+					e.n pathFollowComponent = bird.getComponent<e.n>(e.n.index);
 					pathFollowComponent.A();
 					pathFollowComponent.isFollowing = true;
 					
@@ -96,13 +96,13 @@ namespace ni.game.units
 						start -= 4;
 					}
 					
-					ni.animation.mesh.MeshAnimator animator = bird.a<e.SequenceComponent>(e.SequenceComponent.index).C();
+					ni.animation.mesh.MeshAnimator animator = bird.getComponent<e.SequenceComponent>(e.SequenceComponent.index).getAnimator();
 					animator.setActive(true);
 					animator.setSequence(myBirdSequence);
 					
-					e.MeshComponent transformData = bird.a<e.MeshComponent>(e.MeshComponent.index);
-					transformData.A(getRandomPoint(start));
-					transformData.K();
+					e.MeshComponent transformData = bird.getComponent<e.MeshComponent>(e.MeshComponent.index);
+					transformData.setPosition(getRandomPoint(start));
+					transformData.makeDirty();
 					
 					// Re-arms the timer, so birds keep appearing until deactivate cancels the job.
 					activate();
@@ -116,8 +116,8 @@ namespace ni.game.units
 		{
 			return new b.VoidCallback(() =>
 			{
-				character.a<e.MeshComponent>(e.MeshComponent.index).d().setActive(false);
-				character.a<e.n>(e.n.index).A();
+				character.getComponent<e.MeshComponent>(e.MeshComponent.index).getMesh().setActive(false);
+				character.getComponent<e.n>(e.n.index).A();
 			});
 		}
 
@@ -155,7 +155,7 @@ namespace ni.game.units
 			for (int i = 0; i < myBirds.Count; i++)
 			{
 				D.Entity iBird = myBirds[i];
-				if (!iBird.a<e.MeshComponent>(e.MeshComponent.index).d().isActive())
+				if (!iBird.getComponent<e.MeshComponent>(e.MeshComponent.index).getMesh().isActive())
 				{
 					bird = iBird;
 					break;
@@ -167,11 +167,11 @@ namespace ni.game.units
 				bird = ni.game.based.EELevelObject.createEntityForAnimator(myBirdAnimator, myBirdSequence);
 				myBirds.Add(bird);
 				
-				ni.animation.mesh.MeshAnimator animator = bird.a<e.SequenceComponent>(e.SequenceComponent.index).C();
-				bird.a<e.MeshComponent>(e.MeshComponent.index).a(myLayer);
+				ni.animation.mesh.MeshAnimator animator = bird.getComponent<e.SequenceComponent>(e.SequenceComponent.index).getAnimator();
+				bird.getComponent<e.MeshComponent>(e.MeshComponent.index).a(myLayer);
 				
 				float scale = (myMaxScale - myMinScale) * ni.utils.math.NIMathUtils.rndFloat() + myMinScale;
-				animator.TransformDataComponent.a(scale, scale);
+				animator.TransformDataComponent.setScale(scale, scale);
 				ni.game.based.BaseObject shadow = animator.getShadow();
 
 				if (shadow != null)
@@ -181,16 +181,16 @@ namespace ni.game.units
 				// The holder's depth follows the current level's ground layer, updated each time a
 				// bird is created.
 				myPark.TransformDataComponent.z = ((ni.game.based.EELevelObject) ni.game.based.LevelObject.getLevelObject()).GridgroundLayer.transform.position.z;
-				myPark.TransformDataComponent.K();
+				myPark.TransformDataComponent.makeDirty();
 				
 				myPark.addChild(animator);
 
-				e.ValueComponent pathFollowBrainComponent = bird.a<e.ValueComponent>(e.ValueComponent.index);
+				e.ValueComponent pathFollowBrainComponent = bird.getComponent<e.ValueComponent>(e.ValueComponent.index);
 				// Added only when missing; the path-following tree reads the bird's speed through
 				// this getter.
 				if (pathFollowBrainComponent == null)
 				{
-					pathFollowBrainComponent = bird.a<e.ValueComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.B<e.ValueComponent>());
+					pathFollowBrainComponent = bird.add<e.ValueComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.ValueComponent>());
 				}
 				UnitsManager.insertBrain(bird, Emotion.BehaviorTreeStore.Find(ni.game.logic.SystemStrings.str_pathFollowing));
 				pathFollowBrainComponent.getValue = () => mySpeed;
@@ -202,7 +202,7 @@ namespace ni.game.units
 			}
 
 			// The arrival action is stored again on every reuse, bound to this bird.
-			bird.a<e.i>(e.i.index).myBlackboard.a(ni.game.logic.SystemStrings.str_actionsAtPlace, birdAtPlace(bird));
+			bird.getComponent<e.BlackboardComponent>(e.BlackboardComponent.index).myBlackboard.setValue(ni.game.logic.SystemStrings.str_actionsAtPlace, birdAtPlace(bird));
 			return bird;
 		}
 		#endregion

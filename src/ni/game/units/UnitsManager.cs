@@ -20,30 +20,30 @@ namespace ni.game.units
 		/// </summary>
 		public static void insertBrain(D.Entity entity, Emotion.BehaviorNode startBrainTask)
 		{
-			entity.a<e.m>((D.EntityRef) GameConfig.GameContext.entityEngine.B<e.m>());
-			entity.a<e.n>((D.EntityRef) GameConfig.GameContext.entityEngine.B<e.n>());
-			e.J brainComponent = entity.a<e.J>((D.EntityRef) GameConfig.GameContext.entityEngine.B<e.J>());
-			brainComponent.myBrain = new Emotion.BehaviorTreeRunner(entity);
+			entity.add<e.RotationComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.RotationComponent>());
+			entity.add<e.n>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.n>());
+			e.J brainComponent = entity.add<e.J>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.J>());
+			brainComponent.myBrain = new Emotion.BehaviorTreeRunner(entity, new Emotion.Environment());
 			brainComponent.myBrain.SetRootTask(startBrainTask);
 		}
 
 		public static void setTaskToBrain(D.Entity entity, Emotion.BehaviorNode startBrainTask)
 		{
-			entity.a<e.J>(e.J.index).myBrain.SetRootTask(startBrainTask);
+			entity.getComponent<e.J>(e.J.index).myBrain.SetRootTask(startBrainTask);
 		}
 		
 		/// <summary>
 		/// Puts the entity on a named dot of baseEntity; dead entities or ones without a transform
 		/// are left alone.
 		/// </summary>
-		public static void placeEntityAtDot(a.p entity, ni.utils.str.Str dotName, a.p baseEntity, bool superposePivots = false,
+		public static void placeEntityAtDot(D.Entity entity, ni.utils.str.Str dotName, D.Entity baseEntity, bool superposePivots = false,
 			float offsetX = 0, float offsetY = 0, float offsetZ = 0)
 		{
 			if (!entity.isAlive())
 			{
 				return;
 			}
-			e.MeshComponent entityTransformData = entity.a<e.MeshComponent>(e.MeshComponent.index);
+			e.MeshComponent entityTransformData = entity.getComponent<e.MeshComponent>(e.MeshComponent.index);
 			if (entityTransformData == null)
 			{
 				return;
@@ -68,7 +68,7 @@ namespace ni.game.units
 		/// Sends the character along the spot graph to the dot on target, then fires
 		/// SendCharacterToBaseEvent.
 		/// </summary>
-		public static void sendCharacterToBase(a.p character, a.p target, ni.utils.str.Str targetDot)
+		public static void sendCharacterToBase(D.Entity character, D.Entity target, ni.utils.str.Str targetDot)
 		{
 			ni.game.based.EELevelObject level = (ni.game.based.EELevelObject) ni.game.based.LevelObject.getLevelObject();
 			
@@ -77,11 +77,11 @@ namespace ni.game.units
 
 			// The final checkpoint uses the target's own depth rather than the depth of a spot
 			// layer.
-			pointToTarget.z = target.a<e.MeshComponent>(e.MeshComponent.index).D();
-			e.MeshComponent transformData = character.a<e.MeshComponent>(e.MeshComponent.index);
-			e.n pathFollowComponent = character.a<e.n>(e.n.index);
+			pointToTarget.z = target.getComponent<e.MeshComponent>(e.MeshComponent.index).z;
+			e.MeshComponent transformData = character.getComponent<e.MeshComponent>(e.MeshComponent.index);
+			e.n pathFollowComponent = character.getComponent<e.n>(e.n.index);
 
-			e.k objectModelComponent = character.a<e.k>(e.k.index);
+			e.DescriptorComponent objectModelComponent = character.getComponent<e.DescriptorComponent>(e.DescriptorComponent.index);
 			if (objectModelComponent != null && objectModelComponent.myGameObjectDescriptor != null && !objectModelComponent.myGameObjectDescriptor.isIgnoreSpots())
 			{
 				ni.game.spots.SpotNode start = pathFollowComponent.C();
@@ -146,7 +146,7 @@ namespace ni.game.units
 		/// Like sendCharacterToBase, but starts at the spot nearest the character and fires no
 		/// event; a given dot takes precedence over dotName.
 		/// </summary>
-		public static void sendCharacterToFollowTarget(a.p character, a.p target, ni.utils.str.Str dotName, ni.game.spots.Dot dot = null)
+		public static void sendCharacterToFollowTarget(D.Entity character, D.Entity target, ni.utils.str.Str dotName, ni.game.spots.Dot dot = null)
 		{
 			Vector3 targetPosition;
 			if (dot != null)
@@ -162,7 +162,7 @@ namespace ni.game.units
 			// The target takes its depth from the finish spot's layer.
 			targetPosition.z = finishSpot.myLayer;
 
-			ni.game.spots.SpotNode start = ni.game.based.SpotManager.findNearestSpot(character.a<e.MeshComponent>(e.MeshComponent.index).I());
+			ni.game.spots.SpotNode start = ni.game.based.SpotManager.findNearestSpot(character.getComponent<e.MeshComponent>(e.MeshComponent.index).I());
 
 			ni.game.based.EELevelObject level = (ni.game.based.EELevelObject) ni.game.based.LevelObject.getLevelObject();
 			ni.algo.graph.Graph<ni.game.spots.SpotNode> graph = level.getSpotGraph();
@@ -171,7 +171,7 @@ namespace ni.game.units
 			System.Collections.Generic.List<ni.algo.graph.Node<ni.game.spots.SpotNode>> path =
 				ni.algo.graph.WaveSearch<ni.game.spots.SpotNode>.findPath(graph.getNode(start), graph.getNode(finishSpot), spot => spot.isBlocked() ? 10000 : 1, myPathResult);
 
-			e.n pathFollowComponent = character.a<e.n>(e.n.index);
+			e.n pathFollowComponent = character.getComponent<e.n>(e.n.index);
 			pathFollowComponent.A();
 			pathFollowComponent.isFollowing = true;
 			for (int i = 0; i < path.Count; i++)
@@ -188,11 +188,11 @@ namespace ni.game.units
 
 	public class SendCharacterToBaseEvent : ni.events.AbstractEvent
 	{
-		public readonly a.p myEntity;
-		public readonly a.p myTarget;
+		public readonly D.Entity myEntity;
+		public readonly D.Entity myTarget;
 
 		
-		public SendCharacterToBaseEvent(a.p entity, a.p target)
+		public SendCharacterToBaseEvent(D.Entity entity, D.Entity target)
 		{
 			myEntity = entity;
 			myTarget = target;

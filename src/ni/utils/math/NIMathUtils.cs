@@ -48,6 +48,27 @@ namespace ni.utils.math
 			return Math.Abs(a - b) < 0.0001f;
 		}
 
+		public static bool zero(float value)
+		{
+			return equal(value, 0);
+		}
+
+		/// <summary>
+		/// A uniform whole number, never negative.
+		/// </summary>
+		public static int rndInt()
+		{
+			return myRandom.Next();
+		}
+
+		/// <summary>
+		/// A uniform value from 0 up to 1.
+		/// </summary>
+		public static float rndFloat()
+		{
+			return (float)myRandom.NextDouble();
+		}
+
 		/// <summary>
 		/// The difference of two uniform values: in [-1, 1], most often near 0.
 		/// </summary>

@@ -1,4 +1,5 @@
 using ni.camera;
+using b;
 using ni.events;
 using UnityEngine;
 

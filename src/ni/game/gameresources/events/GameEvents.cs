@@ -32,3 +32,18 @@ namespace ni.game.gameresources.events
 		}
 	}
 }
+
+namespace ni.game.gameresources.events
+{
+	public class ResourceProducedEvent : ni.events.AbstractEvent
+	{
+		public readonly ni.utils.str.Str RESOURCE_NAME;
+		public readonly float AMOUNT;
+
+		public ResourceProducedEvent(ni.utils.str.Str resourceName, float amount)
+		{
+			RESOURCE_NAME = resourceName;
+			AMOUNT = amount;
+		}
+	}
+}
