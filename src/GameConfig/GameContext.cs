@@ -56,6 +56,8 @@ namespace GameConfig
 			entityEngine = new D.EntityEngine();
 			gameObjectDescriptorManager = new GameObjectDescriptorManager();
 			levelManager = new LevelManager();
+			LabelRegistry.clear();
+			ni.game.logic.workqueue.UnitWorkQueue.clear();
 			myObjects.Clear();
 			myGameplayModes.Clear();
 			myTimedGameplayModes.Clear();

@@ -27,6 +27,7 @@ namespace ni.game.based
 		private readonly List<Trigger> myTriggers = new List<Trigger>();
 		private readonly int[] myStarTimes = new int[3];
 		private bool myCompleted;
+		public BaseObject GridgroundLayer;
 
 		protected override void init()
 		{
@@ -93,10 +94,14 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// Builds what the level stands on from its data; with no data, an empty level.
+		/// Builds what the level stands on from its data: the ground, at its depth; with no data,
+		/// an empty ground at depth 0.
 		/// </summary>
 		protected virtual void prepareStructure(JsonSerializer json)
 		{
+			GridgroundLayer = createObject<BaseObject>(this);
+			GridgroundLayer.setName("GridgroundLayer");
+			GridgroundLayer.transform.localPosition = new Vector3(0, 0, json == null ? 0 : json.getFloat("groundLayer", 0));
 		}
 
 		public virtual void prepareForEditor(int xSize, int ySize)
@@ -204,7 +209,6 @@ namespace ni.game.based
 		/// </summary>
 		public static bool myWaitForFirstClick;
 
-		public BaseObject GridgroundLayer;
 		private readonly Graph<SpotNode> mySpotGraph = new Graph<SpotNode>();
 		private bool myReadyToStart;
 
@@ -217,19 +221,17 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// The ground at its depth, the spots with their links, and the objects placed by
-		/// descriptor at a position or a spot.
+		/// The ground, the spots with their links, and the objects placed by descriptor at a
+		/// position or a spot.
 		/// </summary>
 		protected override void prepareStructure(JsonSerializer json)
 		{
-			GridgroundLayer = createObject<BaseObject>(this);
-			GridgroundLayer.setName("GridgroundLayer");
+			base.prepareStructure(json);
 			if (json == null)
 			{
 				return;
 			}
 			float ground = json.getFloat("groundLayer", 0);
-			GridgroundLayer.transform.localPosition = new Vector3(0, 0, ground);
 			List<SpotNode> spots = new List<SpotNode>();
 			JsonSerializer.Array spotData = json.getArray("spots");
 			for (int i = 0; i < spotData.size(); i++)

@@ -237,6 +237,11 @@ namespace ni.game.logic
 			GameContext.eventRouter.fireEvent(new actions.AddLabelActionEvent(label, entity));
 		}
 
+		public static void clear()
+		{
+			myEntities.Clear();
+		}
+
 		public static void removeEntity(D.Entity entity)
 		{
 			foreach (List<D.Entity> entities in myEntities.Values)

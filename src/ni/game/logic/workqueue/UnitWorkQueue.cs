@@ -251,6 +251,7 @@ namespace ni.game.logic.workqueue
 		{
 			Blackboard blackboard = worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard;
 			blackboard.setValue(SystemStrings.str_actionsAtPlace, new b.VoidCallback(() => onReturned(worker, request)));
+			worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().setEndAnimationHook(null);
 			worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().setSequence(SystemStrings.str_run0);
 			UnitsManager.sendCharacterToBase(worker, request.myBase.myWorkerBaseEntity, request.myBase.myDot);
 			UnitsManager.setTaskToBrain(worker, Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing));

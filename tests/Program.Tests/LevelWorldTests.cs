@@ -1,0 +1,278 @@
+using System.Collections.Generic;
+using System.Linq;
+using D;
+using dracula;
+using dracula.logic.features;
+using e;
+using GameConfig;
+using ni.game.based;
+using ni.game.gameresources.events;
+using ni.game.logic;
+using ni.game.logic.actions;
+using ni.game.logic.craft;
+using ni.game.logic.features;
+using ni.game.logic.workqueue;
+using ni.game.units;
+using ni.utils.str;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Loads a level as the game does, with what the boot manager and the Dracula level register
+	/// done by the test as their lines do.
+	/// </summary>
+	static class Level
+	{
+		public static readonly List<object> events = new List<object>();
+
+		public static LevelObject load(string name = "Data/Levels/level1")
+		{
+			Game.start();
+			events.Clear();
+			dracula.ai.DraculaAI.initAI();
+			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
+			GameContext.gameObjectDescriptorManager.registerRoleFabric(SystemStrings.str_worker, () =>
+			{
+				Entity result = EELevelObject.createEntityForAnimator(ConfigValues.WorkerMAName(), SystemStrings.str_run0);
+				UnitsManager.insertBrain(result, Emotion.BehaviorTreeStore.Find(SystemStrings.str_runToWork));
+				return result;
+			});
+			GameContext.eventRouter.registerListener<LevelLoadedEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<LevelUnLoadedEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<CheckMarkEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<CantDoActionsEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<WorkerReturnedEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<TriggerCompletedEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<ResourceProducedEvent>(evt => events.Add(evt));
+			GameContext.eventRouter.registerListener<SendCharacterToBaseEvent>(evt => events.Add(evt));
+			GameContext.levelManager.loadLevelOrWindow(Str.create(name));
+			UnitWorkQueue.registerWorkersAmount(SystemStrings.str_worker, GameContext.logicManager.getVariableValueAsInt(SystemStrings.str_worker));
+			LevelObject.getLevelObject().startTasksListening();
+			return LevelObject.getLevelObject();
+		}
+
+		public static List<Entity> withRole(string role)
+		{
+			return GameContext.gameObjectDescriptorManager.getEntitiesWithRole(Str.create(role));
+		}
+
+		public static Entity at(string role, float x, float y)
+		{
+			return withRole(role).First(entity => position(entity) == new Vector2(x, y));
+		}
+
+		public static Vector2 position(Entity entity)
+		{
+			return entity.getComponent<MeshComponent>(MeshComponent.index).i();
+		}
+
+		public static void click(Entity entity)
+		{
+			Game.click(entity.getComponent<MeshComponent>(MeshComponent.index).getMesh().GetComponent<BaseObject>());
+		}
+
+		public static float variable(string name)
+		{
+			return GameContext.logicManager.getVariable(Str.create(name)).getValue();
+		}
+
+		public static List<T> fired<T>()
+		{
+			return events.OfType<T>().ToList();
+		}
+	}
+
+	public class LevelWorldTests
+	{
+		[Fact]
+		public void LevelLoadsItsDataAndLeavingDestroysWhatItMade()
+		{
+			LevelObject level = Level.load();
+
+			Assert.IsType<EELevelObject>(level);
+			Assert.Equal(1, level.getLevelNum());
+			Assert.Equal(97000, level.getLevel3StarsTime());
+			Assert.Equal(2, level.getStartValue(Str.create("booster.runspeed.amulet")));
+			Assert.Null(level.getStartValue(Str.create("booster.gather.amulet")));
+			Assert.Equal(2, Level.variable("worker"));
+			Assert.Equal(2, level.getTasksCount());
+			Assert.Single(Level.fired<LevelLoadedEvent>());
+			Assert.Equal(4, Level.withRole("tree").Count);
+			Entity tree = Level.at("tree", 9, -3);
+			Assert.Equal(10, tree.getComponent<MeshComponent>(MeshComponent.index).z);
+			Assert.Equal("tree", tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().name);
+			Assert.NotNull(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")));
+			Assert.Single(LabelRegistry.getEntities(SystemStrings.str_itemProduction));
+			List<BaseObject> looks = Object.FindObjectsOfType<EntityObject>().Cast<BaseObject>().ToList();
+			Assert.Equal(9, looks.Count);
+
+			GameContext.levelManager.unload();
+
+			Assert.False(tree.isAlive());
+			Assert.Empty(Level.withRole("tree"));
+			Assert.Empty(Object.FindObjectsOfType<EntityObject>());
+			Assert.Single(Level.fired<LevelUnLoadedEvent>());
+			Assert.Empty(LabelRegistry.getEntities(SystemStrings.str_itemProduction));
+		}
+
+		[Fact]
+		public void EditorLevelBuildsItsGroundWithoutData()
+		{
+			Game.start();
+			DraculaLevelObject level = BaseObject.createObject<DraculaLevelObject>();
+
+			level.prepareForEditor(40, 30);
+
+			Assert.Equal(0, level.GridgroundLayer.transform.position.z);
+			Assert.Same(level, LevelObject.getLevelObject());
+		}
+
+		[Fact]
+		public void WorkerRunsAroundBlockedSpotWorksAndBringsTheResourceBack()
+		{
+			Level.load();
+			Entity tree = Level.at("tree", 1, 3);
+
+			Level.click(tree);
+
+			Assert.True(Level.fired<CheckMarkEvent>().Single().isAdded);
+			Entity worker = Level.withRole("worker").Single();
+			Assert.Equal(1, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
+			List<Vector3> path = worker.getComponent<n>(n.index).myCheckpoints.ToList();
+			Assert.DoesNotContain(new Vector3(0, 0, 10), path);
+			Assert.Contains(new Vector3(4, 2, 10), path);
+			Assert.Equal(new Vector3(0, 3, 10), path.Last());
+
+			Game.frames(11500);
+			Assert.Equal(new Vector2(0, 3), Level.position(worker));
+			Assert.Equal(SystemStrings.str_working, worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.getValue(SystemStrings.str_workingProcess));
+			Assert.Equal(Str.create("work0"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
+			worker.getComponent<JobSpeedComponent>(JobSpeedComponent.index).myJobSpeedCoeff = () => 2;
+			Game.frames(1600);
+			Assert.False(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).isActive());
+			Assert.Equal(Str.create("work6"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
+			Assert.Equal(0, Level.variable("wood"));
+
+			Game.frames(15000);
+			Assert.False(worker.isAlive());
+			Assert.Equal(3, Level.variable("wood"));
+			Assert.Equal(SystemStrings.str_worker, Level.fired<WorkerReturnedEvent>().Single().worker);
+			Assert.Equal(2, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
+
+			Level.click(tree);
+			Assert.Single(Level.fired<CheckMarkEvent>());
+		}
+
+		[Fact]
+		public void QueueWaitsForFreeWorkersChecksCostsAndPaths()
+		{
+			Level.load();
+			bool hookState = true;
+			FeatureBase.myClickConditionHook = (entity, feature, state) =>
+			{
+				if (!state)
+				{
+					WorkerBaseFeature workerBase;
+					WorkerBaseFeature.showImpassablePath(WorkerBaseFeature.findPathTo(entity, out workerBase, SystemStrings.str_worker, true, true, null), workerBase);
+					GameContext.eventRouter.fireEvent(new CantDoActionsEvent(null));
+				}
+				return hookState && state;
+			};
+			try
+			{
+				Level.click(Level.at("rock", 1, -3));
+				Assert.Single(Level.fired<CantDoActionsEvent>());
+				Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), mark => mark.name == "impassable");
+
+				GameContext.logicManager.setVariableValue(Str.create("wood"), 3);
+				Level.click(Level.at("rock", 1, 6));
+				Assert.Equal(2, Level.fired<CantDoActionsEvent>().Count);
+				MeshAnimatorObject mark = Object.FindObjectsOfType<MeshAnimatorObject>().Single(obj => obj.name == "impassable");
+				Assert.Equal(new Vector3(0, 0, 10), mark.transform.localPosition);
+				Assert.Equal(3, Level.variable("wood"));
+
+				Level.click(Level.at("rock", 1, -3));
+				Level.click(Level.at("rock", 5, -3));
+				Level.click(Level.at("tree", 9, -3));
+				Assert.Equal(1, Level.variable("wood"));
+				Assert.Equal(2, Level.withRole("worker").Count);
+				Assert.Equal(3, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
+
+				Level.click(Level.at("tree", 9, -3));
+				Assert.True(Level.fired<CheckMarkEvent>().Last().isCanceled);
+				Level.click(Level.at("tree", 9, -3));
+				hookState = false;
+				Level.click(Level.at("tree", 5, 2));
+				Assert.Equal(4, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
+
+				Game.frames(25000);
+				Assert.Equal(4, Level.variable("stone"));
+				Assert.Equal(2, Level.fired<WorkerReturnedEvent>().Count);
+				Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), obj => obj.name == "impassable");
+				Game.frames(15000);
+				Assert.Equal(4, Level.variable("wood"));
+				Assert.Equal(3, Level.fired<WorkerReturnedEvent>().Count);
+			}
+			finally
+			{
+				FeatureBase.myClickConditionHook = null;
+			}
+		}
+
+		[Fact]
+		public void ProductionRunsOnItsTimerAndRecipesCraftOnTheirLevels()
+		{
+			Level.load();
+			Entity sawmill = Level.withRole("sawmill").Single();
+
+			Game.frames(10100);
+			ResourceProducedEvent produced = Level.fired<ResourceProducedEvent>().Single();
+			Assert.Equal(Str.create("wood"), produced.RESOURCE_NAME);
+			Assert.Equal(1, produced.AMOUNT);
+
+			ProductionFeature production = (ProductionFeature)EntityUtilsFeature(sawmill);
+			production.timerCoeff = 2;
+			FeatureBase.getTimerTweenForFeature(sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index), production.myAutoProductionId).setSpeedCoeff(production.timerCoeff);
+			Game.frames(5000);
+			Assert.Equal(2, Level.fired<ResourceProducedEvent>().Count);
+
+			CraftRecipe plank = GameContext.gameObjectDescriptorManager.getCraftRecipeByName(Str.create("plank"));
+			Assert.Same(plank, GameContext.gameObjectDescriptorManager.getCraftRecipesByVarName(Str.create("plank")));
+			Assert.False(plank.craft(1));
+			GameContext.logicManager.setVariableValue(Str.create("wood"), 5);
+			Assert.False(plank.craft(2));
+			Assert.True(plank.craft(1));
+			Assert.Equal(3, Level.variable("wood"));
+			Assert.Equal(1, Level.variable("plank"));
+		}
+
+		private static FeatureBase EntityUtilsFeature(Entity entity)
+		{
+			return ni.utils.EntityUtils.getGameObjectDescriptor(entity).getFeature(SystemStrings.str_propductionFeature);
+		}
+
+		[Fact]
+		public void TasksCompleteFromTheirConditionsAndTheLastTriggerCompletesTheLevel()
+		{
+			LevelObject level = Level.load();
+			List<TriggerEvent> progress = new List<TriggerEvent>();
+			GameContext.eventRouter.registerListener<TriggerEvent>(progress.Add);
+
+			GameContext.logicManager.getVariable(Str.create("wood")).inc(5);
+			Assert.False(level.getTask(0).isComplete());
+			Assert.Equal(">=", progress.Last().TRIGGER_SUB_CONDITION.getOp());
+			GameContext.logicManager.getVariable(Str.create("wood")).inc(3);
+			Assert.True(level.getTask(0).isComplete());
+			Assert.Empty(Level.fired<TriggerCompletedEvent>());
+
+			GameContext.logicManager.setVariableValue(Str.create("stone"), 4);
+			Assert.True(level.getTask(1).isComplete());
+			TriggerCompletedEvent completed = Level.fired<TriggerCompletedEvent>().Single();
+			Assert.Equal("levelCompleted", completed.TRIGGER_ACTION);
+			GameContext.logicManager.setVariableValue(Str.create("stone"), 5);
+			Assert.Single(Level.fired<TriggerCompletedEvent>());
+		}
+	}
+}
