@@ -274,5 +274,126 @@ namespace Tests
 			GameContext.logicManager.setVariableValue(Str.create("stone"), 5);
 			Assert.Single(Level.fired<TriggerCompletedEvent>());
 		}
+
+		[Fact]
+		public void UnitsManagerPlacesBrainsAndSendsCharactersAlongSpots()
+		{
+			Level.load();
+			Entity workerBase = Level.withRole("workerbase").Single();
+			Entity worker = EELevelObject.createEntityForDescriptor(SystemStrings.str_worker);
+			UnitsManager.insertBrain(worker, Emotion.BehaviorTreeStore.Find(SystemStrings.str_runToWork));
+			Emotion.BehaviorTreeRunner brain = worker.getComponent<e.J>(e.J.index).myBrain;
+			UnitsManager.setTaskToBrain(worker, Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing));
+			Assert.Same(brain, worker.getComponent<e.J>(e.J.index).myBrain);
+			Assert.Same(Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing), brain.RootTask());
+
+			UnitsManager.placeEntityAtDot(worker, Str.create("door"), workerBase);
+			Assert.Equal(new Vector3(-8, -4, 9.995f), worker.getComponent<MeshComponent>(MeshComponent.index).I());
+			worker.getComponent<MeshComponent>(MeshComponent.index).setPosition(new Vector3(1, 3, 10));
+			worker.getComponent<n>(n.index).A(SpotManager.findNearestSpot(new Vector3(4, -3, 0)));
+
+			UnitsManager.sendCharacterToBase(worker, workerBase, Str.create("door"));
+			Assert.Same(worker, Level.fired<SendCharacterToBaseEvent>().Single().myEntity);
+			n path = worker.getComponent<n>(n.index);
+			Assert.Equal(new[] { new Vector3(0, -3, 10), new Vector3(-4, -3, 10), new Vector3(-8, -3, 10), new Vector3(-8, -4, 10) }, path.myCheckpoints);
+			Assert.Equal(new Vector2(-8, -3), path.C().Position);
+			bool back = false;
+			worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_actionsAtPlace, new b.VoidCallback(() => back = true));
+			Game.frames(12000);
+			Assert.True(back);
+			Assert.False(path.isFollowing);
+
+			UnitsManager.sendCharacterToFollowTarget(worker, Level.at("tree", 9, -3), null, new ni.game.spots.Dot(Str.create("side"), 0, 3));
+			Assert.Equal(new Vector3(9, 0, 10), path.myCheckpoints.Last());
+
+			Entity bird = EELevelObject.createEntityForAnimator(Str.create("bird"), Str.create("fly"));
+			UnitsManager.insertBrain(bird, Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing));
+			UnitsManager.sendCharacterToBase(bird, workerBase, Str.create("door"));
+			Assert.Equal(new[] { new Vector3(-8, -4, 10) }, bird.getComponent<n>(n.index).myCheckpoints);
+		}
+
+		[Fact]
+		public void BirdsCrossTheScreenHideOnArrivalAndAreReused()
+		{
+			Level.load();
+			BirdsHolder birds = new BirdsHolder();
+			birds.setup(Str.create("bird"), Str.create("fly"), 5, 1000, 2000, 40, 0.5f, 1f);
+			birds.activate();
+
+			for (int time = 0; time < 2100 && !Object.FindObjectsOfType<EntityObject>().Any(obj => obj.name == "bird"); time += 16)
+			{
+				Game.frames(16);
+			}
+			EntityObject look = Object.FindObjectsOfType<EntityObject>().Single(obj => obj.name == "bird");
+			Assert.Equal("BirdsHolder", look.transform.parent.name);
+			Entity bird = look.myEntity;
+			Assert.True(bird.getComponent<n>(n.index).isFollowing);
+			Assert.Equal(Str.create("fly"), look.myMeshAnimator.getSequence());
+			Vector3 to = bird.getComponent<n>(n.index).myCheckpoints.Single();
+			Assert.True(System.Math.Abs(to.x) == 15 || System.Math.Abs(to.y) == 8);
+			Assert.Equal(5, to.z);
+			Assert.InRange(look.transform.localScale.x, 0.5f, 1f);
+
+			Game.frames(900);
+			Assert.False(look.myMeshAnimator.isActive());
+			for (int time = 0; time < 2100 && !look.myMeshAnimator.isActive(); time += 16)
+			{
+				Game.frames(16);
+			}
+			Assert.Single(Object.FindObjectsOfType<EntityObject>(), obj => obj.name == "bird");
+			Assert.True(look.myMeshAnimator.isActive());
+
+			birds.deactivate();
+			Assert.False(look.myMeshAnimator.isActive());
+			Game.frames(3000);
+			Assert.False(look.myMeshAnimator.isActive());
+		}
+
+		[Fact]
+		public void BrainNodesActOnTheLevelsEntities()
+		{
+			Level.load();
+			Entity worker = EELevelObject.createEntityForDescriptor(SystemStrings.str_worker);
+			worker.add<RotationComponent>(GameContext.entityEngine.getBag<RotationComponent>());
+			Str animation = Str.create("animation");
+			Emotion.BehaviorTreeRunner runner = new Emotion.BehaviorTreeRunner(worker, new Emotion.Environment());
+			runner.SetRootTask(new CameraEffects.SelectorNode("test", new Emotion.BehaviorNode[]
+			{
+				new Agents.CheckRoleNode(),
+				new Agents.AlwaysSuccessNode(new Agents.NegationNode(new Agents.EmptyNode())),
+				new Agents.CounterNode(2),
+				new Agents.NegationNode(new Agents.IfBoolVarNode(animation)),
+				new Agents.SetAnimationNode(animation, true),
+				new Agents.DelayNode(500),
+				new Agents.LookAtUserNode(100),
+				new Agents.SetAnimationNode(Str.create("work5"))
+			}));
+			ni.animation.mesh.MeshAnimator animator = worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator();
+			animator.setSequence(Str.create("other"));
+
+			for (int tick = 0; tick < 3; tick++)
+			{
+				Assert.Equal(ni.ai.b3.NodeResult.Running, runner.Tick());
+			}
+			Assert.Equal(SystemStrings.str_run0, animator.getSequence());
+			Time.advance(0.4f);
+			Assert.Equal(ni.ai.b3.NodeResult.Running, runner.Tick());
+			for (int tick = 0; tick < 20 && animator.getSequence() != Str.create("work5"); tick++)
+			{
+				Time.advance(0.2f);
+				runner.Tick();
+			}
+			Assert.Equal(Str.create("work5"), animator.getSequence());
+			Assert.Equal(3 * Mathf.PI / 2, worker.getComponent<RotationComponent>(RotationComponent.index).getDirection(), 3);
+
+			Entity hermes = EELevelObject.createEntityForAnimator(Str.create("hermes"), SystemStrings.str_idle0);
+			hermes.add<DescriptorComponent>(GameContext.entityEngine.getBag<DescriptorComponent>()).myGameObjectDescriptor =
+				new GameObjectDescriptor(ni.serialization.JsonSerializer.createFromString("{\"name\": \"hermes\"}"));
+			Emotion.BehaviorTreeRunner check = new Emotion.BehaviorTreeRunner(hermes, new Emotion.Environment());
+			check.SetRootTask(new Agents.CheckRoleNode());
+			Assert.Equal(ni.ai.b3.NodeResult.Failure, check.Tick());
+			hermes.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_lastWorkedItem, Str.create("octopus"));
+			Assert.Equal(ni.ai.b3.NodeResult.Success, check.Tick());
+		}
 	}
 }
