@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using D;
 using dracula;
+using dracula.logic.actions;
 using dracula.logic.features;
 using e;
 using GameConfig;
@@ -32,7 +33,7 @@ namespace Tests
 			Game.start();
 			events.Clear();
 			dracula.ai.DraculaAI.initAI();
-			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
+			registerAsTheBootManagerDoes();
 			GameContext.gameObjectDescriptorManager.registerRoleFabric(SystemStrings.str_worker, () =>
 			{
 				Entity result = EELevelObject.createEntityForAnimator(ConfigValues.WorkerMAName(), SystemStrings.str_run0);
@@ -51,6 +52,31 @@ namespace Tests
 			UnitWorkQueue.registerWorkersAmount(SystemStrings.str_worker, GameContext.logicManager.getVariableValueAsInt(SystemStrings.str_worker));
 			LevelObject.getLevelObject().startTasksListening();
 			return LevelObject.getLevelObject();
+		}
+
+		private static void registerAsTheBootManagerDoes()
+		{
+			FeatureFabric.registerFeatureFabric(SystemStrings.str_workCompleted, () => new WorkCompletedFeature());
+			FeatureFabric.registerFeatureFabric(Str.create("changeDisplayParameters"), () => new ChangeDisplayParametersFeature());
+			ActionFabric.registerAction(Str.create("setSelectorByName"), new SetSelectorByObjName());
+			ActionFabric.registerAction(Str.create("fireResourceAddedEvent"), new FireResourceAddedEvent());
+			ActionFabric.registerAction(Str.create("createBaseOfWorker"), new CreateBaseOfWorker());
+			ActionFabric.registerAction(Str.create("insertBrain"), new InsertBrain());
+			ActionFabric.registerAction(Str.create("delayProgressbar"), new DelayProgressbarAction(0));
+			ActionFabric.registerAction(Str.create("harvestEffect"), new HarvestEffectAction());
+			ActionFabric.registerAction(Str.create("createIconsCarousel"), new CreateIconsCarouselAction());
+			ActionFabric.registerAction(Str.create("createMovingCloud"), new CreateMovingCloudAction());
+			ActionFabric.registerAction(Str.create("repeater"), new RepeaterAction());
+			ActionFabric.registerAction(Str.create("checkCraft"), new CheckCraftAction());
+			ActionFabric.registerAction(Str.create("addActorToBase"), new AddActorToBase());
+			ActionFabric.registerAction(Str.create("processActionsForObject"), new ProcessActionsForObjectAction());
+			ActionFabric.registerAction(Str.create("saveDotPositions"), new SaveDotPositionsToBlackBoardAction());
+			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
+			ActionFabric.registerAction(Str.create("circlesEffect"), new CirclesEffectAction());
+			ActionFabric.registerAction(Str.create("openFailedMenu"), new OpenFailedMenuAction());
+			ActionFabric.registerAction(Str.create("sendWorker"), new SendWorkerAction());
+			ActionFabric.registerAction(Str.create("throwObject"), new ThrowObject());
+			ActionFabric.registerAction(Str.create("waitEvent"), new WaitEventAction());
 		}
 
 		public static List<Entity> withRole(string role)
@@ -394,6 +420,71 @@ namespace Tests
 			Assert.Equal(ni.ai.b3.NodeResult.Failure, check.Tick());
 			hermes.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_lastWorkedItem, Str.create("octopus"));
 			Assert.Equal(ni.ai.b3.NodeResult.Success, check.Tick());
+		}
+
+		[Fact]
+		public void ActionsAndFeaturesNamedInDataDoTheirWork()
+		{
+			Level.load();
+			Entity workerBase = Level.withRole("workerbase").Single();
+			Assert.Equal(1.2f, workerBase.getComponent<MeshComponent>(MeshComponent.index).getMesh().transform.localScale.x, 3);
+			Entity tree = Level.at("tree", 9, -3);
+			List<ResourcesAddedEvent> added = new List<ResourcesAddedEvent>();
+			GameContext.eventRouter.registerListener<ResourcesAddedEvent>(added.Add);
+			GameContext.logicManager.setVariableValue(Str.create("wood"), 1);
+			FeatureBase feature = new FeatureBase();
+			feature.loadFromJson(ni.serialization.JsonSerializer.createFromString(@"{""type"": ""test"", ""actions"": [
+				{""type"": ""setSelectorByName"", ""objName"": ""leaves"", ""selector"": ""autumn""},
+				{""type"": ""saveDotPositions"", ""dots"": {""work"": ""workPlace""}},
+				{""type"": ""repeater"", ""count"": 2, ""actions"": [{""type"": ""changeVariables"", ""variables"": {""wood"": 1}}]},
+				{""type"": ""checkCraft"", ""recipe"": ""plank""},
+				{""type"": ""createIconsCarousel"", ""icons"": [""wood"", ""stone""], ""time"": 400},
+				{""type"": ""createMovingCloud"", ""dx"": 2, ""time"": 300},
+				{""type"": ""throwObject"", ""target"": ""workerbase"", ""targetDot"": ""door"", ""time"": 300},
+				{""type"": ""delayProgressbar"", ""time"": 300},
+				{""type"": ""fireResourceAddedEvent"", ""variables"": {""wood"": 2}, ""dot"": ""work""},
+				{""type"": ""openFailedMenu""},
+				{""type"": ""waitEvent"", ""event"": ""workerReturned""},
+				{""type"": ""changePart"", ""partName"": ""lea"", ""searchFoolName"": false, ""show"": false},
+				{""type"": ""insertBrain"", ""tree"": ""pathFollowing""}]}"));
+			bool done = false;
+			feature.doActions(tree, () => done = true);
+
+			ni.animation.mesh.MeshAnimator leaves = tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves"));
+			Assert.Equal(Str.create("autumn"), leaves.getSequence());
+			Assert.Equal(new Vector3(8, -3, 10), tree.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.getValue(Str.create("workPlace")));
+			Assert.Equal(1, Level.variable("wood"));
+			Assert.Equal(1, Level.variable("plank"));
+			Assert.Contains(Object.FindObjectsOfType<MeshAnimatorObject>(), effect => effect.name == "iconsCarousel");
+			Game.frames(1500);
+			Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), effect => effect.name == "iconsCarousel" || effect.name == "throwObject");
+			Assert.Equal(new Vector3(8, -3, 10), added.Single().myPosition);
+			Assert.Contains("openFailedMenu", Game.actions);
+			Assert.False(done);
+			GameContext.eventRouter.fireEvent(new WorkerReturnedEvent(SystemStrings.str_worker));
+			Assert.True(done);
+			Assert.False(leaves.isActive());
+			Assert.NotNull(tree.getComponent<e.J>(e.J.index));
+
+			FeatureBase bases = new FeatureBase();
+			bases.loadFromJson(ni.serialization.JsonSerializer.createFromString(@"{""type"": ""test"", ""actions"": [
+				{""type"": ""createBaseOfWorker"", ""descriptor"": ""workerbase"", ""amount"": 2},
+				{""type"": ""addActorToBase""},
+				{""type"": ""processActionsForObject"", ""role"": ""tree"", ""feature"": ""workCompleted""},
+				{""type"": ""sendWorker""}]}"));
+			Entity rock = Level.at("rock", 1, -3);
+			bases.doActions(rock, null);
+			Assert.Equal(2, Level.withRole("workerbase").Count);
+			Assert.Equal(4, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
+			Assert.Single(Level.withRole("worker"));
+			Game.frames(6000);
+			Assert.Equal(2, Level.fired<WorkerReturnedEvent>().Count);
+			Assert.True(Level.fired<CheckMarkEvent>().Single().isAdded);
+			Assert.Equal(4, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
+			Assert.All(Level.withRole("tree"), each => Assert.False(each.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).isActive()));
+			Assert.True(WorkCompletedFeature.getAchieveTime() >= 0);
+			WorkCompletedFeature.resetAchieveTime();
+			Assert.Equal(-1, WorkCompletedFeature.getAchieveTime());
 		}
 	}
 }

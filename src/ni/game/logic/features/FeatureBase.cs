@@ -136,7 +136,7 @@ namespace ni.game.logic.features
 		/// Runs the actions one after another, each when the one before completes, then calls
 		/// back.
 		/// </summary>
-		public void doActions(Entity entity, VoidCallback complete)
+		public virtual void doActions(Entity entity, VoidCallback complete)
 		{
 			doAction(0, entity, complete);
 		}
