@@ -52,17 +52,17 @@ namespace CameraEffects
                 // on later completions. Its completion fires "updateTasksPanel".
                 if (bgtasklineBack)
                 {
-                    t component = this.Panel.myTaskCompleteLine.getEntity().a<t>(t.index);
-                    Tween tween = component.A(SystemStrings.str_show);
+                    TweenContainerComponent component = this.Panel.myTaskCompleteLine.getEntity().getComponent<TweenContainerComponent>(TweenContainerComponent.index);
+                    Tween tween = component.getTween(SystemStrings.str_show);
 
                     if (tween == null)
                     {
                         tween = this.Panel.CreateLineTween();
-                        component.A(SystemStrings.str_show, tween);
-                        tween.A(TasksPanelRefresher.CachedDelegate ?? (TasksPanelRefresher.CachedDelegate = new TweenCompleteCallback(TasksPanelRefresher.Instance.FireUpdate)));
+                        component.addTween(SystemStrings.str_show, tween);
+                        tween.setCompleteDelegate(TasksPanelRefresher.CachedDelegate ?? (TasksPanelRefresher.CachedDelegate = new TweenCompleteCallback(TasksPanelRefresher.Instance.FireUpdate)));
                     }
-                    tween.a();
-                    TweenManager.A(tween);
+                    tween.play();
+                    TweenManager.add(tween);
                 }
                 // On false, the line is hidden and the normal style comes back. No tween runs.
                 this.Panel.myTaskCompleteLine.setActive(bgtasklineBack);
@@ -85,7 +85,7 @@ namespace CameraEffects
 				{
 					int num = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getValue());
 					int num2 = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getCalcVar().getValue());
-					string arg = string.Format(GameContext.locale.a(dracula.DraculaStrings.str_taskTemplateKey), ni.utils.str.StringUtils.formatInt(num2), ni.utils.str.StringUtils.formatInt(num));
+					string arg = string.Format(GameContext.locale.getText(dracula.DraculaStrings.str_taskTemplateKey), ni.utils.str.StringUtils.formatInt(num2), ni.utils.str.StringUtils.formatInt(num));
 					this.Context.Panel.myTaskText.setTextAsIs(string.Format(this.Context.localizedTaskText, arg));
 					// The text width has changed, so the line must move.
 					this.Context.Panel.UpdateCompleteLinePosition();
@@ -125,7 +125,7 @@ namespace CameraEffects
 		{
 			this.myTaskText = createObject<TextObjectTMP>(null, true);
 			this.myTaskText.name = "TaskText";
-			PositionHelper.A(this.myTaskText.getRectTransform(), 1f);
+			PositionHelper.setupRect(this.myTaskText.getRectTransform(), 1f);
 			// The left pivot and left alignment make localPosition.x the text's left edge.
 			// UpdateCompleteLinePosition relies on this.
 			this.myTaskText.getRectTransform().pivot = new Vector2(0f, 0.5f);
@@ -155,7 +155,7 @@ namespace CameraEffects
 				this.myTask.removeOnChangeStateDelegate(this.myTaskOnChangeStateDelegate);
 			}
 			this.myTask = task;
-			context.localizedTaskText = GameContext.locale.A(this.myTask.getLocalizedName());
+			context.localizedTaskText = GameContext.locale.getText(this.myTask.getLocalizedName());
             // Clears the style left by a previous task before the text is measured.
             this.myTaskText.setFontStyle(TaskContainer.str_TaskTextFontStyle);
 			if (context.localizedTaskText.Contains("{0}"))
@@ -166,7 +166,7 @@ namespace CameraEffects
 				// the current count.
 				triggerContext.finishVal = ni.utils.str.StringUtils.formatAsInt(this.myTask.getSubCondition(0).getValue());
 				string arg = ni.utils.str.StringUtils.formatAsInt(this.myTask.getSubCondition(0).getCalcVar().getValue());
-				string arg2 = string.Format(GameContext.locale.a(dracula.DraculaStrings.str_taskTemplateKey), arg, triggerContext.finishVal);
+				string arg2 = string.Format(GameContext.locale.getText(dracula.DraculaStrings.str_taskTemplateKey), arg, triggerContext.finishVal);
 				string text = string.Format(triggerContext.Context.localizedTaskText, arg2);
                 this.myTaskText.setTextAsIs(text);
 				this.UpdateCompleteLinePosition();
@@ -200,7 +200,7 @@ namespace CameraEffects
 		}
 		private Tween CreateLineTween()
 		{
-            return new FloatTween(0.5f, 0.01f, 1f, new TweenEase(EaseFunctions.a), new FloatUpdateCallback(this.OnLineScaleUpdate), true);
+            return new c.FloatTween(0.5f, 0.01f, 1f, new TweenEase(EaseFunctions.OutTween), new c.FloatUpdateCallback(this.OnLineScaleUpdate), true);
 		}
 		public float GetTextEndOffset()
 		{

@@ -1,6 +1,6 @@
 namespace Emotion
 {
-	public class d<K, V> : ni.utils.HashMap<K, V>
+	public class d<K, V> : HashMap<K, V>
 	{
 		public void a(K key, V value) { put(key, value); }
 		public V B(K key) { return get(key); }

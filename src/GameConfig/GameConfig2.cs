@@ -28,6 +28,59 @@ namespace GameConfig
 		}
 
 		/// <summary>
+		/// The game runs for editing levels: a level loads without its start sequence.
+		/// </summary>
+		public static bool isEditMode()
+		{
+			return myConfig.getBool("editMode", false);
+		}
+
+		/// <summary>
+		/// In edit mode, the level started at once instead of the menu; -1 for none.
+		/// </summary>
+		public static int levelToStartImmediately()
+		{
+			return (int)myConfig.getFloat("levelToStartImmediately", -1);
+		}
+
+		/// <summary>
+		/// Whether the camera fits the play area into screens between 21:9 and 4:3.
+		/// </summary>
+		public static bool cameraAdjust21_9()
+		{
+			return myConfig.getBool("cameraAdjust21_9", false);
+		}
+
+		public static int getVSyncCount()
+		{
+			return (int)myConfig.getFloat("vSyncCount", 1);
+		}
+
+		/// <summary>
+		/// The frames a second the game is held to without vertical sync.
+		/// </summary>
+		public static int getFrameLimit()
+		{
+			return (int)myConfig.getFloat("frameLimit", 60);
+		}
+
+		/// <summary>
+		/// The regular levels, the ones the stars of every level count over.
+		/// </summary>
+		public static int getLevelsCount()
+		{
+			return getMaxRegularMaps();
+		}
+
+		/// <summary>
+		/// The messages of this level and above are logged.
+		/// </summary>
+		public static LogLevel getLogLevel()
+		{
+			return (LogLevel)System.Enum.Parse(typeof(LogLevel), myConfig.getString("logLevel", "info"));
+		}
+
+		/// <summary>
 		/// In debug, opens every level whatever the progress.
 		/// </summary>
 		public static bool unlockAllLevels()
@@ -53,6 +106,27 @@ namespace GameConfig
 		public static int getMaxExtraMaps()
 		{
 			return (int)myConfig.getFloat("maxExtraMaps", 0);
+		}
+
+		/// <summary>
+		/// Whether tutorial hints show for a player who has not chosen.
+		/// </summary>
+		public static bool isHintsShownByDefault()
+		{
+			return myConfig.getBool("showHints", true);
+		}
+
+		public static Str tutorialArrowMesh()
+		{
+			return Str.create(myConfig.getString("tutorialArrowMesh", "tutorial_arrow"));
+		}
+
+		/// <summary>
+		/// Whether big numbers show their digits in groups of three.
+		/// </summary>
+		public static bool isDigitGroupingUsed()
+		{
+			return myConfig.getBool("digitGrouping", true);
 		}
 
 		public static Str getLanguage()

@@ -37,6 +37,8 @@ namespace GameConfig
 		private static readonly List<Str> myTimedGameplayModes = new List<Str>();
 		private static Str myCurrentGameplayMode;
 		private static BaseBootManager myBootManager;
+		private static bool myGameplayPaused;
+		private static ni.game.briefings.BriefingManager myBriefingManager;
 
 		/// <summary>
 		/// Creates the managers; the boot manager that calls it holds the game's data.
@@ -56,18 +58,27 @@ namespace GameConfig
 			entityEngine = new D.EntityEngine();
 			gameObjectDescriptorManager = new GameObjectDescriptorManager();
 			levelManager = new LevelManager();
+			myBriefingManager = new ni.game.briefings.BriefingManager();
 			LabelRegistry.clear();
 			ni.game.logic.workqueue.UnitWorkQueue.clear();
 			myObjects.Clear();
 			myGameplayModes.Clear();
 			myTimedGameplayModes.Clear();
 			myCurrentGameplayMode = null;
+			myGameplayPaused = false;
 			TweenManager.clear();
+			ni.manuscript.ManuscriptEngine.init();
+			ni.game.tutorial.TutorialManager.init();
 		}
 
 		public static BaseBootManager getBootManager()
 		{
 			return myBootManager;
+		}
+
+		public static ni.game.briefings.BriefingManager getBriefingManager()
+		{
+			return myBriefingManager;
 		}
 
 		/// <summary>
@@ -80,11 +91,27 @@ namespace GameConfig
 				eventRouter.fireEvent(new MouseClickEvent());
 			}
 			jobProcessor.update(deltaTime);
-			gameplayProcessor.update(deltaTime);
-			entityEngine.update(deltaTime);
-			levelManager.update(deltaTime);
+			if (!myGameplayPaused)
+			{
+				gameplayProcessor.update(deltaTime);
+				entityEngine.update(deltaTime);
+				levelManager.update(deltaTime);
+			}
 			audioManager.update(deltaTime);
 			TweenManager.update(deltaTime);
+		}
+
+		/// <summary>
+		/// While paused, gameplay jobs, the entity systems and the level time stand still.
+		/// </summary>
+		public static void setGameplayPaused(bool paused)
+		{
+			myGameplayPaused = paused;
+		}
+
+		public static bool isGameplayPaused()
+		{
+			return myGameplayPaused;
 		}
 
 		/// <summary>
@@ -111,6 +138,14 @@ namespace GameConfig
 			}
 		}
 
+		/// <summary>
+		/// Whether a level is on the screen, not a menu or a map.
+		/// </summary>
+		public static bool isInGame()
+		{
+			return LevelObject.getLevelObject() != null;
+		}
+
 		public static bool isLevelTimerActive()
 		{
 			return myTimedGameplayModes.Contains(myCurrentGameplayMode);
@@ -119,6 +154,23 @@ namespace GameConfig
 		public static Str currentPlayerName()
 		{
 			return Str.create(userProfile.getName());
+		}
+
+		/// <summary>
+		/// A logger for the messages of that level, or null when they are not logged.
+		/// </summary>
+		public static Logger getLogger(LogLevel level)
+		{
+			return level < GameConfig2.getLogLevel() ? null : new Logger(level);
+		}
+
+		/// <summary>
+		/// The game being played, the current player's: the start of the profile keys it keeps
+		/// apart from the other players'.
+		/// </summary>
+		public static string getCurGameId()
+		{
+			return userProfile.getName();
 		}
 
 		/// <summary>

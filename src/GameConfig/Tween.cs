@@ -6,6 +6,8 @@ using UnityEngine;
 
 namespace GameConfig
 {
+	public delegate void TweenCompleteCallback();
+
 	/// <summary>
 	/// A change over time, driven by the frame clock through TweenManager. A new tween is ready
 	/// to play from its start; a looping one starts over when it ends.
@@ -16,7 +18,7 @@ namespace GameConfig
 		private bool myLoop;
 		private bool myPlaying = true;
 		private bool myCorrect;
-		private VoidCallback myCompleteDelegate;
+		private TweenCompleteCallback myCompleteDelegate;
 
 		public abstract float getDuration();
 
@@ -47,12 +49,20 @@ namespace GameConfig
 		/// <summary>
 		/// Whether a tween stopped before its end puts its target back as it was at its start.
 		/// </summary>
+		/// <summary>
+		/// Back to its start, ready to play again.
+		/// </summary>
+		public void rewind()
+		{
+			play();
+		}
+
 		public void setCorrect(bool correct)
 		{
 			myCorrect = correct;
 		}
 
-		public void setCompleteDelegate(VoidCallback callback)
+		public void setCompleteDelegate(TweenCompleteCallback callback)
 		{
 			myCompleteDelegate = callback;
 		}
@@ -128,10 +138,11 @@ namespace GameConfig
 			myTweens.Remove(tween);
 		}
 
-		public static void playTweenNow(Tween tween)
+		public static Tween playTweenNow(Tween tween)
 		{
 			tween.play();
 			add(tween);
+			return tween;
 		}
 
 		public static void stopTween(Tween tween)
@@ -162,7 +173,7 @@ namespace GameConfig
 		/// <summary>
 		/// Fades the target from one alpha to another; reversed, the other way round.
 		/// </summary>
-		public static Tween tweenAlpha(IAlphable target, bool reverse, float from, float to, float duration, VoidCallback onComplete)
+		public static Tween tweenAlpha(IAlphable target, bool reverse, float from, float to, float duration, TweenCompleteCallback onComplete)
 		{
 			Tween tween = new c.FloatTween(duration, reverse ? to : from, reverse ? from : to, null, value => target.setAlpha((float)value));
 			tween.setCompleteDelegate(onComplete);
@@ -186,6 +197,14 @@ namespace GameConfig
 		}
 
 		/// <summary>
+		/// The quicker fade of a popup, such as the dialog window, shown over a light fog.
+		/// </summary>
+		public static Tween lightFogScreenTween(IAlphable target, bool reverse)
+		{
+			return tweenAlpha(target, reverse, 0f, 1f, 0.25f, null);
+		}
+
+		/// <summary>
 		/// A looping pulse of the mesh's brightness, a second long; reversed, it starts bright.
 		/// Stopped early, it puts the mesh back at its start.
 		/// </summary>
@@ -200,6 +219,71 @@ namespace GameConfig
 			Tween tween = new c.TweenSequence(new c.FloatTween(0.5f, from, 0.3f - from, null, brightness), new c.FloatTween(0.5f, 0.3f - from, from, null, brightness));
 			tween.setCorrect(true);
 			return tween.play(true);
+		}
+
+		/// <summary>
+		/// Turns the target about z by the given turns in each period, for ever.
+		/// </summary>
+		public static c.FloatTween tweenRotateZInfLoop(Transform target, float turns, float period)
+		{
+			c.FloatTween tween = new c.FloatTween(period, 0f, turns * 360f, null, value =>
+			{
+				Vector3 angles = target.localEulerAngles;
+				target.localEulerAngles = new Vector3(angles.x, angles.y, (float)value);
+			});
+			tween.play(true);
+			return tween;
+		}
+
+		/// <summary>
+		/// The squash of a clicked object's look: down and back to its scale in a quarter of a
+		/// second. Stopped early, it puts the look back.
+		/// </summary>
+		public static Tween createClickTween(D.GameEntity entity, bool correct)
+		{
+			return scaleBounce(entity, 0.9f, 0.25f, correct, false);
+		}
+
+		/// <summary>
+		/// A looping bounce of an object's look, as a boosted building shows.
+		/// </summary>
+		public static Tween createBounceTween(D.Entity entity, bool correct)
+		{
+			return scaleBounce(entity, 1.1f, 0.5f, correct, true);
+		}
+
+		/// <summary>
+		/// A short pop of the target, up and back to its scale, as a resource's icon shows when
+		/// its count changes. Stopped early, it puts the target back.
+		/// </summary>
+		public static Tween createPopTween(Transform target, bool correct)
+		{
+			return scaleBounce(target, 1.2f, 0.3f, correct, false);
+		}
+
+		private static Tween scaleBounce(D.Entity entity, float scale, float duration, bool correct, bool loop)
+		{
+			return scaleBounce(entity.getComponent<e.MeshComponent>(e.MeshComponent.index).getMesh().transform, scale, duration, correct, loop);
+		}
+
+		private static Tween scaleBounce(Transform target, float scale, float duration, bool correct, bool loop)
+		{
+			Vector3 original = target.localScale;
+			c.FloatUpdateCallback apply = value => target.localScale = new Vector3(original.x * (float)value, original.y * (float)value, original.z);
+			Tween tween = new c.TweenSequence(new c.FloatTween(duration / 2, 1f, scale, null, apply), new c.FloatTween(duration / 2, scale, 1f, null, apply));
+			tween.setCorrect(correct);
+			return tween.play(loop);
+		}
+
+		/// <summary>
+		/// A looping pulse of the target's scale from one size to another and back, over the
+		/// duration; reversed, it starts big.
+		/// </summary>
+		public static Tween createPulseTween(Transform target, bool reverse, float from, float to, float duration)
+		{
+			Tween there = tweenScale(target, from, to, reverse, duration / 2);
+			Tween back = tweenScale(target, from, to, !reverse, duration / 2);
+			return new c.TweenSequence(there, back).play(true);
 		}
 
 		public static Tween tweenScale(Transform target, float from, float to, bool reverse, float duration)

@@ -61,6 +61,34 @@ namespace User
 			GameContext.eventRouter.fireEvent(new PlayerChangedEvent());
 		}
 
+		/// <summary>
+		/// Makes the player of that name, new or known, the current one and saves; an empty name
+		/// is refused.
+		/// </summary>
+		public bool changePlayer(string name)
+		{
+			if (string.IsNullOrWhiteSpace(name))
+			{
+				return false;
+			}
+			setCurrentPlayer(name.Trim());
+			save(false);
+			return true;
+		}
+
+		public int getNumberOfPlayers()
+		{
+			return myPlayers.Count;
+		}
+
+		/// <summary>
+		/// The players in the order they were added.
+		/// </summary>
+		public string getPlayerByInd(int index)
+		{
+			return new List<string>(myPlayers.Keys)[index];
+		}
+
 		private Dictionary<string, string> values()
 		{
 			if (myCurrentPlayer == null)

@@ -14,6 +14,7 @@ namespace b
 		public readonly bool myRepeat;
 		public float myLeft;
 		public bool myFinished;
+		public bool myCancelled;
 
 		public JobHandle(float delay, JobCallback callback, string name, bool repeat)
 		{
@@ -46,6 +47,29 @@ namespace b
 				job.myFinished = true;
 				myJobs.Remove(job);
 			}
+		}
+
+		/// <summary>
+		/// Stops a job that has not run yet, so that restartJob can start it again.
+		/// </summary>
+		public void cancelJob(JobHandle job)
+		{
+			if (job != null && !job.myFinished)
+			{
+				removeJob(job);
+				job.myCancelled = true;
+			}
+		}
+
+		/// <summary>
+		/// Starts a cancelled job again, from its whole delay.
+		/// </summary>
+		public void restartJob(JobHandle job)
+		{
+			job.myCancelled = false;
+			job.myFinished = false;
+			job.myLeft = job.myDelay;
+			myJobs.Add(job);
 		}
 
 		public void update(float deltaTime)

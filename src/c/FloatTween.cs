@@ -27,6 +27,14 @@ namespace c
 			myCallback = callback;
 		}
 
+		/// <summary>
+		/// With correct, a tween stopped before its end puts its target back as at its start.
+		/// </summary>
+		public FloatTween(float duration, float from, float to, TweenEase ease, FloatUpdateCallback callback, bool correct) : this(duration, from, to, ease, callback)
+		{
+			setCorrect(correct);
+		}
+
 		public override float getDuration()
 		{
 			return myDuration;
@@ -50,6 +58,11 @@ namespace c
 		public TweenSequence(params Tween[] tweens)
 		{
 			myTweens = new List<Tween>(tweens);
+		}
+
+		public TweenSequence(Tween[] tweens, bool correct) : this(tweens)
+		{
+			setCorrect(correct);
 		}
 
 		public override float getDuration()

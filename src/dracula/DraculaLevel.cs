@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using b;
+using D;
+using e;
 using Emotion;
 using GameConfig;
 using ni.animation.mesh;
@@ -124,7 +127,7 @@ namespace dracula {
         }
 
         private static void mapAdd(HashMap<Str, Str> map, string key, string value) {
-            map.add(Str.create(key), Str.create(value));
+            map.put(Str.create(key), Str.create(value));
         }
 
         public override bool isReadyToStart() {
@@ -155,7 +158,7 @@ namespace dracula {
             BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
             // The unbinded flag on the blackboard hides the queue feature even when the descriptor
             // defines one.
-            if (blackboard != null && blackboard.myBlackboard.contains(str_queueForWork_unbinded)) {
+            if (blackboard != null && blackboard.myBlackboard.hasValue(str_queueForWork_unbinded)) {
                 return (null);
             }
 
@@ -209,7 +212,7 @@ namespace dracula {
 
         public override float getLevel3StarsTime() {
             // Newbie mode adds the configured extra time to the three-star limit.
-            if (GameContext.getGameMode() == DraculaStrings.str_newbie) {
+            if (GameContext.currentGameplayMode() == DraculaStrings.str_newbie) {
                 return (base.getLevel3StarsTime() + ConfigValues.NewbieMode3StarsExtraTime());
             }
 
@@ -236,7 +239,7 @@ namespace dracula {
                 // recipe is available on this level, it can be completed, and the entity is still
                 // queued but not yet accepted for work. The first entity that qualifies fires the
                 // event and ends the search.
-                if (TypeConvert.asFloat(recipeVariable.getValue()) == 0f && recipe.isAvailable(getLevelNum()) && recipe.canBeCompletedCraft() && getQueueForWorkFeature(entity) != null && blackboard.myBlackboard.get(SystemStrings.str_acceptedForWork) == null) {
+                if (TypeConvert.asFloat(recipeVariable.getValue()) == 0f && recipe.isAvailable(getLevelNum()) && recipe.canBeCompletedCraft() && getQueueForWorkFeature(entity) != null && blackboard.myBlackboard.getValue(SystemStrings.str_acceptedForWork) == null) {
                     GameContext.eventRouter.fireEvent(new ni.game.logic.craft.CraftRecipeTimeToUseEvent(recipe));
                     return (true);
                 }
@@ -269,7 +272,7 @@ namespace dracula {
             EELevelObject.myCharacterJobSpeedCoeff = 1f;
             myToddyRunSpeedCoeff = 1f;
             base.onLoaded();
-            if (GameContext.isEditorMode()) {
+            if (GameConfig2.isEditMode()) {
                 return;
             }
 
@@ -823,7 +826,7 @@ namespace dracula {
                 myStartLevelText = createObject<TextObjectTMP>(null, true);
                 myStartLevelText.name = "ClickToStartText";
                 PositionHelper.setupRect(myStartLevelText.getRectTransform(), 1f);
-                myStartLevelText.setAlignment("Center");
+                myStartLevelText.setAlignment(NITextAlignmentOptions.Center);
                 myStartLevelText.setFontStyle(Str.create("BrushtypeSemiboldNormalWhite38_OutlineBlack"));
                 myStartLevelText.setText("%click_to_continue%", "");
                 GameContext.addObject(myStartLevelText);
@@ -857,7 +860,7 @@ namespace dracula {
                                 myStartLevelText.setActive(false);
                                 TweenManager.remove(myStartLevelTextTween);
                                 myStartGameplay = true;
-                                GameContext.eventRouter.fireEvent(new ni.game.gameresources.events.ActionEvent("gameplay:started", (BaseObject)null));
+                                GameContext.eventRouter.fireEvent(new ni.game.gameresources.events.ActionEvent("gameplay:started"));
                                 myGameplayPauseEventListenerHolder.unlisten();
                                 myGameplayPauseEventListenerHolder = null;
                             }
@@ -1105,7 +1108,7 @@ namespace dracula {
             // construction.
             if (descriptor != null && descriptor.myGameObjectDescriptor != null && GameContext.gameObjectDescriptorManager.isEntityBindedToRole(descriptor.myGameObjectDescriptor.getRole(), entity)) {
                 BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
-                if (blackboard != null && blackboard.myBlackboard.get(SystemStrings.str_EntityUnderConstruction) == null) {
+                if (blackboard != null && blackboard.myBlackboard.getValue(SystemStrings.str_EntityUnderConstruction) == null) {
                     return (true);
                 }
             }
@@ -1268,14 +1271,14 @@ namespace dracula {
             // On destroy, every boosted feature is set back to coefficient 1 and all label
             // listeners are silenced, so no production boost survives the level.
             addDestroyHandler(new HookHandler(delegate () {
-                        foreach (HashMap<Str, List<FeatureBase>>.Entry pair in myFeaturesUnderBoostProductionSpeed) {
+                        foreach (KeyValuePair<Str, List<FeatureBase>> pair in myFeaturesUnderBoostProductionSpeed) {
                             for (int i = 0; i < pair.Value.Count; i++) {
                                 pair.Value[i].timerCoeff = 1f;
                             }
                         }
 
-                        myFeaturesUnderBoostProductionSpeed.clear();
-                        foreach (HashMap<Str, IListenerHolder>.Entry pair in myAddLabelListeners) {
+                        myFeaturesUnderBoostProductionSpeed.Clear();
+                        foreach (KeyValuePair<Str, IListenerHolder> pair in myAddLabelListeners) {
                             pair.Value.unlisten();
                         }
                     }), null);

@@ -74,6 +74,16 @@ namespace e
 			z = layer;
 		}
 
+		public void setScaleX(float scaleX)
+		{
+			setScale(scaleX, myTransform.localScale.y);
+		}
+
+		public float getScaleX()
+		{
+			return myTransform.localScale.x;
+		}
+
 		public void setScale(float scaleX, float scaleY)
 		{
 			myTransform.localScale = new Vector3(scaleX, scaleY, myTransform.localScale.z);

@@ -6,6 +6,8 @@ namespace UnityEngine
 		private static int myMouseDownFrame = -1;
 		private static int myScrollFrame = -1;
 		private static float myScroll;
+		private static int myTypedFrame = -1;
+		private static string myTypedText = "";
 
 		/// <summary>
 		/// The mouse's place on the screen in pixels, from the bottom left.
@@ -24,6 +26,20 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta
 		{
 			get { return new Vector2(0f, myScrollFrame == Time.frameCount ? myScroll : 0f); }
+		}
+
+		/// <summary>
+		/// Types the text as the coming frame's keyboard input.
+		/// </summary>
+		public static void typeText(string text)
+		{
+			myTypedFrame = Time.frameCount + 1;
+			myTypedText = text;
+		}
+
+		public static string inputString
+		{
+			get { return myTypedFrame == Time.frameCount ? myTypedText : ""; }
 		}
 
 		public static void pressMouseButton()

@@ -16,6 +16,15 @@ namespace UnityEngine
 
 		public static int frameCount { get; set; }
 
+		/// <summary>
+		/// Seconds of the frame clock, as the real time since start in a game the host plays
+		/// frame by frame.
+		/// </summary>
+		public static float realtimeSinceStartup
+		{
+			get { return time; }
+		}
+
 		public static void advance(float dt)
 		{
 			deltaTime = dt;

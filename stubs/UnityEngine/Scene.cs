@@ -629,6 +629,14 @@ namespace UnityEngine
 			set { myLocalRotation = myParent is null ? value : Quaternion.Inverse(myParent.rotation) * value; }
 		}
 
+		/// <summary>
+		/// The object's x axis in the world.
+		/// </summary>
+		public Vector3 right
+		{
+			get { return rotation * Vector3.right; }
+		}
+
 		public Vector3 localEulerAngles
 		{
 			get { return myLocalRotation.eulerAngles; }

@@ -15,5 +15,10 @@ namespace TMPro
 		/// Shared by every text of the font, as in Unity.
 		/// </summary>
 		public Material fontSharedMaterial { get; set; } = myDefaultFontMaterial;
+
+		public RectTransform rectTransform
+		{
+			get { return GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>(); }
+		}
 	}
 }

@@ -28,7 +28,10 @@ namespace Tests
 	{
 		public static readonly List<object> events = new List<object>();
 
-		public static LevelObject load(string name = "Data/Levels/level1")
+		/// <summary>
+		/// Loads the level; given a level type, as that type, which starts its own workers and tasks.
+		/// </summary>
+		public static LevelObject load(string name = "Data/Levels/level1", System.Type levelType = null)
 		{
 			Game.start();
 			events.Clear();
@@ -48,6 +51,12 @@ namespace Tests
 			GameContext.eventRouter.registerListener<TriggerCompletedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<ResourceProducedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<SendCharacterToBaseEvent>(evt => events.Add(evt));
+			if (levelType != null)
+			{
+				GameContext.levelManager.setLevelObjectType(levelType);
+				GameContext.levelManager.loadLevelOrWindow(Str.create(name));
+				return LevelObject.getLevelObject();
+			}
 			GameContext.levelManager.loadLevelOrWindow(Str.create(name));
 			UnitWorkQueue.registerWorkersAmount(SystemStrings.str_worker, GameContext.logicManager.getVariableValueAsInt(SystemStrings.str_worker));
 			LevelObject.getLevelObject().startTasksListening();
@@ -177,7 +186,7 @@ namespace Tests
 			Assert.Equal(Str.create("work0"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
 			worker.getComponent<JobSpeedComponent>(JobSpeedComponent.index).myJobSpeedCoeff = () => 2;
 			Game.frames(1600);
-			Assert.False(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).isActive());
+			Assert.False(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).GetComponent<ni.animation.mesh.MeshAnimator>().isActive());
 			Assert.Equal(Str.create("work6"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
 			Assert.Equal(0, Level.variable("wood"));
 
@@ -450,7 +459,7 @@ namespace Tests
 			bool done = false;
 			feature.doActions(tree, () => done = true);
 
-			ni.animation.mesh.MeshAnimator leaves = tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves"));
+			ni.animation.mesh.MeshAnimator leaves = tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).GetComponent<ni.animation.mesh.MeshAnimator>();
 			Assert.Equal(Str.create("autumn"), leaves.getSequence());
 			Assert.Equal(new Vector3(8, -3, 10), tree.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.getValue(Str.create("workPlace")));
 			Assert.Equal(1, Level.variable("wood"));
@@ -481,7 +490,7 @@ namespace Tests
 			Assert.Equal(2, Level.fired<WorkerReturnedEvent>().Count);
 			Assert.True(Level.fired<CheckMarkEvent>().Single().isAdded);
 			Assert.Equal(4, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
-			Assert.All(Level.withRole("tree"), each => Assert.False(each.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).isActive()));
+			Assert.All(Level.withRole("tree"), each => Assert.False(each.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).GetComponent<ni.animation.mesh.MeshAnimator>().isActive()));
 			Assert.True(WorkCompletedFeature.getAchieveTime() >= 0);
 			WorkCompletedFeature.resetAchieveTime();
 			Assert.Equal(-1, WorkCompletedFeature.getAchieveTime());

@@ -1,20 +1,15 @@
 using D;
-using dracula.map;
-using dracula.misc;
 using GameConfig;
 using ni.animation.mesh;
 using ni.events;
-using ni.game.closet;
 using ni.game.logic;
 using ni.game.logic.actions;
 using ni.game.logic.features;
 using ni.utils;
 using ni.utils.calc;
-using ni.utils.color;
 using ni.utils.math;
 using ni.utils.str;
 using ni.game.based;
-using ni.utils.display2D;
 
 namespace dracula.logic
 {
@@ -127,7 +122,7 @@ namespace dracula.logic
 		{
 			// Profile keys start with the current game id, so each game keeps separate purchase
 			// and evidence flags.
-			return GameContext.userProfile.getBool(GameContext.getCurGameId() + "_SHOP_ITEM_PURCHASED_" + itemNum);
+			return GameContext.userProfile.getBool(GameContext.getCurGameId() + "_SHOP_ITEM_PURCHASED_" + itemNum, false);
 		}
 
 		public static Str getRandomIdleSequence(Entity entity)
@@ -164,14 +159,14 @@ namespace dracula.logic
 		
 		public static void setCriminalTagShown(int criminalTagIndex)
 		{
-			GameContext.userProfile.setBool(GameContext.getCurGameId() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
+			GameContext.userProfile.setBoolValue(GameContext.getCurGameId() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
 		}
 		
 		public static void setTotalCoinsText(ni.game.based.text.TextObjectTMP textObject)
 		{
 			if (textObject != null)
 			{
-				int totalCoins = GameContext.userProfile.getInt(GameContext.getCurGameId() + "_SHOP_POINTS");
+				int totalCoins = GameContext.userProfile.getIntValue(GameContext.getCurGameId() + "_SHOP_POINTS");
 				textObject.setTextAsIs(StringUtils.formatInt(totalCoins));
 			}
 		}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GameConfig;
 using b;
 using c;
-using ni.animation;
+using ni.animation.mesh;
 using ni.events;
 using ni.game.based;
 using ni.game.based.text;
@@ -53,7 +53,7 @@ namespace dracula.ui
       myPauseButton = getChildByName<NIButtonMesh>("PauseButton");
       myPauseButton.addListener(btn =>
       {
-        if (GameContext.E().openPauseMenu())
+        if (GameContext.getBootManager().openPauseMenu())
         {
           myPauseButton.setEnabled(false);
           // InLevel is cleared only when the pause menu actually opened; the PauseWindowEvent
@@ -73,7 +73,7 @@ namespace dracula.ui
       listenEvents<LevelUnLoadedEvent>(evt =>
       {
         if (myTimeProgressBarBlinkingTween != null)
-          TweenManager.a(myTimeProgressBarBlinkingTween);
+          TweenManager.remove(myTimeProgressBarBlinkingTween);
 
         if (myTimeProgressBar != null)
         {
@@ -100,13 +100,13 @@ namespace dracula.ui
       globalWorkers = "/" + newValue;
       // Throws if no resource variable is named "workers", because myWorkersTextObject is only set
       // in that case.
-      myWorkersTextObject.setTextAsIs(calcVar.getValue() + globalWorkers);
+      myWorkersTextObject.setTextAsIs(GameContext.logicManager.getVariable(SystemStrings.str_workers).getValue() + globalWorkers);
     }
 
     public void cancelTimeProgressbarUpdateJob()
     {
       if (myTimeProgressbarUpdateJob != null)
-        GameContext.gameplayProcessor.A(myTimeProgressbarUpdateJob);
+        GameContext.gameplayProcessor.removeJob(myTimeProgressbarUpdateJob);
     }
 
     public void initialize()
@@ -135,11 +135,11 @@ namespace dracula.ui
       // Any job from an earlier initialize is cancelled first, so repeated initialization never
       // leaves two jobs driving the same bar.
       cancelTimeProgressbarUpdateJob();
-      if (GameContext.f())
+      if (GameContext.isLevelTimerActive())
       {
         // Polls every 250 units of the gameplay processor and redraws the bar from the level time
         // variable instead of keeping its own count.
-        myTimeProgressbarUpdateJob = GameContext.gameplayProcessor.A(250, () =>
+        myTimeProgressbarUpdateJob = GameContext.gameplayProcessor.addJob(250, () =>
         {
           if (myLevel != null && myTimeProgressBar != null)
           {
@@ -154,18 +154,18 @@ namespace dracula.ui
               if (myTimeProgressBarBlinkingTween == null)
               {
                 myTimeProgressBarBlinkingTween =
-                  new TweenSequence(TweenFactory.A(myTimeProgressBar.myMeshAnimator, false, 1f, 0f, 1f), false).a(true);
+                  new TweenSequence(new Tween[] { TweenFactory.tweenAlpha(myTimeProgressBar.myMeshAnimator, false, 1f, 0f, 1f, null) }, false).play(true);
               }
 
-              myTimeProgressBarBlinkingTween.a();
-              TweenManager.A(myTimeProgressBarBlinkingTween);
+              myTimeProgressBarBlinkingTween.play();
+              TweenManager.add(myTimeProgressBarBlinkingTween);
             }
 
             // The last value is still written after the job is cancelled, so the bar shows the
             // value that crossed the threshold.
             myTimeProgressBar.setValue(newValue, false);
           }
-        }, "TimeProgressbarUpdateJob");
+        }, "TimeProgressbarUpdateJob", true);
       }
 
 
@@ -177,10 +177,10 @@ namespace dracula.ui
       // The title colour depends on either the darken event or the tutorial's darken mode.
       if (isDarken || TutorialManager.isDarkenMode)
         setTextAsIs("LevelNumberText",
-          string.Format(GameContext.locale.a(str_levelNumberKey), "<color=#CFCFCF>" + levelNumber));
+          string.Format(GameContext.locale.getText(str_levelNumberKey), "<color=#CFCFCF>" + levelNumber));
       else
         setTextAsIs("LevelNumberText",
-          string.Format(GameContext.locale.a(str_levelNumberKey), "<color=#C1E056>" + levelNumber));
+          string.Format(GameContext.locale.getText(str_levelNumberKey), "<color=#C1E056>" + levelNumber));
     }
 
     private class ResourceAmountUpdater
@@ -198,9 +198,9 @@ namespace dracula.ui
         myTextObject = textObject;
         myIcon = resIcon;
         calcVar.addValueListener(varListenerHolder);
-        var formattedValue = GameConfig2.aa()
+        var formattedValue = GameConfig2.isDigitGroupingUsed()
           ? StringUtils.formatNumber(TypeConvert.asInt(calcVar.getValue()),
-            GameContext.locale.a(DraculaStrings.str_digitGroupingSymbolKey))
+            GameContext.locale.getText(DraculaStrings.str_digitGroupingSymbolKey))
           : calcVar.getValue().ToString();
         // The workers updater hands its text object to the panel so the global total can be
         // appended to it later.
@@ -220,7 +220,7 @@ namespace dracula.ui
           // Live updates clamp to 0..999 and use plain integer formatting, unlike the initial
           // text, which may use digit grouping.
           var convertedValue = Mathf.Clamp(TypeConvert.asInt(newValue), 0, 999);
-          myTextObject.setTextAsIs(StringUtils.formatInt(convertedValue));
+          myTextObject.setTextAsIs(StringUtils.formatInt(convertedValue) + (myTextObject == myPanel.myWorkersTextObject ? myPanel.globalWorkers : ""));
         }
 
         if (myIcon != null)
@@ -230,7 +230,7 @@ namespace dracula.ui
           // the same bounce rather than stacking new ones.
           if (!myPanel.myResourceTweens.ContainsKey(varName))
           {
-            tween = TweenFactory.A(myIcon.transform, false);
+            tween = TweenFactory.createPopTween(myIcon.transform, false);
             myPanel.myResourceTweens.Add(varName, tween);
           }
           else
@@ -238,8 +238,8 @@ namespace dracula.ui
             myPanel.myResourceTweens.TryGetValue(varName, out tween);
           }
 
-          tween.a();
-          TweenManager.A(tween);
+          tween.play();
+          TweenManager.add(tween);
         }
       }
     }

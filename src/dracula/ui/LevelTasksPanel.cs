@@ -43,9 +43,9 @@ namespace dracula.ui
 			this.listenEvents<BoosterAddEvent>(delegate(BoosterAddEvent evt)
 			{
 				// Deferred to a job so that the UI rebuild runs outside the event dispatch.
-				GameContext.jobProcessor.A(0, delegate()
+				GameContext.jobProcessor.addJob(0, delegate()
 				{
-					GameContext.audioManager.A("booster_add", false, 8, false);
+					GameContext.audioManager.playSound("booster_add", false, 8, false);
 					this.myBoosterManager.resetBoosterGroup(evt.group);
 					this.myBoosterManager.initBoosterGroup(evt.group);
 					this.myBoosterManager.initializeBoosterUI(evt.boosterName);
@@ -63,7 +63,7 @@ namespace dracula.ui
 							this.setPanelPositionAndSize();
 						}
 					}
-				}, "BoosterAddJob", false, 0);
+				}, "BoosterAddJob", false);
 			});
 			this.listenEvents<ActionEvent>(delegate(ActionEvent evt)
 			{
@@ -105,7 +105,7 @@ namespace dracula.ui
 				}
 				for (int i = 0; i < tasksCount; i++)
 				{
-					this.myTaskUIContainers[i].A(this.myDraculaLevel.getTask(i));
+					this.myTaskUIContainers[i].SetTask(this.myDraculaLevel.getTask(i));
 				}
 				int tasksCountThatFitIntoWindow = this.getTasksCountThatFitIntoWindow();
 				for (int j = 0; j < this.myTaskUIContainers.Count; j++)
@@ -141,7 +141,7 @@ namespace dracula.ui
 						this.myDraculaLevel.sortTasks();
 						for (int j = 0; j < tasksCount; j++)
 						{
-							this.myTaskUIContainers[j].A(this.myDraculaLevel.getTask(j));
+							this.myTaskUIContainers[j].SetTask(this.myDraculaLevel.getTask(j));
 						}
 					}
 				}
@@ -171,7 +171,7 @@ namespace dracula.ui
 			float num = 0f;
 			for (int i = 0; i < tasksCount; i++)
 			{
-				num += this.myTaskUIContainers[i].D();
+				num += this.myTaskUIContainers[i].GetTextEndOffset();
 			}
 			return num;
 		}
@@ -198,7 +198,7 @@ namespace dracula.ui
 			for (int i = 0; i < tasksCount; i++)
 			{
 				this.myTaskUIContainers[i].transform.localPosition = new Vector3(num, -0.52f, -0.25f);
-				num += this.myTaskUIContainers[i].D();
+				num += this.myTaskUIContainers[i].GetTextEndOffset();
 			}
 		}
 
@@ -214,7 +214,7 @@ namespace dracula.ui
 			float width = (CameraUtils.getMaxX16x9() - 3.36f) * 2f;
 			this.myTasksBack.setPartWidth(2, width);
 			this.myTasksBack.applyModifications();
-			this.myTasksBack.transform.position = PositionHelper.A(this.myTasksBack.transform.position, -this.myTasksBack.getWindowWidth() / 2f);
+			this.myTasksBack.transform.position = PositionHelper.setX(this.myTasksBack.transform.position, -this.myTasksBack.getWindowWidth() / 2f);
 			this.myBoosterManager.calculateBoosterPositions();
 			if (this.myDraculaLevel != null)
 			{
@@ -279,7 +279,7 @@ namespace dracula.ui
 				this.myBonusTimerJobs = new JobHandle[ConfigValues.BoostersCount() + 1];
 				VoidCallback onHoverLeaveDelegate = new VoidCallback(delegate()
 				{
-					if (PositionHelper.A())
+					if (PositionHelper.isPointerFree())
 					{
 						this.hideBonusInfoTooltip();
 					}
@@ -318,7 +318,7 @@ namespace dracula.ui
 				{
 					BonusManager.myBonusInfoTooltip = BaseObject.createObject<BonusButtonInfoPopup>(null, true);
 					BonusManager.myBonusInfoTooltip.initialize(200, ConfigValues.MapInfoPopupHideTimeout(), 0.25f);
-					GameContext.A(BonusManager.myBonusInfoTooltip);
+					GameContext.addObject(BonusManager.myBonusInfoTooltip);
 				}
 				BonusManager.myBonusInfoTooltip.hidePopup(true, -1);
 			}
@@ -336,7 +336,7 @@ namespace dracula.ui
 			{
 				if (this.myShowBonusInfoTooltipJob != null)
 				{
-					GameContext.gameplayProcessor.A(this.myShowBonusInfoTooltipJob);
+					GameContext.gameplayProcessor.removeJob(this.myShowBonusInfoTooltipJob);
 					this.myShowBonusInfoTooltipJob = null;
 				}
 			}
@@ -363,7 +363,7 @@ namespace dracula.ui
 				}
 				if (this.myBonusProgressJobs[group] != null)
 				{
-					GameContext.gameplayProcessor.A(this.myBonusProgressJobs[group]);
+					GameContext.gameplayProcessor.removeJob(this.myBonusProgressJobs[group]);
 					this.myBonusProgressJobs[group] = null;
 				}
 			}
@@ -398,10 +398,10 @@ namespace dracula.ui
 					if (group == 1 || group == 2)
 					{
 						Str name = boosterNamesByGroup[0];
-						GameContext.gameplayProcessor.A(0, delegate()
+						GameContext.gameplayProcessor.addJob(0, delegate()
 						{
 							GameContext.eventRouter.fireEvent<BoosterEvent>(new BoosterEvent(name, true, true));
-						}, "init booster mechanics", false, 0);
+						}, "init booster mechanics", false);
 					}
 					// Groups 3 and 4 show sequence 2 when no group follows them, and sequence 1
 					// when one does.
@@ -431,7 +431,7 @@ namespace dracula.ui
 					myBonus.setActive(true);
 					VoidCallback onHoverEnterDelegate = new VoidCallback(delegate()
 					{
-						if (PositionHelper.A())
+						if (PositionHelper.isPointerFree())
 						{
 							// Hovering the same booster while its show job is still pending does
 							// not restart the 200 ms delay.
@@ -443,7 +443,7 @@ namespace dracula.ui
 							if (tooltipMouseOverDelay != -1)
 							{
 								this.cancelBonusInfoTooltipJobs();
-								this.myShowBonusInfoTooltipJob = GameContext.gameplayProcessor.A(tooltipMouseOverDelay, delegate()
+								this.myShowBonusInfoTooltipJob = GameContext.gameplayProcessor.addJob(tooltipMouseOverDelay, delegate()
 								{
 									// The job can fire after the panel has been destroyed. The
 									// check stops it from touching the tooltip in that case.
@@ -456,7 +456,7 @@ namespace dracula.ui
 									Vector3 position = myBonus.transform.position;
 									BonusManager.myBonusInfoTooltip.showPopup(new Vector3(position.x, position.y + 0.2f, position.z), CameraUtils.getMinX(), CameraUtils.getMaxX() - 0.8f, -1);
 									this.myLastOwnerBoosterName = boosterName;
-								}, "ShowBonusInfoTooltipJob", false, 0);
+								}, "ShowBonusInfoTooltipJob", false);
 							}
 						}
 					});
@@ -565,7 +565,7 @@ namespace dracula.ui
 			{
 				if (this.myBonusTimerJobs[group] != null)
 				{
-					GameContext.gameplayProcessor.A(this.myBonusTimerJobs[group]);
+					GameContext.gameplayProcessor.removeJob(this.myBonusTimerJobs[group]);
 				}
 				if (this.myBonusTimerBacks[group] != null)
 				{
@@ -578,7 +578,7 @@ namespace dracula.ui
 					// until it is cancelled.
 					int time = timeInMilliseconds / 1000;
 					this.myBonusTimers[group].setText(time.ToString(), "");
-					this.myBonusTimerJobs[group] = GameContext.gameplayProcessor.A(1000, delegate()
+					this.myBonusTimerJobs[group] = GameContext.gameplayProcessor.addJob(1000, delegate()
 					{
 						int multiplier = time;
 						time = multiplier - 1;
@@ -586,7 +586,7 @@ namespace dracula.ui
 						{
 							this.myBonusTimers[group].setText(time.ToString(), "");
 						}
-					}, "UpdateBoosterTimerJob" + group.ToString(), true, 0);
+					}, "UpdateBoosterTimerJob" + group.ToString(), true);
 				}
 			}
 
@@ -598,18 +598,18 @@ namespace dracula.ui
 					this.myBonusProgressbars[group].setMaxValue((float)ConfigValues.BoosterVerticalProgressbarTime());
 					if (this.myBonusProgressJobs[group] != null)
 					{
-						GameContext.gameplayProcessor.A(this.myBonusProgressJobs[group]);
+						GameContext.gameplayProcessor.removeJob(this.myBonusProgressJobs[group]);
 					}
 					// The vertical bar advances in 20 equal steps. The step size uses integer
 					// division, so for example 3010 ms gives a step of 150 ms.
 					int deltaTime = ConfigValues.BoosterVerticalProgressbarTime() / 20;
-					this.myBonusProgressJobs[group] = GameContext.gameplayProcessor.A(deltaTime, delegate()
+					this.myBonusProgressJobs[group] = GameContext.gameplayProcessor.addJob(deltaTime, delegate()
 					{
 						float num = this.myBonusProgressbars[group].getValue() + (float)deltaTime;
 						this.myBonusProgressbars[group].setValue(num, false);
 						if (num >= this.myBonusProgressbars[group].getMaxValue())
 						{
-							GameContext.gameplayProcessor.A(this.myBonusProgressJobs[group]);
+							GameContext.gameplayProcessor.removeJob(this.myBonusProgressJobs[group]);
 							this.myBonusProgressJobs[group] = null;
 							// When the bar fills, the button is enabled only if that group's
 							// booster is not still running.
@@ -618,7 +618,7 @@ namespace dracula.ui
 								this.setBonusButtonAvailable(group, true);
 							}
 						}
-					}, "BonusProgressJob" + group.ToString(), true, 0);
+					}, "BonusProgressJob" + group.ToString(), true);
 				}
 			}
 
@@ -643,7 +643,7 @@ namespace dracula.ui
 						this.myBonusMultilineProgressbars[index].setActive(false);
 						if (this.myBonusMultilineProgressJobs[index] != null)
 						{
-							GameContext.gameplayProcessor.A(this.myBonusMultilineProgressJobs[index]);
+							GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[index]);
 							this.myBonusMultilineProgressJobs[index] = null;
 						}
 						return;
@@ -654,7 +654,7 @@ namespace dracula.ui
 					this.myBonusMultilineProgressbars[index].applyModifications();
 					if (this.myBonusMultilineProgressJobs[index] != null)
 					{
-						GameContext.gameplayProcessor.A(this.myBonusMultilineProgressJobs[index]);
+						GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[index]);
 					}
 					float num = 100f;
 					float bonusMultilineProgressbarWidth = this.getBonusMultilineProgressbarWidth(index);
@@ -669,7 +669,7 @@ namespace dracula.ui
 					// The slot index is copied into a local so that the repeating job refers to
 					// this slot's arrays.
 					int cm = index;
-					this.myBonusMultilineProgressJobs[index] = GameContext.gameplayProcessor.A((int)num, delegate()
+					this.myBonusMultilineProgressJobs[index] = GameContext.gameplayProcessor.addJob((int)num, delegate()
 					{
 						// Ticks keep firing while a group 3–5 booster is running but do not
 						// advance the bar. onFinishBooster sets the flag again.
@@ -684,7 +684,7 @@ namespace dracula.ui
 							this.myBonusMultilineProgressbars[cm].applyModifications();
 							if (num4 >= bonusMultilineProgressbarWidth)
 							{
-								GameContext.gameplayProcessor.A(this.myBonusMultilineProgressJobs[cm]);
+								GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[cm]);
 								this.myBonusMultilineProgressJobs[cm] = null;
 								this.setBonusButtonAvailable(cm, true);
 								// When a bar fills, the run hands over to the next slot. The index
@@ -698,7 +698,7 @@ namespace dracula.ui
 								}
 							}
 						}
-					}, "BonusProgressJob" + index.ToString(), true, 0);
+					}, "BonusProgressJob" + index.ToString(), true);
 				}
 			}
 
@@ -728,7 +728,7 @@ namespace dracula.ui
 				if (this.myBonusActives[index] != null)
 				{
 					this.myBonusActives[index].setActive(isActive);
-					BoosterEffect boosterEffect = this.myBonusActives[index].getEntity().a<BoosterEffect>(BoosterEffect.index);
+					BoosterEffect boosterEffect = this.myBonusActives[index].getEntity().getComponent<BoosterEffect>(BoosterEffect.index);
 					if (playAnimation)
 					{
 						this.myBonusActives[index].myMeshAnimator.setCurrentSequenceFPS(15f);
@@ -739,7 +739,7 @@ namespace dracula.ui
 					}
 					else if (boosterEffect != null)
 					{
-						boosterEffect.c(false);
+						boosterEffect.G();
 					}
 				}
 				if (this.myBonusIcons[index] != null)
@@ -790,7 +790,7 @@ namespace dracula.ui
 						}
 						if (this.myBonusTimerJobs[boosterGroup] != null)
 						{
-							GameContext.gameplayProcessor.A(this.myBonusTimerJobs[boosterGroup]);
+							GameContext.gameplayProcessor.removeJob(this.myBonusTimerJobs[boosterGroup]);
 						}
 						this.restartBonusProgressbar(boosterGroup);
 						// The bar has just been restarted at 0, so this check normally selects the
@@ -945,16 +945,16 @@ namespace dracula.ui
 				switch (centerBoostersCount)
 				{
 				case 1:
-					this.myBonuses[3].transform.localPosition = PositionHelper.A(this.myBonuses[3].transform.localPosition, 0.43f);
+					this.myBonuses[3].transform.localPosition = PositionHelper.setX(this.myBonuses[3].transform.localPosition, 0.43f);
 					return;
 				case 2:
-					this.myBonuses[3].transform.localPosition = PositionHelper.A(this.myBonuses[3].transform.localPosition, -0.19f);
-					this.myBonuses[4].transform.localPosition = PositionHelper.A(this.myBonuses[4].transform.localPosition, 1.04f);
+					this.myBonuses[3].transform.localPosition = PositionHelper.setX(this.myBonuses[3].transform.localPosition, -0.19f);
+					this.myBonuses[4].transform.localPosition = PositionHelper.setX(this.myBonuses[4].transform.localPosition, 1.04f);
 					return;
 				case 3:
-					this.myBonuses[3].transform.localPosition = PositionHelper.A(this.myBonuses[3].transform.localPosition, -0.8f);
-					this.myBonuses[4].transform.localPosition = PositionHelper.A(this.myBonuses[4].transform.localPosition, 0.43f);
-					this.myBonuses[5].transform.localPosition = PositionHelper.A(this.myBonuses[5].transform.localPosition, 1.66f);
+					this.myBonuses[3].transform.localPosition = PositionHelper.setX(this.myBonuses[3].transform.localPosition, -0.8f);
+					this.myBonuses[4].transform.localPosition = PositionHelper.setX(this.myBonuses[4].transform.localPosition, 0.43f);
+					this.myBonuses[5].transform.localPosition = PositionHelper.setX(this.myBonuses[5].transform.localPosition, 1.66f);
 					return;
 				default:
 					return;
@@ -966,11 +966,11 @@ namespace dracula.ui
 				// The spacing between slots 1 and 2 is kept while slot 1 is pinned near the left
 				// edge. Slots 6 and 7 are handled the same way against the right edge.
 				float num = this.myBonuses[2].transform.position.x - this.myBonuses[1].transform.position.x;
-				this.myBonuses[1].transform.position = PositionHelper.A(this.myBonuses[1].transform.position, CameraUtils.getMinX16x9() + 1.78f);
-				this.myBonuses[2].transform.position = PositionHelper.A(this.myBonuses[1].transform.position, this.myBonuses[1].transform.position.x + num);
+				this.myBonuses[1].transform.position = PositionHelper.setX(this.myBonuses[1].transform.position, CameraUtils.getMinX16x9() + 1.78f);
+				this.myBonuses[2].transform.position = PositionHelper.setX(this.myBonuses[2].transform.position, this.myBonuses[1].transform.position.x + num);
 				num = this.myBonuses[7].transform.position.x - this.myBonuses[6].transform.position.x;
-				this.myBonuses[7].transform.position = PositionHelper.A(this.myBonuses[7].transform.position, CameraUtils.getMaxX16x9() - 2.04f);
-				this.myBonuses[6].transform.position = PositionHelper.A(this.myBonuses[6].transform.position, this.myBonuses[7].transform.position.x - num);
+				this.myBonuses[7].transform.position = PositionHelper.setX(this.myBonuses[7].transform.position, CameraUtils.getMaxX16x9() - 2.04f);
+				this.myBonuses[6].transform.position = PositionHelper.setX(this.myBonuses[6].transform.position, this.myBonuses[7].transform.position.x - num);
 			}
 
 			private static readonly Str str_used_activebooster = Str.create("used.activebooster");

@@ -76,9 +76,9 @@ namespace dracula.ui
                 myYourTimeLabel.setActive(true);
                 starCnt = TypeConvert.asInt(GameContext.logicManager.getVariable(Str.create("lastLevelStars")).getValue());
                 setTextAsIs("YourTimeValue", StringUtils
-                    .millisecondsToTimeString(TypeConvert.asInt(GameContext.logicManager.getVariable(Str.create("lastLevelTime")).getValue())));
+                    .millisecondsToMMSSTimeString(TypeConvert.asInt(GameContext.logicManager.getVariable(Str.create("lastLevelTime")).getValue())));
                 setTextAsIs("BestTimeValue", StringUtils
-                    .millisecondsToTimeString(TypeConvert.asInt(GameContext.logicManager.getVariable(Str.create("lastLevelBestTime")).getValue())));
+                    .millisecondsToMMSSTimeString(TypeConvert.asInt(GameContext.logicManager.getVariable(Str.create("lastLevelBestTime")).getValue())));
             }
             myNextButton.setEnabled(true);
             myRestartButton.setEnabled(true);
@@ -97,7 +97,7 @@ namespace dracula.ui
                     // eases back to its rest X, one second each way.
                     float moveOffset = Random.Range(-1f, 1f) < 0 ? -5f : 5f;
                     Tween starTweenX = new TweenSequence(new Tween[] {
-                    new FloatTween(1f, pos0.x, moveOffset, EaseFunctions.OUT_QUAD, (value) =>
+                    new FloatTween(1f, pos0.x, moveOffset, EaseFunctions.OutTween, (value) =>
                     {
                         float val = (float)value;
                         // Both the Unity transform and the TransformDataComponent are written so
@@ -106,7 +106,7 @@ namespace dracula.ui
                         star.TransformDataComponent.setPosition(new Vector3(val, star.TransformDataComponent.y, pos0.z + 0.1f));
                         return;
                     }, false),
-                    new FloatTween(1f, moveOffset, pos0.x, EaseFunctions.IN_QUAD, (value) =>
+                    new FloatTween(1f, moveOffset, pos0.x, EaseCurves.InTween, (value) =>
                     {
                         float val = (float)value;
                         star.transform.localPosition = new Vector3(val, star.transform.localPosition.y, pos0.z);
@@ -117,14 +117,14 @@ namespace dracula.ui
                     // Vertical path: from 2 above rest up to 3 above in one second, then down to
                     // rest in one second, so the drop lines up with the return on X.
                     Tween starTweenY = new TweenSequence(new Tween[] {
-                        new FloatTween(1, pos0.y + 2f, pos0.y + 3, EaseFunctions.OUT_QUAD, (value) =>
+                        new FloatTween(1, pos0.y + 2f, pos0.y + 3, EaseFunctions.OutTween, (value) =>
                         {
                             float val = (float)value;
                             star.transform.localPosition = new Vector3(star.transform.localPosition.x, val, star.transform.localPosition.z);
                             star.TransformDataComponent.setPosition(new Vector3(star.TransformDataComponent.x, val, star.TransformDataComponent.z));
                             return;
                         }, false),
-                        new FloatTween(1, pos0.y + 3, pos0.y, EaseFunctions.IN_QUAD, (value) =>
+                        new FloatTween(1, pos0.y + 3, pos0.y, EaseCurves.InTween, (value) =>
                         {
                             float val = (float)value;
                             star.transform.localPosition = new Vector3(star.transform.localPosition.x, val, star.transform.localPosition.z);
@@ -142,21 +142,21 @@ namespace dracula.ui
                     // Scale shrinks from 1.12 to 0.94 over 2 seconds, pops to 1.64 in 0.15
                     // seconds, then settles to 1 in 0.15 seconds: 2.3 seconds in all.
                     Tween scaleTween = new TweenSequence(new Tween[] {
-                        new FloatTween(2, 1.12f, 0.94f, EaseFunctions.OUT_QUAD, (value) =>
+                        new FloatTween(2, 1.12f, 0.94f, EaseFunctions.OutTween, (value) =>
                         {
                             float val = (float)value;
                             star.transform.localScale = new Vector3(val, val, 1);
                             star.TransformDataComponent.setScale(val, val);
                             return;
                         }, false),
-                        new FloatTween(0.15f, 0.94f, 1.64f, EaseFunctions.OUT_QUAD, (value) =>
+                        new FloatTween(0.15f, 0.94f, 1.64f, EaseFunctions.OutTween, (value) =>
                         {
                             float val = (float)value;
                             star.transform.localScale = new Vector3(val, val, 1);
                             star.TransformDataComponent.setScale(val, val);
                             return;
                         }, false),
-                        new FloatTween(0.15f, 1.64f, 1, EaseFunctions.IN_QUAD, (value) =>
+                        new FloatTween(0.15f, 1.64f, 1, EaseCurves.InTween, (value) =>
                         {
                             float val = (float)value;
                             star.transform.localScale = new Vector3(val, val, 1);
@@ -169,14 +169,14 @@ namespace dracula.ui
                     // Stars start one after another: i * delay * 200 gives 0, 400 and 800 for the
                     // three stars. Only stars below starCnt get a job, so hidden stars never
                     // animate.
-                    myJobs.Add(GameContext.jobProcessor.add((int)((float)(i * delay) * 200), new JobCallback(() =>
+                    myJobs.Add(GameContext.jobProcessor.addJob((int)((float)(i * delay) * 200), new JobCallback(() =>
                     {
                         TweenManager.add(rotateTween);
                         TweenManager.add(starTweenX);
                         TweenManager.add(starTweenY);
                         TweenManager.add(scaleTween);
                         return;
-                    }), "startStarTweenJob" + i.ToString(), false, 0));
+                    }), "startStarTweenJob" + i.ToString(), false));
                 }
                 else
                 {
@@ -200,7 +200,7 @@ namespace dracula.ui
                 int levelNum = levelObj.getLevelNum();
 
                 bool hasNext = false;
-                if (GameConfig2.isExtraMode())
+                if (GameConfig2.isCollectorEdition())
                 {
                     // The flag is set when the last map of the current set is reached: regular
                     // count plus extra count in extra mode, regular count otherwise. In that case
@@ -230,7 +230,7 @@ namespace dracula.ui
                 // Finishing the last regular map in extra mode before the unlock animation has
                 // played for this gameplay mode sends the player to the menu, where that animation
                 // runs.
-                if(GameConfig2.isExtraMode() && levelNum == GameConfig2.getMaxRegularMaps())
+                if(GameConfig2.isCollectorEdition() && levelNum == GameConfig2.getMaxRegularMaps())
                 {
                     if (!GameContext.userProfile.isFlagSet(GameContext.currentGameplayMode() + "_EXTRA_UNLOCKING_SHOWN"))
                     {
@@ -292,7 +292,7 @@ namespace dracula.ui
         {
             for (int i = 0; i < myJobs.Count; i++)
             {
-                GameContext.jobProcessor.cancel(myJobs[i]);
+                GameContext.jobProcessor.removeJob(myJobs[i]);
             }
             myJobs.Clear();
             for (int i = 0; i < myTweens.Count; i++)

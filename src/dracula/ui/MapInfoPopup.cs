@@ -15,5 +15,10 @@ namespace dracula.ui
 			initBackInfo(str_BackTexture);
 			base.initialize(showTimeout, hideTimeout, showTweenDuration);
 		}
+
+		public void setTexts(string text)
+		{
+			myTitleHolder.Text.setText(text);
+		}
 	}
 }

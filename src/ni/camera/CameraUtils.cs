@@ -26,5 +26,29 @@ namespace ni.camera
 		{
 			return -HALF_HEIGHT;
 		}
+
+		public static float getMaxX()
+		{
+			return HALF_HEIGHT * getAspect();
+		}
+
+		public static float getMaxY()
+		{
+			return HALF_HEIGHT;
+		}
+
+		/// <summary>
+		/// The left edge of the 16:9 middle of the screen, where the HUD keeps its parts on a
+		/// wider screen.
+		/// </summary>
+		public static float getMinX16x9()
+		{
+			return -getMaxX16x9();
+		}
+
+		public static float getMaxX16x9()
+		{
+			return Mathf.Min(getMaxX(), HALF_HEIGHT * ASPECT_16_BY_9);
+		}
 	}
 }

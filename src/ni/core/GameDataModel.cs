@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using ni.game.briefings;
 using ni.serialization;
@@ -7,11 +8,12 @@ using ni.utils.str;
 namespace ni.core
 {
 	/// <summary>
-	/// The game's data read from Resources: levels and comics.
+	/// The game's data read from Resources: levels, comics, briefings and level sounds.
 	/// </summary>
 	public class GameDataModel
 	{
 		private static readonly Str str_DataComics = Str.create("Data/Comics");
+		private static readonly Str str_DataLevelSounds = Str.create("Data/levelSounds");
 
 		/// <summary>
 		/// The comic of that name in its group (Resources/Data/Comics.json), or null.
@@ -21,6 +23,29 @@ namespace ni.core
 			JsonSerializer groupData = JsonSerializer.createFromTextFile(str_DataComics, true).getObject(group.String);
 			JsonSerializer.Array pages = groupData == null ? null : groupData.getArray(name.String);
 			return pages == null ? null : new Comics(pages);
+		}
+
+		/// <summary>
+		/// The briefing of that name (Resources/Data/Briefings/&lt;name&gt;.json): a level's or a map's
+		/// foreword and afterword comics and its dialogs; null when it has none.
+		/// </summary>
+		public JsonSerializer getBriefing(Str name)
+		{
+			return JsonSerializer.createFromTextFile(Str.create("Data/Briefings/" + name.String), false);
+		}
+
+		/// <summary>
+		/// The ambient sounds a level repeats from its start (Resources/Data/levelSounds.json).
+		/// </summary>
+		public List<LevelSoundData> getRepeatingLevelSounds()
+		{
+			JsonSerializer.Array items = JsonSerializer.createFromTextFile(str_DataLevelSounds, true).getArray("repeatingLevelSounds");
+			List<LevelSoundData> sounds = new List<LevelSoundData>();
+			for (int i = 0; i < items.size(); i++)
+			{
+				sounds.Add(new LevelSoundData(items.getItem(i)));
+			}
+			return sounds;
 		}
 
 		private JsonSerializer myLevels;

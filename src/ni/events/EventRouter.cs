@@ -14,6 +14,11 @@ namespace ni.events
 	public interface IListenerHolder
 	{
 		void unlisten();
+
+		/// <summary>
+		/// Hears its events again after unlisten.
+		/// </summary>
+		void listen();
 	}
 
 	/// <summary>
@@ -75,6 +80,15 @@ namespace ni.events
 			{
 				myRemoved = true;
 				myList.Remove(this);
+			}
+
+			public void listen()
+			{
+				if (myRemoved)
+				{
+					myRemoved = false;
+					myList.Add(this);
+				}
 			}
 		}
 	}

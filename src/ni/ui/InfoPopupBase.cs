@@ -76,7 +76,7 @@ namespace ni.ui
 
 		public virtual float getWindowWidth()
 		{
-			return myTitleHolder.Text.getWidth() + 2 * myHorizontalIndent;
+			return myTitleHolder.Text.getTextWidth() + 2 * myHorizontalIndent;
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace ni.ui
 		public virtual void layout()
 		{
 			myTitleHolder.applyAlignment();
-			myMultilineBack.setContentSize(myTitleHolder.Text.getWidth() + 2 * myHorizontalIndent, myTitleHolder.Text.getTextHeight() + 2 * myVerticalIndent);
+			myMultilineBack.setContentSize(myTitleHolder.Text.getTextWidth() + 2 * myHorizontalIndent, myTitleHolder.Text.getTextHeight() + 2 * myVerticalIndent);
 			myMultilineBack.applyModifications();
 		}
 
@@ -95,11 +95,21 @@ namespace ni.ui
 		/// </summary>
 		public void showPopup(Vector3 position, int delay)
 		{
+			showPopup(position, float.NegativeInfinity, float.PositiveInfinity, delay);
+		}
+
+		/// <summary>
+		/// Shows the popup as the other showPopup does, moved along x so that it stays between
+		/// minX and maxX.
+		/// </summary>
+		public void showPopup(Vector3 position, float minX, float maxX, int delay)
+		{
 			cancelJobs();
 			myShowJob = GameContext.jobProcessor.addJob(delay < 0 ? myShowTimeout : delay, delegate
 			{
-				transform.localPosition = position;
 				layout();
+				float halfWidth = getWindowWidth() / 2;
+				transform.localPosition = new Vector3(Mathf.Clamp(position.x, minX + halfWidth, Mathf.Max(minX + halfWidth, maxX - halfWidth)), position.y, position.z);
 				setActive(true);
 				TweenManager.playTweenNow(TweenFactory.tweenAlpha(this, false, 0, 1, myShowTweenDuration, null));
 			}, "showPopup");

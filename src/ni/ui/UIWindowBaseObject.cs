@@ -1,4 +1,5 @@
 using ni.game.based;
+using ni.utils.str;
 
 namespace ni.ui
 {
@@ -18,6 +19,7 @@ namespace ni.ui
 	public class UIWindowBaseObject : BaseObject
 	{
 		private WindowType myWindowType;
+		private readonly System.Collections.Generic.List<ni.events.HookHandler> myHideHandlers = new System.Collections.Generic.List<ni.events.HookHandler>();
 
 		internal void create(WindowType windowType)
 		{
@@ -25,11 +27,28 @@ namespace ni.ui
 			onCreated();
 		}
 
-		protected virtual void onCreated()
+		protected override void onCreated()
 		{
 		}
 
-		public void showNow()
+		/// <summary>
+		/// Builds the window's children from the layout at the path, then runs onCreated.
+		/// </summary>
+		public void loadFromFile(Str path)
+		{
+			WindowManager.createChildren(this, ni.serialization.JsonSerializer.createFromTextFile(path, true));
+			create(myWindowType);
+		}
+
+		public virtual void showNow()
+		{
+			showWindow();
+		}
+
+		/// <summary>
+		/// Shows the window as it is, whatever way its type opens it.
+		/// </summary>
+		internal void showWindow()
 		{
 			setActive(true);
 			onShow();
@@ -38,7 +57,20 @@ namespace ni.ui
 		public void hideNow()
 		{
 			setActive(false);
+			foreach (ni.events.HookHandler handler in myHideHandlers.ToArray())
+			{
+				handler();
+			}
+			myHideHandlers.Clear();
 			onHide();
+		}
+
+		/// <summary>
+		/// Runs the handler when the window next hides, once.
+		/// </summary>
+		public void addHideHandler(ni.events.HookHandler handler)
+		{
+			myHideHandlers.Add(handler);
 		}
 
 		protected virtual void onShow()
@@ -52,6 +84,11 @@ namespace ni.ui
 		public WindowType getWindowType()
 		{
 			return myWindowType;
+		}
+
+		internal void setWindowType(WindowType windowType)
+		{
+			myWindowType = windowType;
 		}
 	}
 
@@ -78,6 +115,35 @@ namespace ni.ui
 			{
 				setLogoPosition();
 			}
+			listenEvents<ni.camera.ScreenSizeChangedEvent>(onChangeScreenSize);
+		}
+
+		/// <summary>
+		/// Places again what the window keeps by the screen's edges.
+		/// </summary>
+		protected virtual void onChangeScreenSize(ni.camera.ScreenSizeChangedEvent evt)
+		{
+			if (myBackButtonMesh != null)
+			{
+				setBackButtonPosition();
+			}
+			if (myLogo != null)
+			{
+				setLogoPosition();
+			}
+		}
+
+		/// <summary>
+		/// Drops the window's own collider, if any, so that the mouse reaches the level under the
+		/// window's empty parts.
+		/// </summary>
+		public void clearHoverCollider()
+		{
+			UnityEngine.Collider collider = GetComponent<UnityEngine.Collider>();
+			if (collider != null)
+			{
+				Destroy(collider);
+			}
 		}
 
 		/// <summary>
@@ -94,6 +160,22 @@ namespace ni.ui
 
 		protected virtual void setLogoPosition()
 		{
+		}
+
+		/// <summary>
+		/// Shows the window; a window that opens in a way of its own does it in showNow.
+		/// </summary>
+		public void show()
+		{
+			showNow();
+		}
+
+		/// <summary>
+		/// The action the back button sends after it closes the window.
+		/// </summary>
+		public void setBackButtonAction(string action)
+		{
+			myBackButtonMesh.BUTTON_ACTION = action;
 		}
 
 		public void setTextAsIs(string childName, string text)

@@ -79,6 +79,49 @@ namespace ni.ui
 			return openWindowWithFog<T>(path, windowType, TweenFactory.fogScreenTween);
 		}
 
+		/// <summary>
+		/// Shows a window already made over a fog of its type, fading it in when a tween is given;
+		/// the fog goes when the window hides. Calls back once both are shown.
+		/// </summary>
+		public void openWithFog(UIWindowBaseObject window, b.VoidCallback onOpened, ShadingTweenCreator tweenCreator)
+		{
+			FogScreen fog = createFogScreen(window.getWindowType());
+			window.addHideHandler(() => fog.destroy());
+			window.addDestroyHandler(() => fog.destroy());
+			window.showWindow();
+			if (tweenCreator != null)
+			{
+				TweenManager.playTweenNow(tweenCreator(window, false));
+			}
+			if (onOpened != null)
+			{
+				onOpened();
+			}
+		}
+
+		/// <summary>
+		/// Takes the window as one of the open windows of that type, the topmost of them.
+		/// </summary>
+		public void addWindow(UIWindowBaseObject window, WindowType windowType)
+		{
+			window.setWindowType(windowType);
+			myWindows.Remove(window);
+			myWindows.Add(window);
+		}
+
+		/// <summary>
+		/// A window to sit inside another object, as its control: made through the fabric of its
+		/// path if any and named after it, but not listed among the windows and not yet built;
+		/// loadFromFile builds it.
+		/// </summary>
+		public T createAsControl<T>(string path) where T : UIWindowBaseObject
+		{
+			IObjectFabric fabric;
+			T control = myFabrics.TryGetValue(Str.create(path), out fabric) ? (T)fabric.create() : BaseObject.createObject<T>();
+			control.setName(path.Substring(path.LastIndexOf('/') + 1));
+			return control;
+		}
+
 		public FogScreen createFogScreen(WindowType windowType)
 		{
 			return openWindow<FogScreen>(str_FogScreen, windowType, null, false);
@@ -95,6 +138,17 @@ namespace ni.ui
 				if (button != null)
 				{
 					button.BUTTON_ACTION = item.getString("BUTTON_ACTION", null);
+				}
+				MeshAnimatorObject look = child as MeshAnimatorObject;
+				if (look != null && item.getString("mesh", null) != null)
+				{
+					look.setMesh(Str.create(item.getString("mesh", null)));
+				}
+				Multiline multiline = child as Multiline;
+				JsonSerializer.Array parts = item.getArray("parts");
+				for (int part = 0; multiline != null && parts != null && part < parts.size(); part++)
+				{
+					multiline.setPartWidth(part + 1, parts.getFloat(part));
 				}
 				TextObjectTMP text = child as TextObjectTMP;
 				if (text != null && item.getString("text", null) != null)

@@ -15,6 +15,12 @@ namespace ni.utils
 			return descriptor == null ? null : descriptor.myGameObjectDescriptor;
 		}
 
+		public static Str getRole(Entity entity)
+		{
+			GameObjectDescriptor descriptor = getGameObjectDescriptor(entity);
+			return descriptor == null ? null : descriptor.getRole();
+		}
+
 		public static object getObjectFromBlackboard(Entity entity, Str key)
 		{
 			BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);

@@ -2,6 +2,7 @@ using b;
 using D;
 using e;
 using ni.animation.mesh;
+using ni.game.based;
 using ni.game.logic.actions;
 using ni.game.logic.features;
 using ni.serialization;
@@ -37,7 +38,8 @@ namespace dracula.logic.actions
 				MeshAnimator animator = entity.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator();
 				if (!Str.isNullOrEmpty(myObjName) && animator.getMesh() != myObjName)
 				{
-					animator = animator.getPart(myObjName);
+					BaseObject part = animator.getPart(myObjName);
+					animator = part == null ? null : part.GetComponent<MeshAnimator>();
 				}
 				if (animator != null)
 				{

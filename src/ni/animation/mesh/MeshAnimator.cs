@@ -19,6 +19,7 @@ namespace ni.animation.mesh
 		private Str mySequence;
 		private Str myDefaultSequence;
 		private Str myMesh;
+		private bool myUpdating;
 		private float mySequenceTime;
 		private VoidCallback myEndAnimationHook;
 		private readonly Dictionary<Str, int> mySequenceFPS = new Dictionary<Str, int>();
@@ -41,6 +42,51 @@ namespace ni.animation.mesh
 		public Str getMesh()
 		{
 			return myMesh;
+		}
+
+		/// <summary>
+		/// From now on the animator plays its sequence each frame by itself, not as the look of a
+		/// level's entity.
+		/// </summary>
+		public void registerForUpdates()
+		{
+			myUpdating = true;
+		}
+
+		public void Update()
+		{
+			if (myUpdating)
+			{
+				advance(Time.deltaTime);
+			}
+		}
+
+		public D.Entity getEntity()
+		{
+			return GetComponent<ni.game.based.MeshAnimatorObject>().getEntity();
+		}
+
+		/// <summary>
+		/// The left and right edges of the mesh as drawn with the transform data's scale, from its
+		/// pivot.
+		/// </summary>
+		public float getBoundsMinX(e.MeshComponent transformData)
+		{
+			return -System.Math.Abs(getMeshSize().x * transformData.getScaleX()) / 2;
+		}
+
+		public float getBoundsMaxX(e.MeshComponent transformData)
+		{
+			return System.Math.Abs(getMeshSize().x * transformData.getScaleX()) / 2;
+		}
+
+		/// <summary>
+		/// The mesh's size in world units, as its data Meshes/&lt;mesh&gt; gives it; 1 by 1 without.
+		/// </summary>
+		public Vector2 getMeshSize()
+		{
+			ni.serialization.JsonSerializer data = myMesh == null ? null : ni.serialization.JsonSerializer.createFromTextFile(Str.create("Meshes/" + myMesh), false);
+			return data == null ? Vector2.one : new Vector2(data.getFloat("width", 1f), data.getFloat("height", 1f));
 		}
 
 		public void setSequence(Str sequence)
@@ -71,6 +117,39 @@ namespace ni.animation.mesh
 		}
 
 		/// <summary>
+		/// Sets the frame rate of the sequence playing now, if one plays.
+		/// </summary>
+		public void setCurrentSequenceFPS(float fps)
+		{
+			if (mySequence != null)
+			{
+				setSequenceFPS(mySequence, (int)fps);
+			}
+		}
+
+		/// <summary>
+		/// The frame of the playing sequence now shown, from 0.
+		/// </summary>
+		public int getFrame()
+		{
+			return (int)(mySequenceTime * getFPS());
+		}
+
+		/// <summary>
+		/// Shows that frame of the playing sequence; a sequence no one plays on stays at it.
+		/// </summary>
+		public void setFrame(int frame)
+		{
+			mySequenceTime = frame / (float)getFPS();
+		}
+
+		private int getFPS()
+		{
+			int fps;
+			return mySequence != null && mySequenceFPS.TryGetValue(mySequence, out fps) ? fps : DefaultFPS;
+		}
+
+		/// <summary>
 		/// Called each time the playing sequence reaches its end and starts over.
 		/// </summary>
 		public void setEndAnimationHook(VoidCallback hook)
@@ -83,8 +162,7 @@ namespace ni.animation.mesh
 		/// </summary>
 		public void advance(float deltaTime)
 		{
-			int fps;
-			float length = SequenceFrames / (float)(mySequence != null && mySequenceFPS.TryGetValue(mySequence, out fps) ? fps : DefaultFPS);
+			float length = SequenceFrames / (float)getFPS();
 			mySequenceTime += deltaTime;
 			if (mySequenceTime >= length)
 			{
@@ -113,16 +191,20 @@ namespace ni.animation.mesh
 			return part.myMeshAnimator;
 		}
 
-		public MeshAnimator getPart(Str name)
+		public ni.game.based.BaseObject getPart(Str name)
 		{
 			SequencePart part = mySequenceDescriptions.getParts().Find(p => p.mySequenceName == name);
-			return part == null ? null : (MeshAnimator)part.mySequencePart;
+			return part == null ? null : part.mySequencePart.GetComponent<ni.game.based.BaseObject>();
 		}
 
 		public ni.game.based.BaseObject getShadow()
 		{
-			MeshAnimator shadow = getPart(str_shadow);
-			return shadow == null ? null : shadow.GetComponent<ni.game.based.BaseObject>();
+			return getPart(str_shadow);
+		}
+
+		public void addDestroyHandler(HookHandler handler, object owner)
+		{
+			GetComponent<ni.game.based.BaseObject>().addDestroyHandler(handler, owner);
 		}
 
 		public e.MeshComponent TransformDataComponent
@@ -163,13 +245,21 @@ namespace ni.animation.mesh
 		public float getWindowWidth()
 		{
 			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
-			return text == null ? 0f : text.getWidth();
+			return text == null ? 0f : text.getTextWidth();
 		}
 
 		public float getWindowHeight()
 		{
 			TextObjectTMP text = GetComponentInChildren<TextObjectTMP>(true);
 			return text == null ? 0f : text.getTextHeight();
+		}
+
+		/// <summary>
+		/// The window the mesh draws, centred on it.
+		/// </summary>
+		public Bounds calculateMaxAABB()
+		{
+			return new Bounds(transform.position, new Vector3(getWindowWidth(), getWindowHeight(), 0));
 		}
 
 		public bool isAlive()

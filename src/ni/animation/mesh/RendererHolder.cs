@@ -10,10 +10,23 @@ namespace ni.animation.mesh
 	{
 		public int StencilMask;
 		public int StencilComp;
-		private Vector4 myHSBA = new Vector4(0f, 0f, 0f, 1f);
+		/// <summary>
+		/// Colour shifts that leave the texture as it is.
+		/// </summary>
+		public static readonly Vector4 DefaultHSBA = new Vector4(0f, 0f, 0f, 1f);
+		private Vector4 myHSBA = DefaultHSBA;
 		private Vector4 myRGBT = new Vector4(1f, 1f, 1f, 0f);
 		private Texture myTexture;
-		public readonly Material material = new Material(Shader.Find("NI/MeshAnimator"));
+		public Material material = new Material(Shader.Find("NI/MeshAnimator"));
+
+		/// <summary>
+		/// Gives the mesh a new material of that name drawn by the shader.
+		/// </summary>
+		public void allocMaterial(string name, Shader shader)
+		{
+			material = new Material(shader);
+			material.name = name;
+		}
 
 		public void setHSBA(Vector4 hsba)
 		{

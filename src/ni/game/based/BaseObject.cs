@@ -17,6 +17,7 @@ namespace ni.game.based
 		private bool myDestroyed;
 		protected float myAlpha = 1f;
 		private e.MeshComponent myTransformData;
+		public ni.animation.mesh.RendererHolder rendererHolder;
 
 		public e.MeshComponent TransformDataComponent
 		{
@@ -38,6 +39,10 @@ namespace ni.game.based
 			}
 			obj.init();
 			go.SetActive(active);
+			if (!(obj is ni.ui.UIWindowBaseObject))
+			{
+				obj.onCreated();
+			}
 			return obj;
 		}
 
@@ -45,6 +50,14 @@ namespace ni.game.based
 		/// Adds the object's own components; runs once, when the object is created.
 		/// </summary>
 		protected virtual void init()
+		{
+		}
+
+		/// <summary>
+		/// Runs once the object is made: a window's once the window manager has built its children
+		/// from its layout.
+		/// </summary>
+		protected virtual void onCreated()
 		{
 		}
 
@@ -99,6 +112,22 @@ namespace ni.game.based
 		}
 
 		/// <summary>
+		/// The first active object of that name anywhere in the scene, at any depth; null when
+		/// there is none.
+		/// </summary>
+		public static Transform _findChildByNameDeep(string name)
+		{
+			foreach (BaseObject obj in FindObjectsOfType<BaseObject>())
+			{
+				if (obj.isAlive() && obj.getName() == name)
+				{
+					return obj.transform;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Calls back each child of type T until the callback returns false.
 		/// </summary>
 		public bool forEachChildren<T>(Func<BaseObject, bool> callback, bool recursive) where T : BaseObject
@@ -123,11 +152,36 @@ namespace ni.game.based
 		}
 
 		/// <summary>
+		/// Gives the object the shader settings of a mesh of its own.
+		/// </summary>
+		public void initializeRendererHolder()
+		{
+			rendererHolder = new ni.animation.mesh.RendererHolder();
+		}
+
+		/// <summary>
 		/// Moves the object under this one, keeping where it is on the screen.
 		/// </summary>
 		public void addChild(Component child)
 		{
 			child.transform.SetParent(transform, true);
+		}
+
+		/// <summary>
+		/// Puts the child under this object at the position, local to this one or, when asked, in
+		/// the world.
+		/// </summary>
+		public void addChild(Component child, Vector3 position, bool worldPosition = false)
+		{
+			child.transform.SetParent(transform, false);
+			if (worldPosition)
+			{
+				child.transform.position = position;
+			}
+			else
+			{
+				child.transform.localPosition = position;
+			}
 		}
 
 		public IListenerHolder listenEvents<T>(EventListener<T> listener) where T : AbstractEvent
@@ -178,6 +232,23 @@ namespace ni.game.based
 
 		protected virtual void onUpdateEvent()
 		{
+		}
+
+		/// <summary>
+		/// The box, in the world, that holds the object's place and all its active children show.
+		/// </summary>
+		public virtual Bounds calculateMaxAABB()
+		{
+			Bounds bounds = new Bounds(transform.position, Vector3.zero);
+			forEachChildren<BaseObject>(child =>
+			{
+				if (child.isActive())
+				{
+					bounds.Encapsulate(child.calculateMaxAABB());
+				}
+				return true;
+			}, false);
+			return bounds;
 		}
 
 		public virtual float getAlpha()

@@ -25,6 +25,7 @@ namespace ni.game.based
 		private readonly Dictionary<Str, IComparable> myStartValues = new Dictionary<Str, IComparable>();
 		private readonly List<Task> myTasks = new List<Task>();
 		private readonly List<Trigger> myTriggers = new List<Trigger>();
+		public readonly List<ni.manuscript.Manuscript> myScripts = new List<ni.manuscript.Manuscript>();
 		private readonly int[] myStarTimes = new int[3];
 		private bool myCompleted;
 		public BaseObject GridgroundLayer;
@@ -56,7 +57,7 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// Reads the level from its data: what it is, its values, tasks and triggers.
+		/// Reads the level from its data: what it is, its values, tasks, triggers and scripts.
 		/// </summary>
 		protected virtual void _unSerializeImpl(JsonSerializer json, bool isEditor)
 		{
@@ -90,6 +91,11 @@ namespace ni.game.based
 			for (int i = 0; triggers != null && i < triggers.size(); i++)
 			{
 				myTriggers.Add(new Trigger(triggers.getItem(i)));
+			}
+			JsonSerializer.Array scripts = json.getArray("scripts");
+			for (int i = 0; scripts != null && i < scripts.size(); i++)
+			{
+				myScripts.Add(new ni.manuscript.Manuscript(scripts.getItem(i)));
 			}
 		}
 
@@ -135,6 +141,16 @@ namespace ni.game.based
 		public Task getTask(int index)
 		{
 			return myTasks[index];
+		}
+
+		/// <summary>
+		/// Puts the tasks not complete yet before the complete ones, each in its order.
+		/// </summary>
+		public void sortTasks()
+		{
+			List<Task> complete = myTasks.FindAll(task => task.isComplete());
+			myTasks.RemoveAll(task => task.isComplete());
+			myTasks.AddRange(complete);
 		}
 
 		/// <summary>
@@ -191,6 +207,14 @@ namespace ni.game.based
 		public float getLevel1StarsTime()
 		{
 			return myStarTimes[2];
+		}
+
+		/// <summary>
+		/// The time the level gives, in milliseconds: past it, it earns no star.
+		/// </summary>
+		public float getLevelMaxTime()
+		{
+			return getLevel1StarsTime();
 		}
 	}
 
@@ -270,7 +294,15 @@ namespace ni.game.based
 			return myReadyToStart;
 		}
 
-		public void setReadyToStart(bool ready)
+		/// <summary>
+		/// Whether the level still waits for the player's first click to start.
+		/// </summary>
+		public virtual bool isPauseListenerAlive()
+		{
+			return false;
+		}
+
+		public virtual void setReadyToStart(bool ready)
 		{
 			myReadyToStart = ready;
 		}
@@ -321,9 +353,14 @@ namespace ni.game.based
 	{
 		public Entity myEntity;
 
+		public override Entity getEntity()
+		{
+			return myEntity;
+		}
+
 		public void OnMouseUpAsButton()
 		{
-			if (!myEntity.isAlive())
+			if (!myEntity.isAlive() || !ni.game.tutorial.TutorialManager.isObjectAllowed(myEntity))
 			{
 				return;
 			}
@@ -363,6 +400,11 @@ namespace ni.game.based
 		private bool myLoading;
 		private float myLevelTime;
 
+		/// <summary>
+		/// Whether the player plays a level now: not while a menu such as the pause covers it.
+		/// </summary>
+		public static bool InLevel { get; set; }
+
 		public void setLevelObjectType(Type type)
 		{
 			myLevelObjectType = type;
@@ -390,7 +432,8 @@ namespace ni.game.based
 			}
 			myLevel = (LevelObject)BaseObject.createObject(myLevelObjectType, name.String, null, true);
 			myLevel.load(JsonSerializer.createFromTextFile(name, true));
-			myLevelTime = 0;
+			setLevelTime(0);
+			InLevel = true;
 			myLevel.onLoaded();
 			myLoading = false;
 			GameContext.eventRouter.fireEvent(new LevelLoadedEvent(myLevel));
@@ -414,6 +457,7 @@ namespace ni.game.based
 			logic.workqueue.UnitWorkQueue.clear();
 			myLevel.destroy();
 			myLevel = null;
+			InLevel = false;
 			GameContext.eventRouter.fireEvent(new LevelUnLoadedEvent());
 		}
 
@@ -421,8 +465,17 @@ namespace ni.game.based
 		{
 			if (myLevel != null)
 			{
-				myLevelTime += deltaTime * 1000;
+				setLevelTime(myLevelTime + deltaTime * 1000);
 			}
+		}
+
+		/// <summary>
+		/// The level's time, kept in the variable levelTime as well for what follows it.
+		/// </summary>
+		private void setLevelTime(float time)
+		{
+			myLevelTime = time;
+			GameContext.logicManager.setVariableValue(SystemStrings.str_levelTime, time);
 		}
 	}
 }

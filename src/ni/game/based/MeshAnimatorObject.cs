@@ -13,6 +13,7 @@ namespace ni.game.based
 	public class MeshAnimatorObject : BaseObject
 	{
 		public MeshAnimator myMeshAnimator;
+		private D.Entity myOwnEntity;
 		private readonly List<VoidCallback> myHoverEnterDelegates = new List<VoidCallback>();
 		private readonly List<VoidCallback> myHoverLeaveDelegates = new List<VoidCallback>();
 
@@ -21,9 +22,44 @@ namespace ni.game.based
 			myMeshAnimator = gameObject.AddComponent<MeshAnimator>();
 		}
 
+		/// <summary>
+		/// The entity the object stands for: one of its own, holding its look and the tweens played
+		/// on it, unless it is the look of a level's entity.
+		/// </summary>
+		public virtual D.Entity getEntity()
+		{
+			if (myOwnEntity == null)
+			{
+				myOwnEntity = new D.Entity();
+				myOwnEntity.add<e.MeshComponent>(GameConfig.GameContext.entityEngine.getBag<e.MeshComponent>()).setMesh(myMeshAnimator);
+				myOwnEntity.add<e.TweenContainerComponent>(GameConfig.GameContext.entityEngine.getBag<e.TweenContainerComponent>());
+			}
+			return myOwnEntity;
+		}
+
 		public void setMesh(Str mesh)
 		{
 			myMeshAnimator.setMesh(mesh);
+		}
+
+		public int getFrame()
+		{
+			return myMeshAnimator.getFrame();
+		}
+
+		public void setFrame(int frame)
+		{
+			myMeshAnimator.setFrame(frame);
+		}
+
+		/// <summary>
+		/// The size of the mesh as drawn, with the object's scale.
+		/// </summary>
+		public UnityEngine.Vector3 getAABBSize()
+		{
+			UnityEngine.Vector2 size = myMeshAnimator.getMeshSize();
+			UnityEngine.Vector3 scale = transform.lossyScale;
+			return new UnityEngine.Vector3(size.x * System.Math.Abs(scale.x), size.y * System.Math.Abs(scale.y), 0f);
 		}
 
 		public void setSequence(Str sequence)

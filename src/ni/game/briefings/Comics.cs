@@ -20,6 +20,26 @@ namespace ni.game.briefings
 			myPages = pages;
 		}
 
+		/// <summary>
+		/// The comic played before the level (or map) of that name, or null when it has none.
+		/// </summary>
+		public static Comics getForewordComics(Str level)
+		{
+			return getBriefingComics(level, "foreword");
+		}
+
+		internal static Comics getAfterwordComics(Str level)
+		{
+			return getBriefingComics(level, "afterword");
+		}
+
+		private static Comics getBriefingComics(Str name, string part)
+		{
+			JsonSerializer briefing = GameContext.getBootManager().getGameDataModel().getBriefing(name);
+			JsonSerializer.Array pages = briefing == null ? null : briefing.getArray(part);
+			return pages == null ? null : new Comics(pages);
+		}
+
 		public void play(BaseObject parent, JobCallback onComplete)
 		{
 			isActive = true;

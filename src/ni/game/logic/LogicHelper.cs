@@ -53,7 +53,16 @@ namespace ni.game.logic
 		/// </summary>
 		public static bool isLevelWasCompletedFullNumber(int level)
 		{
-			return GameContext.userProfile.getIntValue(GameContext.userProfile.getName() + "_STARS_LEVEL_" + level) > 0;
+			return getLevelStars(level) > 0;
+		}
+
+		/// <summary>
+		/// The current player's stars on the level, numbered through the regular and the extra
+		/// levels.
+		/// </summary>
+		public static int getLevelStars(int level)
+		{
+			return GameContext.userProfile.getIntValue(GameContext.userProfile.getName() + "_STARS_LEVEL_" + level);
 		}
 
 		/// <summary>

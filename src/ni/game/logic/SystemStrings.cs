@@ -12,6 +12,9 @@ namespace ni.game.logic
 		public static readonly Str str_resource = Str.create("resource");
 		public static readonly Str str_whitePixelPath = Str.create("Textures/white");
 		public static readonly Str str_worker = Str.create("worker");
+		public static readonly Str str_workers = Str.create("workers");
+		public static readonly Str str_workersTotal = Str.create("workers.total");
+		public static readonly Str str_levelTime = Str.create("levelTime");
 		public static readonly Str str_character = Str.create("character");
 		public static readonly Str str_run0 = Str.create("run0");
 		public static readonly Str str_work0 = Str.create("work0");
@@ -36,6 +39,9 @@ namespace ni.game.logic
 		public static readonly Str str_workerBase = Str.create("workerBase");
 		public static readonly Str str_itemProduction = Str.create("itemProduction");
 		public static readonly Str str_click = Str.create("click");
+		public static readonly Str str_show = Str.create("show");
+		public static readonly Str str_EntityUnderConstruction = Str.create("EntityUnderConstruction");
 		public static readonly Str str_IsTutorialActive = Str.create("IsTutorialActive");
+		public static readonly Str str_tutorial = Str.create("tutorial");
 	}
 }

@@ -56,7 +56,9 @@ namespace ni.game.logic
 
 	/// <summary>
 	/// Watches the variables of its conditions: each change fires TriggerEvent, and once all of
-	/// them hold it completes, firing TriggerCompletedEvent with its action and parameter.
+	/// them hold it completes, firing TriggerCompletedEvent with its action and parameter. A
+	/// reversible trigger, as a task's, goes on watching and is uncompleted when a condition fails
+	/// again.
 	/// </summary>
 	public class Trigger
 	{
@@ -66,12 +68,15 @@ namespace ni.game.logic
 		private readonly List<ulong> myListenerIds = new List<ulong>();
 		private readonly string myAction;
 		private readonly object myParameter;
+		private readonly bool myReversible;
 		private bool myCompleted;
 		public TriggerEventDelegate myTriggerEventDelegate;
 		public VoidCallback myCompletedDelegate;
+		public VoidCallback myUncompletedDelegate;
 
-		public Trigger(JsonSerializer json)
+		public Trigger(JsonSerializer json, bool reversible = false)
 		{
+			myReversible = reversible;
 			JsonSerializer.Array conditions = json.getArray("conditions");
 			for (int i = 0; conditions != null && i < conditions.size(); i++)
 			{
@@ -117,34 +122,43 @@ namespace ni.game.logic
 
 		private void onChange(SubCondition condition)
 		{
-			if (myCompleted)
+			if (myCompleted && !myReversible)
 			{
 				return;
 			}
 			TriggerEvent evt = new TriggerEvent(condition);
+			check();
 			if (myTriggerEventDelegate != null)
 			{
 				myTriggerEventDelegate(evt);
 			}
-			check();
 			GameContext.eventRouter.fireEvent(evt);
 		}
 
 		private void check()
 		{
-			if (myCompleted)
+			if (myCompleted && !myReversible)
 			{
 				return;
 			}
-			foreach (SubCondition condition in mySubConditions)
+			bool holds = mySubConditions.TrueForAll(condition => condition.isTrue());
+			if (holds == myCompleted)
 			{
-				if (!condition.isTrue())
-				{
-					return;
-				}
+				return;
 			}
-			myCompleted = true;
-			stopListening();
+			myCompleted = holds;
+			if (!holds)
+			{
+				if (myUncompletedDelegate != null)
+				{
+					myUncompletedDelegate();
+				}
+				return;
+			}
+			if (!myReversible)
+			{
+				stopListening();
+			}
 			if (myCompletedDelegate != null)
 			{
 				myCompletedDelegate();
@@ -157,17 +171,63 @@ namespace ni.game.logic
 	}
 
 	/// <summary>
-	/// A goal of the level, shown by its name and done when its trigger completes.
+	/// A goal of the level, shown by its name and done while its conditions hold: it tells its
+	/// delegates of each change its trigger sees and of each change of its state.
 	/// </summary>
 	public class Task
 	{
+		public delegate void TriggerEventDelegate(TriggerEvent evt);
+
+		public delegate void OnChangeStateDelegate(bool complete);
+
 		private readonly Str myName;
 		private readonly Trigger myTrigger;
+		private readonly List<TriggerEventDelegate> myTriggerEventDelegates = new List<TriggerEventDelegate>();
+		private readonly List<OnChangeStateDelegate> myOnChangeStateDelegates = new List<OnChangeStateDelegate>();
 
 		public Task(JsonSerializer json)
 		{
 			myName = json.getStr("name");
-			myTrigger = new Trigger(json);
+			myTrigger = new Trigger(json, true);
+			myTrigger.myTriggerEventDelegate = evt =>
+			{
+				foreach (TriggerEventDelegate listener in myTriggerEventDelegates.ToArray())
+				{
+					listener(evt);
+				}
+			};
+			myTrigger.myCompletedDelegate = () => changeState(true);
+			myTrigger.myUncompletedDelegate = () => changeState(false);
+		}
+
+		private void changeState(bool complete)
+		{
+			foreach (OnChangeStateDelegate listener in myOnChangeStateDelegates.ToArray())
+			{
+				listener(complete);
+			}
+		}
+
+		public TriggerEventDelegate addTriggerEventDelegate(TriggerEventDelegate listener)
+		{
+			myTriggerEventDelegates.Add(listener);
+			return listener;
+		}
+
+		public void removeTriggerEventDelegate(TriggerEventDelegate listener)
+		{
+			myTriggerEventDelegates.Remove(listener);
+		}
+
+		public OnChangeStateDelegate addOnChangeStateDelegate(OnChangeStateDelegate listener)
+		{
+			myOnChangeStateDelegates.Add(listener);
+			return listener;
+		}
+
+		public void removeOnChangeStateDelegate(OnChangeStateDelegate listener)
+		{
+			myOnChangeStateDelegates.Remove(listener);
 		}
 
 		public Str getLocalizedName()

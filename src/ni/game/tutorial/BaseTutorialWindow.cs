@@ -46,7 +46,7 @@ namespace ni.game.tutorial
 			{
 				// Stops the blinking text tween so it does not keep running once the window is
 				// destroyed.
-				GameConfig.TweenManager.a(myClickToContinueTextTween);
+				GameConfig.TweenManager.remove(myClickToContinueTextTween);
 			}));
 		}
 		
@@ -93,12 +93,12 @@ namespace ni.game.tutorial
 			{
 				// The profile holds the opposite of the checkbox, "show hints", defaulting to the
 				// game config value.
-				myHideTutorialsCheckbox.setChecked(!GameConfig.GameContext.userProfile.a("CURRENT_HINT_CHECKBOX_STATE", GameConfig.GameConfig2.s()));
+				myHideTutorialsCheckbox.setChecked(!GameConfig.GameContext.userProfile.getBool("CURRENT_HINT_CHECKBOX_STATE", GameConfig.GameConfig2.isHintsShownByDefault()));
 				myHideTutorialsCheckbox.addListener((sender) =>
 				{
-					GameConfig.GameContext.userProfile.A("CURRENT_HINT_CHECKBOX_STATE", !myHideTutorialsCheckbox.isChecked());
+					GameConfig.GameContext.userProfile.setBoolValue("CURRENT_HINT_CHECKBOX_STATE", !myHideTutorialsCheckbox.isChecked());
 					// Writes the profile straight away so the choice persists.
-					GameConfig.GameContext.userProfile.A(false);
+					GameConfig.GameContext.userProfile.save(false);
 				});
 				myHideTutorialsCheckbox.addOnHoverEnterDelegate(new b.VoidCallback(() =>
 				{
@@ -130,9 +130,9 @@ namespace ni.game.tutorial
 				// The blinking tween is created once and reused on each setup.
 				if (myClickToContinueTextTween == null)
 				{
-					myClickToContinueTextTween = new c.TweenSequence(GameConfig.TweenFactory.A(myClickToContinueText, false, 1f, 0f, 1f), false).a(true);
+					myClickToContinueTextTween = new c.TweenSequence(GameConfig.TweenFactory.tweenAlpha(myClickToContinueText, false, 1f, 0f, 1f, null)).play(true);
 				}
-				GameConfig.TweenManager.A(myClickToContinueTextTween);
+				GameConfig.TweenManager.playTweenNow(myClickToContinueTextTween);
 			}
 			
 			myTutorialText = this.getChildByName<ni.game.based.text.TextObjectTMP>("TutorialText");
@@ -154,7 +154,7 @@ namespace ni.game.tutorial
 			
 			if (myTooltipMainWindowAsMeshAnimator != null)
 			{
-				GameConfig.s.A(myTooltipMainWindowAsMeshAnimator, myTooltipMainWindowAsMeshAnimator.transform.localPosition);
+				GameConfig.PositionHelper.alignToPixels(myTooltipMainWindowAsMeshAnimator, myTooltipMainWindowAsMeshAnimator.transform.localPosition);
 			}
 		}
 

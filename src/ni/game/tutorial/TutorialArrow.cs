@@ -11,7 +11,7 @@ namespace ni.game.tutorial
 		{
 			base.onCreated();
 			
-			setMesh(GameConfig.GameConfig2.h());
+			setMesh(GameConfig.GameConfig2.tutorialArrowMesh());
 			// 60% scale on x and y; z is left at 1.
 			transform.localScale = new Vector3(0.6f, 0.6f, 1f);
 		}
@@ -24,18 +24,18 @@ namespace ni.game.tutorial
 			
 			GameConfig.Tween[] tweenCreators = new GameConfig.Tween[2];
 			// One second out to distance, then one second back, repeated by the looping sequence.
-			tweenCreators[0] = new c.FloatTween(1f, 0, distance, GameConfig.w.B, value =>
+			tweenCreators[0] = new c.FloatTween(1f, 0, distance, GameConfig.EaseFunctions.OutTween, value =>
 			{
 				float dist = (float) value;
 				transform.position = pos + transform.right * dist;
 			});
-			tweenCreators[1] = new c.FloatTween(1f, distance, 0, GameConfig.w.B, value =>
+			tweenCreators[1] = new c.FloatTween(1f, distance, 0, GameConfig.EaseFunctions.OutTween, value =>
 			{
 				float dist = (float) value;
 				transform.position = pos + transform.right * dist;
 			});
 
-			GameConfig.Tween tween1 = GameConfig.TweenManager.A(new c.TweenSequence(tweenCreators, false).a(true));
+			GameConfig.Tween tween1 = GameConfig.TweenManager.playTweenNow(new c.TweenSequence(tweenCreators).play(true));
 			
 			// The tween is destroyed along with the arrow, so it never writes to a destroyed
 			// transform.

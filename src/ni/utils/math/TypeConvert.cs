@@ -12,5 +12,10 @@ namespace ni.utils.math
 		{
 			return (int)Convert.ToDouble(value, CultureInfo.InvariantCulture);
 		}
+
+		public static float asFloat(object value)
+		{
+			return (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
+		}
 	}
 }

@@ -4,9 +4,42 @@ namespace ni.utils.str
 {
 	public static class StringUtils
 	{
+		/// <summary>
+		/// Where the first capital letter from start is, or -1.
+		/// </summary>
+		public static int indexOfCapitalLetter(string text, int start)
+		{
+			for (int i = start; i < text.Length; i++)
+			{
+				if (char.IsUpper(text[i]))
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
 		public static string formatInt(int value)
 		{
 			return value.ToString(CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// A whole number with its digits in groups of three: 12345 and "," give "12,345".
+		/// </summary>
+		public static string formatNumber(int value, string groupSeparator)
+		{
+			NumberFormatInfo format = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
+			format.NumberGroupSeparator = groupSeparator;
+			return value.ToString("#,0", format);
+		}
+
+		/// <summary>
+		/// A number as a whole number, the fraction cut off: 7.9f gives "7".
+		/// </summary>
+		public static string formatAsInt(object value)
+		{
+			return formatInt(ni.utils.math.TypeConvert.asInt(value));
 		}
 
 		/// <summary>

@@ -43,6 +43,11 @@ namespace ni.game.based.text
 			return myTextMesh;
 		}
 
+		public UnityEngine.RectTransform getRectTransform()
+		{
+			return myTextMesh.rectTransform;
+		}
+
 		public void setText(string text, params object[] args)
 		{
 			string localized = GameContext.locale.localize(text);
@@ -80,7 +85,7 @@ namespace ni.game.based.text
 		/// </summary>
 		public void applyAlignment()
 		{
-			float width = getWidth();
+			float width = getTextWidth();
 			myLeft = myAlignment == NITextAlignmentOptions.Center ? -width / 2 : myAlignment == NITextAlignmentOptions.Right ? -width : 0;
 		}
 
@@ -99,7 +104,7 @@ namespace ni.game.based.text
 			return System.Math.Max(1, (chars + perLine - 1) / perLine);
 		}
 
-		public float getWidth()
+		public float getTextWidth()
 		{
 			float width = (myTextMesh.text == null ? 0 : myTextMesh.text.Length) * CHAR_WIDTH;
 			return myFitToWidth > 0 ? System.Math.Min(width, myFitToWidth / 100f) : width;
@@ -108,6 +113,17 @@ namespace ni.game.based.text
 		public float getTextHeight()
 		{
 			return getLineCount() * LINE_HEIGHT;
+		}
+
+		/// <summary>
+		/// The text's own box, as its alignment places it, with its children's.
+		/// </summary>
+		public override UnityEngine.Bounds calculateMaxAABB()
+		{
+			UnityEngine.Bounds bounds = base.calculateMaxAABB();
+			UnityEngine.Vector3 position = transform.position;
+			bounds.Encapsulate(new UnityEngine.Bounds(new UnityEngine.Vector3(position.x + getLeft() + getTextWidth() / 2, position.y, position.z), new UnityEngine.Vector3(getTextWidth(), getTextHeight(), 0)));
+			return bounds;
 		}
 
 		public override void setAlpha(float alpha)

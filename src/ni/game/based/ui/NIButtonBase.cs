@@ -56,6 +56,14 @@ namespace ni.game.based.ui
 			return myEnabled;
 		}
 
+		/// <summary>
+		/// The art the button is drawn with.
+		/// </summary>
+		public Str getResName()
+		{
+			return myMeshAnimator.getMesh();
+		}
+
 		public void setState(NIButtonStates state)
 		{
 			myMeshAnimator.setSequence(state == NIButtonStates.down ? str_down : myEnabled ? str_enabled : str_disabled);

@@ -87,13 +87,60 @@ namespace ni.game.based.ui
 	}
 
 	/// <summary>
-	/// A bar filled from its origin to the right by its value, from 0 to 1.
+	/// A bar filled from its origin to the right by its value, between its minimum and maximum
+	/// (0 and 1 unless set).
 	/// </summary>
 	public class NIProgressbarMesh : MeshAnimatorObject
 	{
-		public void setValue(float value)
+		private const float SlideDuration = 0.2f;
+		private float myMinValue;
+		private float myMaxValue = 1f;
+		private float myValue;
+		private GameConfig.Tween mySlide;
+
+		/// <summary>
+		/// Sets the value; the fill jumps to it, or slides there when not instant.
+		/// </summary>
+		public void setValue(float value, bool instant = true)
 		{
-			transform.localScale = new Vector3(Mathf.Clamp01(value), 1f, 1f);
+			myValue = Mathf.Clamp(value, myMinValue, myMaxValue);
+			if (mySlide != null)
+			{
+				GameConfig.TweenManager.remove(mySlide);
+				mySlide = null;
+			}
+			float fill = myMaxValue > myMinValue ? (myValue - myMinValue) / (myMaxValue - myMinValue) : 0f;
+			if (instant)
+			{
+				transform.localScale = new Vector3(fill, 1f, 1f);
+				return;
+			}
+			mySlide = GameConfig.TweenManager.playTweenNow(new c.FloatTween(SlideDuration, transform.localScale.x, fill, null, x => transform.localScale = new Vector3((float)x, 1f, 1f)));
+		}
+
+		public float getValue()
+		{
+			return myValue;
+		}
+
+		public void setMinValue(float value)
+		{
+			myMinValue = value;
+		}
+
+		public float getMinValue()
+		{
+			return myMinValue;
+		}
+
+		public void setMaxValue(float value)
+		{
+			myMaxValue = value;
+		}
+
+		public float getMaxValue()
+		{
+			return myMaxValue;
 		}
 	}
 }

@@ -35,6 +35,38 @@ namespace ni.game.gameresources.events
 
 namespace ni.game.gameresources.events
 {
+	/// <summary>
+	/// A booster starts or, when its time is up, ends.
+	/// </summary>
+	public class BoosterEvent : ni.events.AbstractEvent
+	{
+		public readonly ni.utils.str.Str boosterName;
+		public readonly bool isStarted;
+		public readonly bool isTimeOver;
+
+		public BoosterEvent(ni.utils.str.Str name, bool started, bool timeOver)
+		{
+			boosterName = name;
+			isStarted = started;
+			isTimeOver = timeOver;
+		}
+	}
+
+	/// <summary>
+	/// A booster is offered in a group of the level's booster slots.
+	/// </summary>
+	public class BoosterAddEvent : ni.events.AbstractEvent
+	{
+		public readonly ni.utils.str.Str boosterName;
+		public readonly int group;
+
+		public BoosterAddEvent(ni.utils.str.Str name, int group)
+		{
+			boosterName = name;
+			this.group = group;
+		}
+	}
+
 	public class ResourceProducedEvent : ni.events.AbstractEvent
 	{
 		public readonly ni.utils.str.Str RESOURCE_NAME;

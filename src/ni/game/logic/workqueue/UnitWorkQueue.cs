@@ -106,12 +106,14 @@ namespace ni.game.logic.workqueue
 	{
 		private static readonly Dictionary<Str, List<WorkerBaseFeature>> myBases = new Dictionary<Str, List<WorkerBaseFeature>>();
 		private static readonly Dictionary<Str, int> myWorkersAtBase = new Dictionary<Str, int>();
+		private static readonly Dictionary<Str, int> myWorkersTotal = new Dictionary<Str, int>();
 		private static readonly List<WorkRequest> myQueue = new List<WorkRequest>();
 
 		public static void clear()
 		{
 			myBases.Clear();
 			myWorkersAtBase.Clear();
+			myWorkersTotal.Clear();
 			myQueue.Clear();
 		}
 
@@ -130,15 +132,46 @@ namespace ni.game.logic.workqueue
 			return myBases.TryGetValue(role, out bases) ? bases : null;
 		}
 
+		/// <summary>
+		/// New workers of the role join the level, waiting at its base.
+		/// </summary>
 		public static void registerWorkersAmount(Str role, int amount)
 		{
-			myWorkersAtBase[role] = getWorkersAtBaseCount(role) + amount;
+			setWorkersCount(role, getWorkersAtBaseCount(role) + amount, getWorkersTotalCount(role) + amount);
 			process();
 		}
 
+		/// <summary>
+		/// Workers of the role leave the level from its base.
+		/// </summary>
 		public static void unRegisterWorkersAmount(Str role, int amount)
 		{
-			myWorkersAtBase[role] = getWorkersAtBaseCount(role) - amount;
+			setWorkersCount(role, getWorkersAtBaseCount(role) - amount, getWorkersTotalCount(role) - amount);
+		}
+
+		/// <summary>
+		/// The workers of the role on the level, at the base or out at work.
+		/// </summary>
+		public static int getWorkersTotalCount(Str role)
+		{
+			int count;
+			myWorkersTotal.TryGetValue(role, out count);
+			return count;
+		}
+
+		/// <summary>
+		/// Keeps the counts of the role, the workers' in the variables workers.total and workers
+		/// (at the base) as well.
+		/// </summary>
+		private static void setWorkersCount(Str role, int atBase, int total)
+		{
+			myWorkersAtBase[role] = atBase;
+			myWorkersTotal[role] = total;
+			if (role == SystemStrings.str_worker)
+			{
+				GameContext.logicManager.setVariableValue(SystemStrings.str_workersTotal, total);
+				GameContext.logicManager.setVariableValue(SystemStrings.str_workers, atBase);
+			}
 		}
 
 		public static int getWorkersAtBaseCount(Str role)
@@ -210,7 +243,7 @@ namespace ni.game.logic.workqueue
 		private static void dispatch(WorkRequest request)
 		{
 			Str role = request.myActorWorkFeature.myRole;
-			unRegisterWorkersAmount(role, 1);
+			setWorkersCount(role, getWorkersAtBaseCount(role) - 1, getWorkersTotalCount(role));
 			request.myTarget.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_acceptedForWork, true);
 			Entity worker = GameContext.gameObjectDescriptorManager.createUnit(role);
 			JobSpeedComponent job = worker.getComponent<JobSpeedComponent>(JobSpeedComponent.index)
@@ -264,7 +297,9 @@ namespace ni.game.logic.workqueue
 			{
 				worker.destroy();
 				GameContext.eventRouter.fireEvent(new WorkerReturnedEvent(role));
-				registerWorkersAmount(request.myActorWorkFeature.myRole, 1);
+				Str workerRole = request.myActorWorkFeature.myRole;
+				setWorkersCount(workerRole, getWorkersAtBaseCount(workerRole) + 1, getWorkersTotalCount(workerRole));
+				process();
 			};
 			FeatureBase returned = request.myActorWorkFeature.getReturnedToBaseFeature();
 			if (returned != null)

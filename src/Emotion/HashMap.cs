@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ni.utils
+namespace Emotion
 {
 	/// <summary>
 	/// A dictionary whose get of a missing key, a null key included, gives the default value.
