@@ -51,6 +51,15 @@ namespace GameConfig
 			return myConfig.getBool("cameraAdjust21_9", false);
 		}
 
+		/// <summary>
+		/// The camera effect the game is shown through, if the settings name one.
+		/// </summary>
+		public static System.Type getCameraFilter()
+		{
+			string filter = myConfig.getString("cameraFilter", null);
+			return filter == null ? null : System.Type.GetType(filter, true);
+		}
+
 		public static int getVSyncCount()
 		{
 			return (int)myConfig.getFloat("vSyncCount", 1);

@@ -29,6 +29,8 @@ namespace GameConfig
 		public static D.EntityEngine entityEngine;
 		public static GameObjectDescriptorManager gameObjectDescriptorManager;
 		public static LevelManager levelManager;
+		public static CursorManager cursorManager;
+		public static ErrorManager errorManager;
 		public const string COMPANY_NAME = "Program Team";
 		public const string PRODUCT_NAME = "Program";
 
@@ -38,6 +40,8 @@ namespace GameConfig
 		private static Str myCurrentGameplayMode;
 		private static BaseBootManager myBootManager;
 		private static bool myGameplayPaused;
+		private static UnityEngine.Camera myCamera;
+		private static BaseObject myFog;
 		private static ni.game.briefings.BriefingManager myBriefingManager;
 
 		/// <summary>
@@ -58,6 +62,10 @@ namespace GameConfig
 			entityEngine = new D.EntityEngine();
 			gameObjectDescriptorManager = new GameObjectDescriptorManager();
 			levelManager = new LevelManager();
+			cursorManager = new CursorManager();
+			errorManager = new ErrorManager();
+			myCamera = null;
+			myFog = null;
 			myBriefingManager = new ni.game.briefings.BriefingManager();
 			LabelRegistry.clear();
 			ni.game.logic.workqueue.UnitWorkQueue.clear();
@@ -74,6 +82,57 @@ namespace GameConfig
 		public static BaseBootManager getBootManager()
 		{
 			return myBootManager;
+		}
+
+		/// <summary>
+		/// Whether the game is starting or a level or window is loading.
+		/// </summary>
+		public static bool isLoading()
+		{
+			return myBootManager.isLoading() || levelManager.isLoading();
+		}
+
+		public static float getLevelTime()
+		{
+			return levelManager.getLevelTime();
+		}
+
+		/// <summary>
+		/// The camera the game is seen through, made with the first call.
+		/// </summary>
+		public static UnityEngine.Camera getCamera()
+		{
+			if (myCamera == null)
+			{
+				myCamera = new UnityEngine.GameObject("Main Camera").AddComponent<UnityEngine.Camera>();
+			}
+			return myCamera;
+		}
+
+		/// <summary>
+		/// Keeps the object in the layer drawn over the fog screens, so fogged windows do not hide
+		/// it.
+		/// </summary>
+		public static void attachToFog(BaseObject obj)
+		{
+			if (myFog == null)
+			{
+				myFog = BaseObject.createObject<BaseObject>();
+				myFog.setName("Fog");
+			}
+			UnityEngine.Vector3 position = obj.transform.localPosition;
+			obj.transform.SetParent(myFog.transform, false);
+			obj.transform.localPosition = position;
+		}
+
+		public static int getNumberOfPlayers()
+		{
+			return userProfile.getNumberOfPlayers();
+		}
+
+		public static Str getPlayerByInd(int index)
+		{
+			return Str.create(userProfile.getPlayerByInd(index));
 		}
 
 		public static ni.game.briefings.BriefingManager getBriefingManager()
@@ -127,7 +186,15 @@ namespace GameConfig
 		/// </summary>
 		public static void registerGameplayMode(Str mode, bool withTimer = true)
 		{
-			myGameplayModes.Add(mode);
+			registerGameplayMode(myGameplayModes.Count, mode, withTimer, true);
+		}
+
+		/// <summary>
+		/// Adds a mode at its place in the list.
+		/// </summary>
+		public static void registerGameplayMode(int id, Str mode, bool withTimer, bool selectable)
+		{
+			myGameplayModes.Insert(id, mode);
 			if (withTimer)
 			{
 				myTimedGameplayModes.Add(mode);

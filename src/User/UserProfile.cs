@@ -16,6 +16,7 @@ namespace User
 		private const string FLAG_PREFIX = "FLAG_";
 		private Dictionary<string, Dictionary<string, string>> myPlayers = new Dictionary<string, Dictionary<string, string>>();
 		private string myCurrentPlayer;
+		private bool myNoProfileMode;
 
 		public UserProfile()
 		{
@@ -36,6 +37,43 @@ namespace User
 				folder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "Program");
 			}
 			return Path.Combine(folder, "profile.json");
+		}
+
+		/// <summary>
+		/// Whether the players' save file is there already.
+		/// </summary>
+		public bool createProfilesIfNotExist()
+		{
+			return File.Exists(getSaveFile());
+		}
+
+		/// <summary>
+		/// Writes the save file for the first time; throws when it cannot be written.
+		/// </summary>
+		public void deploySaveFile()
+		{
+			save(true);
+		}
+
+		/// <summary>
+		/// From now on the players live only while the game runs: nothing is saved.
+		/// </summary>
+		public void switchToNoProfileMode()
+		{
+			myNoProfileMode = true;
+		}
+
+		/// <summary>
+		/// The player who played last, or null before the first.
+		/// </summary>
+		public string getLastPlayerName()
+		{
+			return myCurrentPlayer;
+		}
+
+		public string getCurrentPlayerName()
+		{
+			return myCurrentPlayer;
 		}
 
 		public bool isCreated()
@@ -146,6 +184,10 @@ namespace User
 		/// </summary>
 		public void save(bool wait)
 		{
+			if (myNoProfileMode)
+			{
+				return;
+			}
 			string file = getSaveFile();
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			SaveData data = new SaveData();

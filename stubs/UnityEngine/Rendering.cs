@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Shader, Material and Texture: names and property values kept in memory, nothing drawn.
+// Stand-in for UnityEngine's Shader, Material, Texture and Camera: names, sizes and property values kept in memory, nothing drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -75,5 +75,16 @@ namespace UnityEngine
 		public int width { get; set; }
 
 		public int height { get; set; }
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// The camera the game is seen through: only its orthographic size is kept; nothing is drawn.
+	/// </summary>
+	public class Camera : Behaviour
+	{
+		public float orthographicSize { get; set; } = 5f;
 	}
 }

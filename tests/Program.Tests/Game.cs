@@ -33,13 +33,16 @@ namespace Tests
 			{
 				UnityEngine.Object.Destroy(obj.gameObject);
 			}
-			GameContext.init(BaseObject.createObject<ni.core.BaseBootManager>());
 			GameConfig2.setEdition("standard");
+			BaseObject.createObject<ni.core.BaseBootManager>().startGame();
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_expert);
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_relax, false);
 			actions.Clear();
 			GameContext.eventRouter.registerListener<ActionEvent>(evt => actions.Add(evt.ACTION));
+			// The start ends with the main menu on the screen; the tests begin from an empty one.
+			frames(1);
+			GameContext.levelManager.unload();
 		}
 
 		public static void frames(int milliseconds)
@@ -47,7 +50,6 @@ namespace Tests
 			for (float t = 0; t < milliseconds / 1000f; t += 1 / 60f)
 			{
 				Time.advance(1 / 60f);
-				GameContext.update(Time.deltaTime);
 				foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>())
 				{
 					obj.Update();

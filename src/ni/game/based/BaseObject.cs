@@ -222,7 +222,7 @@ namespace ni.game.based
 			Destroy(gameObject);
 		}
 
-		public void Update()
+		public virtual void Update()
 		{
 			if (!myDestroyed)
 			{

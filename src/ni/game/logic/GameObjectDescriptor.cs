@@ -143,6 +143,14 @@ namespace ni.game.logic
 
 		public delegate D.Entity RoleFabric();
 
+		public delegate void BindHook(D.Entity entity, GameObjectDescriptor descriptor);
+
+		/// <summary>
+		/// What the game does when an entity gets its descriptor and when it loses it.
+		/// </summary>
+		public static BindHook bindHook;
+		public static BindHook unbindHook;
+
 		private Dictionary<Str, JsonSerializer> myDescriptors;
 		private List<CraftRecipe> myCraftRecipes;
 		private readonly Dictionary<Str, RoleTypeHandler> myRoleTypeHandlers = new Dictionary<Str, RoleTypeHandler>();
@@ -225,9 +233,9 @@ namespace ni.game.logic
 			{
 				LabelRegistry.addLabel(entity, label);
 			}
-			foreach (FeatureBase feature in descriptor.getFeatures())
+			if (bindHook != null)
 			{
-				feature.onBind(entity);
+				bindHook(entity, descriptor);
 			}
 		}
 
@@ -237,7 +245,10 @@ namespace ni.game.logic
 			{
 				entities.Remove(entity);
 			}
-			LabelRegistry.removeEntity(entity);
+			if (unbindHook != null)
+			{
+				unbindHook(entity, ni.utils.EntityUtils.getGameObjectDescriptor(entity));
+			}
 		}
 
 		public List<D.Entity> getEntitiesWithRole(Str role)
