@@ -11,7 +11,6 @@ using ni.manuscript;
 
 using ni.game.based;
 using ni.game.logic;
-using ni.game.logic.shops;
 using ni.game.logic.features;
 using ni.game.logic.actions;
 using ni.game.logic.workqueue;
@@ -20,8 +19,6 @@ using ni.game.gameresources.events;
 using ni.game.achievements;
 using ni.game.tutorial;
 using ni.game.briefings;
-using ni.game.actors;
-using ni.game.actors.ai.behaviour;
 
 using ni.ui;
 
@@ -31,12 +28,13 @@ using ni.utils.debug;
 using ni.utils.calc;
 using ni.utils.mesh;
 using ni.utils.material;
-using ni.utils.render;
 
 using ni.animation;
 using ni.animation.mesh;
 
 using GameConfig;
+using App.Events;
+using User;
 using Emotion;
 using b;
 using c;
@@ -50,7 +48,6 @@ using dracula.logic;
 using dracula.logic.actions;
 using dracula.logic.features;
 using dracula.ai;
-using dracula.sound;
 using dracula.manuscript;
 using dracula.ui.d9windows;
 using dracula.ui.extra;
@@ -103,11 +100,11 @@ namespace dracula
 
         private static readonly FixedSlotArray<bool> myShopItemPurchased = new FixedSlotArray<bool>(8);
 
-        protected override void onProcessDataModel(DataModel model)
+        protected override void onProcessDataModel(GameDataModel model)
         {
         }
 
-        protected override DataModel createDataModel()
+        protected override GameDataModel createDataModel()
         {
             return new DraculaGameDataModel();
         }
@@ -265,7 +262,7 @@ namespace dracula
                     // "PLAY_LEVEL_<n>", which the ActionEvent listener in initGameLogic handles.
                     if (GameConfig2.isEditMode() && GameConfig2.levelToStartImmediately() >= 0)
                     {
-                        GameContext.eventRouter.fireEvent<ActionEvent>(new ActionEvent("PLAY_LEVEL_" + GameConfig2.levelToStartImmediately(), null));
+                        GameContext.eventRouter.fireEvent<ActionEvent>(new ActionEvent("PLAY_LEVEL_" + GameConfig2.levelToStartImmediately()));
                     }
                 }
             });
@@ -303,7 +300,7 @@ namespace dracula
                     case "REPLAY_LEVEL": replayLevel(); break;
                     case "PLAY_NEXT_LEVEL": playNextLevel(); break;
                     case "REPLAY_LEVEL_WITH_CONFIRMATION":
-                        var confirmationWindow = GameContext.windowManager.openWindowWithFog<ConfirmationWindowMesh>(GameConfig2.getConfirmationWindowPath(), WindowType.System);
+                        var confirmationWindow = GameContext.windowManager.openWindowWithFog<ConfirmationWindowMesh>(GameConfig2.confirmationWindowPath(), WindowType.System);
                         confirmationWindow.setFirstText("%RESTART_LEVEL?%");
                         confirmationWindow.setActionButtonText("%YES_BTN%");
                         confirmationWindow.setCancelButtonText("%NO_BTN%");
@@ -316,7 +313,7 @@ namespace dracula
                         // The map comic plays once per profile. In edit mode it is also skipped
                         // when "ShowComicsAndDialogs" is false. The played flag is set only after
                         // the briefing finishes.
-                        if (GameContext.userProfile.getBoolValue("EXTRA_MAP_COMICS_PLAYED", false) ||
+                        if (GameContext.userProfile.getBool("EXTRA_MAP_COMICS_PLAYED", false) ||
                             (GameConfig2.isEditMode() && 
                              !DebugConfig.getBool("ShowComicsAndDialogs", true)))
                         {
@@ -333,7 +330,7 @@ namespace dracula
                     case "GOTO_MAP_FROM_LOBBY":
                     case "GOTO_MAP":
                         GameContext.userProfile.setStringValue(SystemStrings.str_lastMapEntered.String, str_DataWindows_map.String);
-                        if (GameContext.userProfile.getBoolValue("MAP_COMICS_PLAYED", false) || 
+                        if (GameContext.userProfile.getBool("MAP_COMICS_PLAYED", false) || 
                             (GameConfig2.isEditMode() && !DebugConfig.getBool("ShowComicsAndDialogs", true)))
                         {
                             GameContext.levelManager.loadLevelOrWindow(str_DataWindows_map);
@@ -348,7 +345,7 @@ namespace dracula
                         break;
                     case "RETURN_TO_MAP":
                         // Loads whatever map was last stored under lastMapEntered.
-                        GameContext.levelManager.loadLevelOrWindow(GameContext.userProfile.getStringValue(SystemStrings.str_lastMapEntered.String));
+                        GameContext.levelManager.loadLevelOrWindow(Str.create(GameContext.userProfile.getStringValue(SystemStrings.str_lastMapEntered.String)));
                         break;
                     case "GOTO_DEBUG_MAP":
                         GameContext.userProfile.setStringValue(SystemStrings.str_lastMapEntered.String, str_DataWindows_debugMap.String);
@@ -477,7 +474,7 @@ namespace dracula
                         GameContext.gameObjectDescriptorManager.getCraftRecipeByName(Str.create((String)action.myParameter)).setIsOpenByUser(true);
                         GameContext.eventRouter.fireEvent<CraftRecipeOpenEvent>(new CraftRecipeOpenEvent((String)action.myParameter));
                         
-                        GameContext.audioManager.play("craft_add", false, 8, false);
+                        GameContext.audioManager.playSound("craft_add", false, 8, false);
                         break;
                     case "achieveCompleted":
                         AchieveManager.setAchieveCompleted((int)action.myParameter, true);
@@ -501,7 +498,7 @@ namespace dracula
                             }
                             checkMaxStarsAllLevels(levelNum, levelTime, levelObject);
                         }
-                        GameContext.eventRouter.fireEvent<ActionEvent>(new ActionEvent("levelCompleted", null));
+                        GameContext.eventRouter.fireEvent<ActionEvent>(new ActionEvent("levelCompleted"));
 
                         int levelCompletedTimeOut = calculateLevelCompletedTimeOut();
                         // Fireworks start 7000 ms before the completion job. With a 10 s delay,
@@ -571,7 +568,7 @@ namespace dracula
                                 myLevelWinPopup.show();
                                 GameContext.audioManager.stopMusic(false);
                                 GameContext.audioManager.stopAllSounds();
-                                GameContext.audioManager.play("win_window", false, 8, false);
+                                GameContext.audioManager.playSound("win_window", false, 8, false);
                             });
                         }, "LevelCompletedJob");
 
@@ -580,7 +577,7 @@ namespace dracula
                         levelObject.addDestroyHandler(delegate
                         {
                             GameContext.gameplayProcessor.removeJob(jobLevelCompleted);
-                            GameContext.gameplayProcessor.removeJob(runFirework);
+                            GameContext.jobProcessor.removeJob(runFirework);
                         }, null);
                         break;
                     }
@@ -601,8 +598,8 @@ namespace dracula
             {
                 // Components are reused if present and added otherwise, so calling the handler
                 // again does not duplicate them.
-                JobSpeedComponent jobLogic = character.get<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
-                ValueComponent runLogic = character.get<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
+                JobSpeedComponent jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
+                ValueComponent runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
 
                 // Workers get both character and worker run and job multipliers. Other characters
                 // get the role speed and only the character job multiplier.
@@ -621,7 +618,7 @@ namespace dracula
 
                 runLogic.getValue = delegate
                 {
-                    return getRunSpeedByRole(role) * EELevelObject.myCharacterRunSpeedCoeff * EELevelObject.myWorkerRunSpeedCoeff;
+                    return getRunSpeedByRole(role);
                 };
                 jobLogic.myJobSpeedCoeff = delegate
                 {
@@ -631,8 +628,8 @@ namespace dracula
 
             GameContext.gameObjectDescriptorManager.registerRoleTypeHandler(Str.create("people"), delegate (Entity character, Str role)
             {
-                var jobLogic = character.get<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
-                var runLogic = character.get<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
+                var jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
+                var runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
 
                 // The "people" role always uses the plain character speed and character
                 // multipliers.
@@ -836,25 +833,25 @@ namespace dracula
         {
             GameContext.jobProcessor.addJob(delay, delegate
             {
-                GameContext.audioManager.play("Fireworks 1", false, 8, false);
+                GameContext.audioManager.playSound("Fireworks 1", false, 8, false);
             }
             , "FireLaunch");
 
             GameContext.jobProcessor.addJob(delay + 1500, delegate
             {
-                GameContext.audioManager.play("Fireworks 2", false, 8, false);
+                GameContext.audioManager.playSound("Fireworks 2", false, 8, false);
             }
             , "FireBoom1");
 
             GameContext.jobProcessor.addJob(delay + 2250, delegate
             {
-                GameContext.audioManager.play("Fireworks 2", false, 8, false);
+                GameContext.audioManager.playSound("Fireworks 2", false, 8, false);
             }
             , "FireBoom2");
 
             GameContext.jobProcessor.addJob(delay + 2500, delegate
             {
-                GameContext.audioManager.play("Fireworks 3", false, 8, false);
+                GameContext.audioManager.playSound("Fireworks 3", false, 8, false);
             }
             , "FireAfter");
         }
@@ -890,7 +887,7 @@ namespace dracula
             myScreenBorderObjectLeft.setFrame(0);
             myScreenBorderObjectLeft.registerForUpdates();
             myScreenBorderObjectLeft.name = "screenBorderObjectLeft";
-            MeshComponent leftEarthquakeBoundsLogic = myScreenBorderObjectLeft.getEntity().get<MeshComponent>(MeshComponent.index);
+            MeshComponent leftEarthquakeBoundsLogic = myScreenBorderObjectLeft.getEntity().getComponent<MeshComponent>(MeshComponent.index);
             // The left border's unscaled width is stored once and is the base for all later
             // scaling.
             myScreenBorderObjectOriginalWidth = myScreenBorderObjectLeft.getBoundsMaxX(leftEarthquakeBoundsLogic) - myScreenBorderObjectLeft.getBoundsMinX(leftEarthquakeBoundsLogic);
@@ -901,11 +898,11 @@ namespace dracula
             myScreenBorderObjectRight.setFrame(0);
             myScreenBorderObjectRight.registerForUpdates();
             myScreenBorderObjectRight.name = "screenBorderObjectRight";
-            MeshComponent rightEarthquakeBoundsLogic = myScreenBorderObjectRight.getEntity().get<MeshComponent>(MeshComponent.index);
+            MeshComponent rightEarthquakeBoundsLogic = myScreenBorderObjectRight.getEntity().getComponent<MeshComponent>(MeshComponent.index);
             // The right border reuses the left mesh mirrored with scale -1. Its inverse matrix is
             // recalculated after the scale change.
             rightEarthquakeBoundsLogic.setScaleX(-1);
-            rightEarthquakeBoundsLogic.calculateInvMatrix();
+            rightEarthquakeBoundsLogic.makeDirty();
             myScreenBordersHolder.addChild(myScreenBorderObjectRight, new Vector3(CameraUtils.getMaxX() + myScreenBorderObjectRight.getBoundsMaxX(rightEarthquakeBoundsLogic), 0, 0));
 
             updateOuterBordersSizeAndPosition();
@@ -919,7 +916,7 @@ namespace dracula
             float screenWidthInUnits = CameraUtils.getRightTopPoint().x - CameraUtils.getMaxX();
             if (myScreenBorderObjectLeft != null)
             {
-                MeshComponent leftEarthquakeBoundsLogic = myScreenBorderObjectLeft.getEntity().get<MeshComponent>(MeshComponent.index);
+                MeshComponent leftEarthquakeBoundsLogic = myScreenBorderObjectLeft.getEntity().getComponent<MeshComponent>(MeshComponent.index);
                 if (screenWidthInUnits > myScreenBorderObjectOriginalWidth)
                 {
                     leftEarthquakeBoundsLogic.setScaleX(screenWidthInUnits / myScreenBorderObjectOriginalWidth);
@@ -930,11 +927,11 @@ namespace dracula
                 }
                 // The position is set after the scale, because the bounds used here depend on it.
                 leftEarthquakeBoundsLogic.x = CameraUtils.getMinX() + myScreenBorderObjectLeft.getBoundsMinX(leftEarthquakeBoundsLogic);
-                leftEarthquakeBoundsLogic.calculateInvMatrix();
+                leftEarthquakeBoundsLogic.makeDirty();
             }
             if (myScreenBorderObjectRight != null)
             {
-                MeshComponent rightEarthquakeBoundsLogic = myScreenBorderObjectRight.getEntity().get<MeshComponent>(MeshComponent.index);
+                MeshComponent rightEarthquakeBoundsLogic = myScreenBorderObjectRight.getEntity().getComponent<MeshComponent>(MeshComponent.index);
                 if (screenWidthInUnits > myScreenBorderObjectOriginalWidth)
                 {
                     rightEarthquakeBoundsLogic.setScaleX(-screenWidthInUnits / myScreenBorderObjectOriginalWidth);
@@ -944,7 +941,7 @@ namespace dracula
                     rightEarthquakeBoundsLogic.setScaleX(-1);
                 }
                 rightEarthquakeBoundsLogic.x = CameraUtils.getMaxX() + myScreenBorderObjectRight.getBoundsMaxX(rightEarthquakeBoundsLogic);
-                rightEarthquakeBoundsLogic.calculateInvMatrix();
+                rightEarthquakeBoundsLogic.makeDirty();
             }
         }
 
@@ -992,7 +989,7 @@ namespace dracula
             GameContext.windowManager.registerWindowFabric(str_DataWindows_map, new DraculaMapWindowFabric());
             GameContext.windowManager.registerWindowFabric(str_DataWindows_mapExtra, new DraculaMapWindowFabric());
             GameContext.windowManager.registerWindowFabric(str_DataWindows_debugMap, new DraculaMapWindowFabric());
-            GameContext.windowManager.registerWindowFabric(str_DataWindows_MessageGodBox, new DraculaMessageGodBoxFabric());
+            GameContext.windowManager.registerWindowFabric(str_DataWindows_MessageGodBox, new GodBoxMessageWindowFabric());
         }
 
         private void registerManuscriptFabrics()
@@ -1139,7 +1136,7 @@ namespace dracula
         public override BaseDialogWindow createDialogWindow()
         {
             // Dialog windows are opened fresh on each call with a light fog tween.
-            return GameContext.windowManager.openWindow<DraculaDialogWindow>(str_DataWindows_DialogScreen, WindowType.Popup, TweenFactory.lightFogScreenTween);
+            return GameContext.windowManager.openWindowWithFog<DraculaDialogWindow>(str_DataWindows_DialogScreen, WindowType.Popup, TweenFactory.lightFogScreenTween);
         }
 
         public override float getWorkTimeCoeff(Entity targetEntity)
@@ -1157,7 +1154,7 @@ namespace dracula
 
         protected override void onSetGameplayModeHandler(GameplayModeChangedEvent evt)
         {
-            for (int shopItemInd = 0; shopItemInd < 10; shopItemInd++)
+            for (int shopItemInd = 0; shopItemInd < myShopItemPurchased.size(); shopItemInd++)
             {
                 myShopItemPurchased.setBit(shopItemInd, inst.isShopItemPurchased(shopItemInd));
             }

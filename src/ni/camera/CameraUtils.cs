@@ -12,6 +12,23 @@ namespace ni.camera
 		public const float ASPECT_16_BY_9 = 16f / 9f;
 		public const float HALF_HEIGHT = 3.84f;
 
+		/// <summary>
+		/// The top right corner of the screen, in world units.
+		/// </summary>
+		public static Vector2 getRightTopPoint()
+		{
+			return new Vector2(getMaxX(), getMaxY());
+		}
+
+		/// <summary>
+		/// Sizes the camera so the play area of that half height fits screens from 4:3 to 21:9:
+		/// narrower screens see more height, so the whole 4:3 width stays in view.
+		/// </summary>
+		public static void adjustBetween_21x9_And_4x3(Camera camera, float halfHeight)
+		{
+			camera.orthographicSize = getAspect() < ASPECT_4_BY_3 ? halfHeight * ASPECT_4_BY_3 / getAspect() : halfHeight;
+		}
+
 		public static float getAspect()
 		{
 			return Screen.width / (float)Screen.height;

@@ -56,5 +56,10 @@ namespace ni.ui
 	/// </summary>
 	public class OptionsWindow : UIWindowBase
 	{
+		/// <summary>
+		/// Whether the tutorial scripts ran before the pause menu turned them off, so that closing
+		/// it can turn them on again.
+		/// </summary>
+		public static bool lastTutorialScriptsState;
 	}
 }

@@ -375,11 +375,11 @@ namespace ni.game.based
 
 	public class LevelLoadedEvent : ni.events.AbstractEvent
 	{
-		public readonly LevelObject myLevel;
+		public readonly LevelObject levelObject;
 
 		public LevelLoadedEvent(LevelObject level)
 		{
-			myLevel = level;
+			levelObject = level;
 		}
 	}
 
@@ -399,6 +399,8 @@ namespace ni.game.based
 		private ni.ui.UIWindowBaseObject myWindow;
 		private bool myLoading;
 		private float myLevelTime;
+		private bool myFading;
+		private ni.game.tutorial.FogScreen myShade;
 
 		/// <summary>
 		/// Whether the player plays a level now: not while a menu such as the pause covers it.
@@ -420,9 +422,32 @@ namespace ni.game.based
 			return myLevelTime;
 		}
 
+		/// <summary>
+		/// From now on the screen is shaded while a level or window loads, until an unshading
+		/// tween clears it.
+		/// </summary>
+		public void fadingOn()
+		{
+			myFading = true;
+		}
+
+		/// <summary>
+		/// Fades out over the seconds the shade of the last load, or a new one, and removes it.
+		/// </summary>
+		public void createUnshadingTween(float seconds)
+		{
+			ni.game.tutorial.FogScreen shade = myShade ?? GameContext.windowManager.createFogScreen(ni.ui.WindowType.SystemTop);
+			myShade = null;
+			TweenManager.add(TweenFactory.tweenAlpha(shade, false, 1f, 0f, seconds, () => shade.destroy()));
+		}
+
 		public void loadLevelOrWindow(Str name)
 		{
 			myLoading = true;
+			if (myFading && myShade == null)
+			{
+				myShade = GameContext.windowManager.createFogScreen(ni.ui.WindowType.SystemTop);
+			}
 			unload();
 			if (name.String.StartsWith(WindowsPath))
 			{

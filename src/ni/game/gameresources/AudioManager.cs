@@ -29,6 +29,25 @@ namespace ni.game.gameresources
 			Debug.Log("[audio] sound " + name + (loop ? " (loop)" : ""));
 		}
 
+		/// <summary>
+		/// Stops every sound: none plays any more.
+		/// </summary>
+		public void stopAllSounds()
+		{
+			myPlayedSounds.Clear();
+			Debug.Log("[audio] sounds stopped");
+		}
+
+		/// <summary>
+		/// Stops the music and puts it back to its start.
+		/// </summary>
+		public void stopMusic(bool fadeOut)
+		{
+			myMusicPlaying = false;
+			myMusicTime = 0f;
+			Debug.Log("[audio] music stopped");
+		}
+
 		public List<string> getPlayedSounds()
 		{
 			return myPlayedSounds;

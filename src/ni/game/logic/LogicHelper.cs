@@ -9,6 +9,23 @@ namespace ni.game.logic
 		private static bool myExtraMode;
 		private static bool myTutorialsAllowed;
 
+		/// <summary>
+		/// Keeps the player's best time of the level, in milliseconds, and gives it to the win
+		/// popup as lastLevelBestTime.
+		/// </summary>
+		public static void writeLevelInfoToProfile(Str playerName, int levelNum, int levelTime)
+		{
+			string key = playerName + "_BEST_TIME_LEVEL_" + levelNum;
+			int best = GameContext.userProfile.getIntValue(key);
+			if (best == 0 || levelTime < best)
+			{
+				best = levelTime;
+				GameContext.userProfile.setIntValue(key, best);
+			}
+			GameContext.logicManager.setVariableValue(SystemStrings.str_lastLevelBestTime, best);
+			GameContext.userProfile.save(false);
+		}
+
 		public static bool isExtraMode()
 		{
 			return myExtraMode;

@@ -39,6 +39,12 @@ namespace ni.game.logic
 		public static readonly Str str_workerBase = Str.create("workerBase");
 		public static readonly Str str_itemProduction = Str.create("itemProduction");
 		public static readonly Str str_click = Str.create("click");
+		public static readonly Str str_lastMapEntered = Str.create("lastMapEntered");
+		public static readonly Str str_lastLevelTime = Str.create("lastLevelTime");
+		public static readonly Str str_lastLevelStars = Str.create("lastLevelStars");
+		public static readonly Str str_lastLevelBestTime = Str.create("lastLevelBestTime");
+		public static readonly Str str_levelCompletedDelay = Str.create("levelCompletedDelay");
+		public static readonly Str str_Toddy = Str.create("toddy");
 		public static readonly Str str_show = Str.create("show");
 		public static readonly Str str_EntityUnderConstruction = Str.create("EntityUnderConstruction");
 		public static readonly Str str_IsTutorialActive = Str.create("IsTutorialActive");

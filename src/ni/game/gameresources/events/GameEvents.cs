@@ -67,6 +67,21 @@ namespace ni.game.gameresources.events
 		}
 	}
 
+	/// <summary>
+	/// A resource is to take a value, as given from outside the level.
+	/// </summary>
+	public class ResourceSetEvent : ni.events.AbstractEvent
+	{
+		public readonly ni.utils.str.Str RESOURCE_NAME;
+		public readonly float AMOUNT;
+
+		public ResourceSetEvent(ni.utils.str.Str resourceName, float amount)
+		{
+			RESOURCE_NAME = resourceName;
+			AMOUNT = amount;
+		}
+	}
+
 	public class ResourceProducedEvent : ni.events.AbstractEvent
 	{
 		public readonly ni.utils.str.Str RESOURCE_NAME;

@@ -52,7 +52,7 @@ namespace ni.manuscript.expressions.functions
 
 		protected virtual void createMessageBox()
 		{
-			myMessageWindow = BaseObject.createObject<BaseTutorialWindow>(null);
+			myMessageWindow = (BaseTutorialWindow)BaseObject.createObject(GameConfig.GameContext.getBootManager().getTutorialWindowClass(), "TutorialBox", null, true);
 		}
 
 		protected override void start(Manuscript manuscript)
