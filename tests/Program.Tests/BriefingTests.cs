@@ -36,12 +36,12 @@ namespace Tests
 			BriefingManager briefings = GameContext.getBriefingManager();
 			List<string> done = new List<string>();
 
-			briefings.processForeword(Str.create("level2"), () => done.Add("no foreword"));
+			briefings.processForeword(level.myLevelName, () => done.Add("no foreword"));
 			Assert.Equal(new[] { "no foreword" }, done);
 			Assert.False(Comics.isActive);
 
-			briefings.processForeword(level.myLevelName, () => done.Add("foreword"));
-			playsComic(new[] { "level1_foreword_page1", "level1_foreword_page2" }, done, "foreword");
+			briefings.processForeword(Str.create("level2"), () => done.Add("foreword"));
+			playsComic(new[] { "level2_foreword_page1", "level2_foreword_page2" }, done, "foreword");
 
 			Assert.Null(Dialog.getDialog(level.myLevelName, Str.create("noSuchDialog")));
 			Dialog dialog = Dialog.getDialog(level.myLevelName, Str.create("startDialog"));

@@ -45,6 +45,61 @@ namespace Tests
 			GameContext.levelManager.unload();
 		}
 
+		/// <summary>
+		/// Starts the game as the host does, through its boot manager, up to the main menu; a
+		/// player of that name is made on a first start.
+		/// </summary>
+		public static dracula.DraculaBootManager boot(string player = "Mina")
+		{
+			foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>(true))
+			{
+				UnityEngine.Object.Destroy(obj.gameObject);
+			}
+			GameConfig2.setEdition("standard");
+			dracula.DraculaBootManager bootManager = BaseObject.createObject<dracula.DraculaBootManager>();
+			bootManager.startGame();
+			actions.Clear();
+			GameContext.eventRouter.registerListener<ActionEvent>(evt => actions.Add(evt.ACTION));
+			frames(100);
+			dracula.ui.DraculaChangePlayerWindow changePlayer = window<dracula.ui.DraculaChangePlayerWindow>();
+			if (player != null && changePlayer != null)
+			{
+				changePlayer.setPlayerName(player);
+				click(named("OkButton"));
+			}
+			return bootManager;
+		}
+
+		/// <summary>
+		/// The live, active object of that name, as the host finds it: the first of the topmost
+		/// window that has one.
+		/// </summary>
+		public static BaseObject named(string name)
+		{
+			List<BaseObject> found = UnityEngine.Object.FindObjectsOfType<BaseObject>().Where(obj => obj.name == name).ToList();
+			foreach (ni.ui.UIWindowBaseObject window in Enumerable.Reverse(GameContext.windowManager.getWindows()))
+			{
+				BaseObject inWindow = found.FirstOrDefault(obj => isUnder(obj.transform, window.transform));
+				if (inWindow != null)
+				{
+					return inWindow;
+				}
+			}
+			return found.FirstOrDefault();
+		}
+
+		private static bool isUnder(Transform child, Transform parent)
+		{
+			for (Transform t = child; t != null; t = t.parent)
+			{
+				if (t == parent)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public static void frames(int milliseconds)
 		{
 			for (float t = 0; t < milliseconds / 1000f; t += 1 / 60f)

@@ -237,6 +237,22 @@ namespace ni.game.based
 		private bool myReadyToStart;
 
 		/// <summary>
+		/// A level waiting for the first click keeps input blocked until that click.
+		/// </summary>
+		protected override void init()
+		{
+			base.init();
+			listenEvents<ni.events.MouseClickEvent>(evt =>
+			{
+				if (myWaitForFirstClick && InputBlocker.isBlocked())
+				{
+					myWaitForFirstClick = false;
+					InputBlocker.setBlocked(false);
+				}
+			});
+		}
+
+		/// <summary>
 		/// A level's number as the player sees it.
 		/// </summary>
 		public static string getLevelTitle(int levelNum)
@@ -432,18 +448,28 @@ namespace ni.game.based
 		}
 
 		/// <summary>
-		/// Fades out over the seconds the shade of the last load, or a new one, and removes it.
+		/// Fades out over the seconds the shade of the last load, if it is still up, and removes
+		/// it.
 		/// </summary>
 		public void createUnshadingTween(float seconds)
 		{
-			ni.game.tutorial.FogScreen shade = myShade ?? GameContext.windowManager.createFogScreen(ni.ui.WindowType.SystemTop);
+			if (myShade == null)
+			{
+				return;
+			}
+			ni.game.tutorial.FogScreen shade = myShade;
 			myShade = null;
 			TweenManager.add(TweenFactory.tweenAlpha(shade, false, 1f, 0f, seconds, () => shade.destroy()));
 		}
 
+		/// <summary>
+		/// Puts the level or window of that name on the screen, in place of the one there; a new
+		/// scene starts with input free.
+		/// </summary>
 		public void loadLevelOrWindow(Str name)
 		{
 			myLoading = true;
+			InputBlocker.setBlocked(false);
 			if (myFading && myShade == null)
 			{
 				myShade = GameContext.windowManager.createFogScreen(ni.ui.WindowType.SystemTop);
