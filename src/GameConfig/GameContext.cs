@@ -77,6 +77,8 @@ namespace GameConfig
 			TweenManager.clear();
 			ni.manuscript.ManuscriptEngine.init();
 			ni.game.tutorial.TutorialManager.init();
+			InputBlocker.setBlocked(false);
+			EELevelObject.myWaitForFirstClick = false;
 			ni.game.briefings.Comics.isActive = false;
 			ni.game.briefings.Dialog.isActive = false;
 		}

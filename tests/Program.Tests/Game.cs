@@ -20,6 +20,7 @@ namespace Tests
 
 		public static void start()
 		{
+			clear();
 			System.Environment.SetEnvironmentVariable("PROGRAM_SAVE_DIR", Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid()));
 			restart();
 		}
@@ -29,10 +30,7 @@ namespace Tests
 		/// </summary>
 		public static void restart()
 		{
-			foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>(true))
-			{
-				UnityEngine.Object.Destroy(obj.gameObject);
-			}
+			clear();
 			GameConfig2.setEdition("standard");
 			BaseObject.createObject<ni.core.BaseBootManager>().startGame();
 			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
@@ -51,10 +49,7 @@ namespace Tests
 		/// </summary>
 		public static dracula.DraculaBootManager boot(string player = "Mina")
 		{
-			foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>(true))
-			{
-				UnityEngine.Object.Destroy(obj.gameObject);
-			}
+			clear();
 			GameConfig2.setEdition("standard");
 			dracula.DraculaBootManager bootManager = BaseObject.createObject<dracula.DraculaBootManager>();
 			bootManager.startGame();
@@ -98,6 +93,25 @@ namespace Tests
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Ends what the last game left on the screen, as its objects end: their destroy handlers
+		/// run.
+		/// </summary>
+		private static void clear()
+		{
+			if (GameContext.levelManager != null)
+			{
+				GameContext.levelManager.unload();
+			}
+			foreach (BaseObject obj in UnityEngine.Object.FindObjectsOfType<BaseObject>(true))
+			{
+				if (obj.isAlive())
+				{
+					obj.destroy();
+				}
+			}
 		}
 
 		public static void frames(int milliseconds)

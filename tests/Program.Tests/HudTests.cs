@@ -48,7 +48,7 @@ namespace Tests
 			Assert.True(hud.isActive());
 			Assert.Equal("0", text(status, "wood"));
 			Assert.Equal("2/2", text(status, "workers"));
-			Assert.Equal("Level <color=#C1E056>1", text(status, "LevelNumberText"));
+			Assert.Equal("Level <color=#CFCFCF>1", text(status, "LevelNumberText"));
 			GameContext.logicManager.getVariable(Str.create("wood")).inc(5);
 			Assert.Equal("5", text(status, "wood"));
 

@@ -34,6 +34,7 @@ namespace Tests
 		public static LevelObject load(string name = "Data/Levels/level1", System.Type levelType = null)
 		{
 			Game.start();
+			GameContext.userProfile.changePlayer("Tester");
 			events.Clear();
 			dracula.ai.DraculaAI.initAI();
 			registerAsTheBootManagerDoes();
