@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: the host presses the mouse button or turns the wheel for the coming frame, and places the mouse.
+// Stand-in for UnityEngine's Input: the host presses the mouse button, turns the wheel or types text for the coming frame, and places the mouse.
 namespace UnityEngine
 {
 	public static class Input
