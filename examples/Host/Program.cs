@@ -144,7 +144,7 @@ namespace Host
 
 		/// <summary>
 		/// The scene as the screen shows it: each active object under its parent, with its type
-		/// and, for texts, buttons and animators, what they show.
+		/// and, for texts, buttons, progress bars and animators, what they show.
 		/// </summary>
 		private static string show()
 		{
@@ -170,10 +170,16 @@ namespace Host
 				{
 					text.Append(" disabled");
 				}
+				if (behaviour is ni.game.based.ui.NIProgressbarMesh)
+				{
+					ni.game.based.ui.NIProgressbarMesh bar = (ni.game.based.ui.NIProgressbarMesh)behaviour;
+					text.Append(' ').Append((int)bar.getValue()).Append('/').Append((int)bar.getMaxValue());
+				}
 				if (behaviour is ni.animation.mesh.MeshAnimator)
 				{
 					ni.animation.mesh.MeshAnimator animator = (ni.animation.mesh.MeshAnimator)behaviour;
-					text.Append(" ").Append(animator.getMesh()).Append(":").Append(animator.getSequence()).Append(animator.isActive() ? "" : " hidden");
+					text.Append(" ").Append(animator.getMesh()).Append(":").Append(animator.getSequence()).Append(animator.isActive() ? "" : " hidden")
+						.Append(animator.getAlpha() < 1 ? " alpha " + animator.getAlpha().ToString("0.00") : "");
 				}
 				text.Append(']');
 			}

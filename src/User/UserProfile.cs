@@ -136,15 +136,31 @@ namespace User
 			return myPlayers[myCurrentPlayer];
 		}
 
+		/// <summary>
+		/// The values a key belongs to: another player's when it begins with that player's name
+		/// ("Ann_SHOP_POINTS"), else the current player's.
+		/// </summary>
+		private Dictionary<string, string> values(string key)
+		{
+			foreach (KeyValuePair<string, Dictionary<string, string>> player in myPlayers)
+			{
+				if (player.Key != myCurrentPlayer && key.StartsWith(player.Key + "_"))
+				{
+					return player.Value;
+				}
+			}
+			return values();
+		}
+
 		public void setStringValue(string key, string value)
 		{
-			values()[key] = value;
+			values(key)[key] = value;
 		}
 
 		public string getStringValue(string key)
 		{
 			string value;
-			return myCurrentPlayer != null && values().TryGetValue(key, out value) ? value : null;
+			return myCurrentPlayer != null && values(key).TryGetValue(key, out value) ? value : null;
 		}
 
 		public void setIntValue(string key, int value)

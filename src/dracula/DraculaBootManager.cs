@@ -758,8 +758,8 @@ namespace dracula
         {
             if (isCanOpenPauseMenu())
             {
-                // The tutorial script state is stored before disabling it, so the options window
-                // can restore it.
+                // The tutorial script state is stored before disabling it, so closing the pause
+                // window can restore it.
                 OptionsWindow.lastTutorialScriptsState = ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial);
                 if (OptionsWindow.lastTutorialScriptsState)
                 {

@@ -45,7 +45,7 @@ namespace dracula {
         /// </summary>
         private static HashMap<Str, Str> myUpCorrectors = initUpCorrectors();
         /// <summary>
-        /// Static, so the last seen count is kept between level instances rather than per instance.
+        /// Static, and set back to 0 when a level loads, so each level counts its own tasks.
         /// </summary>
         static uint previousCountCompletedTasks = 0;
         static uint currentCountCompletedTasks = 0;
@@ -271,6 +271,7 @@ namespace dracula {
             EELevelObject.myCharacterRunSpeedCoeff = 1f;
             EELevelObject.myCharacterJobSpeedCoeff = 1f;
             myToddyRunSpeedCoeff = 1f;
+            previousCountCompletedTasks = 0;
             base.onLoaded();
             if (GameConfig2.isEditMode()) {
                 return;
@@ -714,8 +715,10 @@ namespace dracula {
 
                             return;
                         }));
+                // The sound ends with the level as well.
                 addDestroyHandler(new HookHandler(delegate () {
                             variable.removeValueListener(soundListenerId);
+                            GameContext.gameplayProcessor.cancelJob(soundJob);
                         }), null);
             }
         }
@@ -874,8 +877,9 @@ namespace dracula {
             // When hints are turned off, the manuscript is retyped before tutorial-type scripts
             // are disabled, which keeps this one running. It is then sent to the command before
             // the end-tutorial label, or ended if no such label lies ahead. Its type is restored
-            // once it completes.
-            if (!GameContext.userProfile.getBool("CURRENT_HINT_CHECKBOX_STATE", true)) {
+            // once it completes; until then the retyped script runs its commands from the label
+            // on without being sent again.
+            if (manuscript.getType() == SystemStrings.str_tutorial && !GameContext.userProfile.getBool("CURRENT_HINT_CHECKBOX_STATE", true)) {
                 manuscript.setType(str_tutorial_);
                 ni.manuscript.ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, false);
                 int endTutorialLabelIndex = manuscript.getLibraryEndTutorialCommandFirstIndex();
@@ -1033,7 +1037,7 @@ namespace dracula {
                                     EELevelObject.myWorkerJobSpeedCoeff = 1f;
                                 }                                 else {
                                     if (boosterName == DraculaStrings.str_booster_worker_add_amulet) {
-                                        ni.game.logic.workqueue.UnitWorkQueue.unRegisterWorkersAmount(SystemStrings.str_worker, 1);
+                                        ni.game.logic.workqueue.UnitWorkQueue.unRegisterWorkersAmount(SystemStrings.str_worker, ConfigValues.BoosterWorkerAddAmulet());
                                         GameContext.eventRouter.fireEvent(new ni.game.logic.workqueue.WorkersAmountAtBaseChangedEvent(SystemStrings.str_worker, ni.game.logic.workqueue.UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker)));
                                     }                                     else {
                                         // The level-up and produce boosters act once at start, so
@@ -1268,9 +1272,14 @@ namespace dracula {
 
         protected override void _unSerializeImpl(ni.serialization.JsonSerializer serializer, bool callOnCreate) {
             base._unSerializeImpl(serializer, callOnCreate);
-            // On destroy, every boosted feature is set back to coefficient 1 and all label
-            // listeners are silenced, so no production boost survives the level.
+            // On destroy, every boosted feature is set back to coefficient 1, all label
+            // listeners are silenced and the boosters' end jobs are cancelled, so no boost
+            // survives the level.
             addDestroyHandler(new HookHandler(delegate () {
+                        for (int i = 0; i < myBoosterEndJobs.Length; i++) {
+                            GameContext.gameplayProcessor.cancelJob(myBoosterEndJobs[i]);
+                        }
+
                         foreach (KeyValuePair<Str, List<FeatureBase>> pair in myFeaturesUnderBoostProductionSpeed) {
                             for (int i = 0; i < pair.Value.Count; i++) {
                                 pair.Value[i].timerCoeff = 1f;

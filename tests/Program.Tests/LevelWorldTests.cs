@@ -142,7 +142,7 @@ namespace Tests
 			Assert.NotNull(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")));
 			Assert.Single(LabelRegistry.getEntities(SystemStrings.str_itemProduction));
 			List<BaseObject> looks = Object.FindObjectsOfType<EntityObject>().Cast<BaseObject>().ToList();
-			Assert.Equal(9, looks.Count);
+			Assert.Equal(10, looks.Count);
 
 			GameContext.levelManager.unload();
 
@@ -301,14 +301,14 @@ namespace Tests
 			Assert.Equal(">=", progress.Last().TRIGGER_SUB_CONDITION.getOp());
 			GameContext.logicManager.getVariable(Str.create("wood")).inc(3);
 			Assert.True(level.getTask(0).isComplete());
-			Assert.Empty(Level.fired<TriggerCompletedEvent>());
+			Assert.Equal("craft.open", Level.fired<TriggerCompletedEvent>().Single().TRIGGER_ACTION);
 
 			GameContext.logicManager.setVariableValue(Str.create("stone"), 4);
 			Assert.True(level.getTask(1).isComplete());
-			TriggerCompletedEvent completed = Level.fired<TriggerCompletedEvent>().Single();
+			TriggerCompletedEvent completed = Level.fired<TriggerCompletedEvent>().Last();
 			Assert.Equal("levelCompleted", completed.TRIGGER_ACTION);
 			GameContext.logicManager.setVariableValue(Str.create("stone"), 5);
-			Assert.Single(Level.fired<TriggerCompletedEvent>());
+			Assert.Equal(2, Level.fired<TriggerCompletedEvent>().Count);
 		}
 
 		[Fact]

@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
-using D;
 using dracula.ui;
 using GameConfig;
 using ni.game.based;
@@ -84,59 +81,6 @@ namespace Tests
 			Assert.Equal(1, closed);
 			Assert.False(window.isAlive());
 			Assert.Null(Game.window<ni.game.tutorial.FogScreen>());
-		}
-
-		[Fact]
-		public void PauseStopsGameplayAndItsButtonsWork()
-		{
-			Level.load();
-			List<bool> pauses = new List<bool>();
-			GameContext.eventRouter.registerListener<PauseWindowEvent>(evt => pauses.Add(evt.isOpen));
-			DraculaPauseWindow pause = GameContext.windowManager.openWindow<DraculaPauseWindow>(Str.create("Data/Windows/PauseGameBoxStandard"), WindowType.System, null, false);
-			pause.hideNow();
-			Level.click(Level.at("tree", 1, 3));
-			Entity worker = Level.withRole("worker").Single();
-			Game.frames(100);
-			int jobs = 0;
-			GameContext.gameplayProcessor.addJob(100, () => jobs++);
-			float time = GameContext.levelManager.getLevelTime();
-			Vector2 place = Level.position(worker);
-
-			pause.showNow();
-			Game.frames(1000);
-
-			Assert.Equal(new[] { true }, pauses);
-			Assert.Equal("Level 1", pause.getChildByName<TextObjectTMP>("LevelTitle").getText());
-			Assert.Equal(0, jobs);
-			Assert.Equal(time, GameContext.levelManager.getLevelTime());
-			Assert.Equal(place, Level.position(worker));
-
-			Game.click(pause.getChildByName<NIButtonMesh>("RestartButton"));
-			Game.click(pause.getChildByName<NIButtonMesh>("OptionsButton"));
-			Assert.Contains("REPLAY_LEVEL_WITH_CONFIRMATION", Game.actions);
-			Assert.NotNull(Game.window<OptionsWindow>());
-			Assert.True(pause.isActive());
-
-			Game.click(pause.getChildByName<NIButtonMesh>("ResumeButton"));
-			Game.frames(500);
-			Assert.Equal(new[] { true, false }, pauses);
-			Assert.Equal(1, jobs);
-			Assert.True(GameContext.levelManager.getLevelTime() > time);
-			Assert.NotEqual(place, Level.position(worker));
-
-			int actions = Game.actions.Count;
-			foreach (string button in new[] { "MapButton", "MenuButton" })
-			{
-				pause.showNow();
-				Game.click(pause.getChildByName<NIButtonMesh>(button));
-				Assert.False(pause.isActive());
-			}
-			Assert.Equal(new[] { "RETURN_TO_MAP", "GOTO_MENU" }, Game.actions.Skip(actions));
-			pause.showNow();
-			GameContext.levelManager.unload();
-			Assert.False(pause.isActive());
-			Assert.False(GameContext.isGameplayPaused());
-			Assert.Equal(8, pauses.Count);
 		}
 	}
 }

@@ -778,6 +778,7 @@ namespace dracula.ui
 							if (this.myDraculaLevel.getBoosterNamesByGroup(boosterGroup).Count == 0)
 							{
 								this.myBonuses[boosterGroup].setActive(false);
+								this.myIsHorizontalProgressbarEnabled |= boosterGroup >= 3 && boosterGroup <= 5;
 								return;
 							}
 							boosterName = nextListValue;
@@ -883,7 +884,7 @@ namespace dracula.ui
 				}
 				if (bonusName == DraculaStrings.str_booster_worker_runspeed_amulet)
 				{
-					return LevelTasksPanel.BonusManager.str_icobonusworkerplus;
+					return LevelTasksPanel.BonusManager.str_icobonusfastrun;
 				}
 				if (bonusName == DraculaStrings.str_booster_worker_jobspeed_amulet)
 				{
@@ -891,7 +892,7 @@ namespace dracula.ui
 				}
 				if (bonusName == DraculaStrings.str_booster_worker_add_amulet)
 				{
-					return LevelTasksPanel.BonusManager.str_icobonusfastrun;
+					return LevelTasksPanel.BonusManager.str_icobonusworkerplus;
 				}
 				if (bonusName == DraculaStrings.str_booster_levelup_amulet)
 				{

@@ -22,7 +22,8 @@ namespace ni.ui
 	/// <summary>
 	/// The pause menu, opened once and then shown and hidden: while shown, gameplay stands still.
 	/// Resume closes it; the map and menu buttons close it before their actions go out; restart
-	/// asks first through its action, and the pause ends when the level is left.
+	/// asks first through its action, and the pause ends when the level is left. Closing it turns
+	/// the tutorial scripts back on when they ran before it opened.
 	/// </summary>
 	public class PauseWindow : UIWindowBaseObject
 	{
@@ -63,6 +64,10 @@ namespace ni.ui
 				return;
 			}
 			myOpen = open;
+			if (!open && OptionsWindow.lastTutorialScriptsState)
+			{
+				ni.manuscript.ManuscriptEngine.enableScriptsForType(ni.game.logic.SystemStrings.str_tutorial, true);
+			}
 			GameContext.setGameplayPaused(open);
 			GameContext.eventRouter.fireEvent(new PauseWindowEvent(open));
 		}

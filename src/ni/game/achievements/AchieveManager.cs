@@ -4,6 +4,7 @@ using GameConfig;
 using ni.events;
 using ni.game.gameresources.events;
 using ni.serialization;
+using ni.utils.calc;
 using ni.utils.str;
 
 namespace ni.game.achievements
@@ -18,6 +19,12 @@ namespace ni.game.achievements
 		/// The level whose completion completes the achievement, or 0 for none.
 		/// </summary>
 		internal readonly int myLevel;
+		/// <summary>
+		/// The logic variable whose reaching the target completes the achievement on a level, or
+		/// null for none.
+		/// </summary>
+		internal readonly Str myVariable;
+		internal readonly float myTarget;
 		internal bool myCompleted;
 
 		internal Achieve(JsonSerializer json)
@@ -27,6 +34,8 @@ namespace ni.game.achievements
 			myDescriptionKey = json.getString("description", "");
 			myIcon = json.getStr("icon");
 			myLevel = (int)json.getFloat("level", 0);
+			myVariable = json.getStr("variable");
+			myTarget = json.getFloat("target", 1);
 		}
 
 		public string getNameKey()
@@ -59,6 +68,7 @@ namespace ni.game.achievements
 		private static readonly Dictionary<int, Achieve> myAchieves = new Dictionary<int, Achieve>();
 		private static readonly Queue<Achieve> myShowQueue = new Queue<Achieve>();
 		private static IListenerHolder myLevelListener;
+		private static readonly List<KeyValuePair<CalcVarBase, ulong>> myVariableListeners = new List<KeyValuePair<CalcVarBase, ulong>>();
 
 		public static void loadConfig(string name)
 		{
@@ -91,7 +101,8 @@ namespace ni.game.achievements
 		}
 
 		/// <summary>
-		/// While listening on a level, its completion completes the achievements of that level.
+		/// While listening on a level, its completion completes the achievements of that level, and
+		/// a variable reaching its target the achievement of that variable.
 		/// </summary>
 		public static void startListen(int levelNum)
 		{
@@ -106,6 +117,18 @@ namespace ni.game.achievements
 					}
 				}
 			});
+			foreach (Achieve achieve in myAchieves.Values.Where(a => a.myVariable != null))
+			{
+				Achieve watched = achieve;
+				CalcVarBase variable = GameContext.logicManager.getVariable(watched.myVariable);
+				myVariableListeners.Add(new KeyValuePair<CalcVarBase, ulong>(variable, variable.addValueListener((calcVar, oldValue, newValue) =>
+				{
+					if (newValue >= watched.myTarget)
+					{
+						setAchieveCompleted(watched.myId, true);
+					}
+				})));
+			}
 		}
 
 		public static void stopListen()
@@ -115,6 +138,11 @@ namespace ni.game.achievements
 				myLevelListener.unlisten();
 				myLevelListener = null;
 			}
+			foreach (KeyValuePair<CalcVarBase, ulong> listener in myVariableListeners)
+			{
+				listener.Key.removeValueListener(listener.Value);
+			}
+			myVariableListeners.Clear();
 		}
 
 		/// <summary>

@@ -262,7 +262,7 @@ namespace ni.game.based
 
 		/// <summary>
 		/// The ground, the spots with their links, and the objects placed by descriptor at a
-		/// position or a spot.
+		/// position or a spot, their looks named after their animators or as the data names them.
 		/// </summary>
 		protected override void prepareStructure(JsonSerializer json)
 		{
@@ -297,6 +297,10 @@ namespace ni.game.based
 				Vector3 position = spot < 0 ? new Vector3(item.getFloat("x", 0), item.getFloat("y", 0), ground)
 					: new Vector3(spots[spot].Position.x, spots[spot].Position.y, spots[spot].myLayer);
 				entity.getComponent<MeshComponent>(MeshComponent.index).setPosition(position);
+				if (item.getStr("name") != null)
+				{
+					entity.getComponent<MeshComponent>(MeshComponent.index).getMesh().name = item.getString("name", null);
+				}
 			}
 		}
 

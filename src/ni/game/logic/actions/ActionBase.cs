@@ -73,6 +73,7 @@ namespace ni.game.logic.actions
 		private static readonly Dictionary<Str, ActionBase> myActions = new Dictionary<Str, ActionBase>
 		{
 			{ SystemStrings.str_changeVariables, new ChangeVariablesAction() },
+			{ Str.create("setProfileValue"), new SetProfileValueAction() },
 		};
 
 		public static void registerAction(Str type, ActionBase action)

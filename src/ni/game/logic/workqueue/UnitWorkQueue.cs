@@ -183,13 +183,15 @@ namespace ni.game.logic.workqueue
 
 		/// <summary>
 		/// A click on an object with work: queued when its cost is paid and a worker can reach
-		/// it; a second click on a queued object takes it back.
+		/// it; a second click on a queued object takes it back, and one a worker has taken stays
+		/// his alone.
 		/// </summary>
 		public static void onEntityClick(Entity entity)
 		{
 			BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
 			FeatureBase queueFeature = EntityUtils.getGameObjectDescriptor(entity).getFeature(SystemStrings.str_queueForWork);
-			if (queueFeature == null || blackboard.myBlackboard.hasValue(SystemStrings.str_queueForWork_unbinded) || tryCancelWorkOnItem(entity))
+			if (queueFeature == null || blackboard.myBlackboard.hasValue(SystemStrings.str_queueForWork_unbinded) || tryCancelWorkOnItem(entity)
+				|| blackboard.myBlackboard.hasValue(SystemStrings.str_acceptedForWork))
 			{
 				return;
 			}

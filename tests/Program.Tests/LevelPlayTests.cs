@@ -1,0 +1,275 @@
+using System.Collections.Generic;
+using System.Linq;
+using D;
+using dracula;
+using dracula.ui;
+using e;
+using GameConfig;
+using ni.game.based;
+using ni.game.based.text;
+using ni.game.based.ui;
+using ni.game.briefings;
+using ni.game.gameresources.events;
+using ni.game.logic;
+using ni.game.logic.craft;
+using ni.game.logic.workqueue;
+using ni.game.tutorial;
+using ni.manuscript;
+using ni.utils.str;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class LevelPlayTests
+	{
+		private static readonly List<CraftRecipeTimeToUseEvent> craftTimes = new List<CraftRecipeTimeToUseEvent>();
+
+		/// <summary>
+		/// Level 1 through the boot manager, past its start dialog, started by a click on the
+		/// workers' hut; with the hints off its tutorial ends at once.
+		/// </summary>
+		private static DraculaLevel play(bool hints = false)
+		{
+			Game.start();
+			Game.boot();
+			GameContext.userProfile.setBoolValue("CURRENT_HINT_CHECKBOX_STATE", hints);
+			craftTimes.Clear();
+			GameContext.eventRouter.registerListener<CraftRecipeTimeToUseEvent>(craftTimes.Add);
+			fire("PLAY_LEVEL_1");
+			Game.frames(1500);
+			for (int line = 0; line < 3; line++)
+			{
+				Game.click(Game.named("NextButton"));
+			}
+			Game.frames(1000);
+			Level.click(Level.withRole("workerbase").Single());
+			return (DraculaLevel)LevelObject.getLevelObject();
+		}
+
+		private static void fire(string action)
+		{
+			GameContext.eventRouter.fireEvent(new ActionEvent(action));
+			Game.frames(100);
+		}
+
+		private static int played(string sound)
+		{
+			return GameContext.audioManager.getPlayedSounds().Count(each => each == sound);
+		}
+
+		private static void set(string variable, float value)
+		{
+			GameContext.logicManager.setVariableValue(Str.create(variable), value);
+		}
+
+		[Fact]
+		public void SoundsFollowTasksBoostersReturningWorkersAndTheQueue()
+		{
+			DraculaLevel level = play();
+			Level.click(Level.at("rock", 1, -3));
+			Assert.Equal(1, played("path_blocked"));
+			Level.click(Level.at("tree", 9, -3));
+			Level.click(Level.at("tree", 1, 3));
+			Level.click(Level.at("tree", 5, 2));
+			Level.click(Level.at("tree", 5, 2));
+			Level.click(Level.at("tree", 9, -3));
+			Assert.Equal(3, played("queue_add"));
+			Assert.Equal(1, played("queue_remove"));
+			Game.frames(25000);
+			Assert.Equal(2, played("worker"));
+
+			set("wood", 0);
+			int tasks = played("task_completed");
+			set("wood", 8);
+			set("wood", 9);
+			Assert.Equal(tasks + 1, played("task_completed"));
+
+			int boosters = played("booster_activated");
+			Assert.Equal(0, level.getBoosterGroup(DraculaStrings.str_booster_stone_amulet));
+			GameContext.eventRouter.fireEvent(new BoosterEvent(DraculaStrings.str_booster_stone_amulet, true, false));
+			GameContext.eventRouter.fireEvent(new BoosterEvent(DraculaStrings.str_booster_runspeed_amulet, true, false));
+			Assert.Equal(boosters + 1, played("booster_activated"));
+
+			int before = GameContext.audioManager.getPlayedSounds().Count;
+			foreach (string role in new[] { "master", "botanist", "franky", "dracula2", "toddy", "dog", "sheep" })
+			{
+				GameContext.eventRouter.fireEvent(new WorkerReturnedEvent(Str.create(role)));
+			}
+			Assert.Equal(new[] { "master", "botanist", "frenky", "dracula", "men1", "dog_happily_barking" }, GameContext.audioManager.getPlayedSounds().Skip(before));
+		}
+
+		[Fact]
+		public void AmbientSoundRepeatsUntilItsVariableReachesTheCountOfItsRoleAndProducedResourcesCount()
+		{
+			play();
+			List<ResourceProducedEvent> produced = new List<ResourceProducedEvent>();
+			GameContext.eventRouter.registerListener<ResourceProducedEvent>(produced.Add);
+			float wood = Level.variable("wood");
+			Game.frames(9000);
+			Assert.InRange(Level.variable("wood"), 1, 3);
+			Assert.Equal(wood + produced.Sum(evt => evt.AMOUNT), Level.variable("wood"));
+			int ambient = played("forest_ambient");
+			Assert.InRange(ambient, 1, 3);
+
+			set("wood", 4);
+			Game.frames(10000);
+			Assert.Equal(ambient, played("forest_ambient"));
+			GameContext.eventRouter.fireEvent(new ResourceProducedEvent(Str.create("gems"), 2));
+			Assert.Null(GameContext.logicManager.tryGetVariable(Str.create("gems")));
+		}
+
+		[Fact]
+		public void ClickTweenUpCorrectionAndCraftRequirementsThatBlinkTheCraftButton()
+		{
+			DraculaLevel level = play();
+			Entity hut = Level.withRole("workerbase").Single();
+			Transform look = hut.getComponent<MeshComponent>(MeshComponent.index).getMesh().transform;
+			Tween click = hut.getComponent<TweenContainerComponent>(TweenContainerComponent.index).getTween(SystemStrings.str_click);
+			Game.frames(300);
+			float scale = look.localScale.x;
+			Level.click(hut);
+			Game.frames(100);
+			Assert.NotEqual(scale, look.localScale.x);
+			Game.frames(300);
+			Assert.Equal(scale, look.localScale.x, 3);
+			Assert.Same(click, hut.getComponent<TweenContainerComponent>(TweenContainerComponent.index).getTween(SystemStrings.str_click));
+
+			Entity bridge = Level.withRole("bridge").Single();
+			BaseObject part = bridge.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("idle1"));
+			Assert.Equal(level.GridgroundLayer.transform.position.z - 69, part.transform.position.z);
+
+			CraftRecipe plank = GameContext.gameObjectDescriptorManager.getCraftRecipeByName(Str.create("plank"));
+			CraftButton button = DraculaBootManager.myLevelMainUIWindow.getChildByName<CraftButton>("CraftButton0");
+			Assert.True(level.isRecipeNeeded(plank));
+			Game.frames(3300);
+			Assert.Empty(craftTimes);
+			Assert.False(button.isActive());
+			set("wood", 3);
+			Assert.True(button.isActive());
+			Assert.True(button.isBlinking());
+			Game.click(button);
+			Assert.Equal(1, Level.variable("plank"));
+			Game.frames(3300);
+			Assert.Empty(craftTimes);
+
+			set("wood", 2);
+			set("plank", 0);
+			Game.frames(3300);
+			Assert.Same(plank, craftTimes.Last().myCraftRecipe);
+			Assert.True(button.isBlinking());
+			Assert.Equal("Time to craft: the blinking button makes what is needed.", Game.named("CraftLevelInfoPopup").GetComponentInChildren<TextObjectTMP>().getText());
+
+			set("plank", 1);
+			Level.click(bridge);
+			craftTimes.Clear();
+			Game.frames(3300);
+			Assert.Equal(0, Level.variable("plank"));
+			Assert.Empty(craftTimes);
+		}
+
+		[Fact]
+		public void HidingTheTutorialsRunsTheTutorialOnFromItsEndLabel()
+		{
+			DraculaLevel level = play(true);
+			Game.frames(500);
+			Assert.True(TutorialManager.isTutorialActive());
+			BaseObject hide = Game.named("HideTutorialsCheckbox");
+			Game.click(hide);
+			Game.leave(hide);
+			Input.pressMouseButton();
+			Game.frames(1);
+
+			Manuscript script = level.myScripts.Single();
+			Assert.True(script.isCompleted());
+			Assert.Equal(SystemStrings.str_tutorial, script.getType());
+			Assert.False(ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial));
+			Assert.False(TutorialManager.isTutorialActive());
+			Assert.Null(TutorialManager.getTutorialBox());
+			Assert.False(TutorialManager.isFogScreenOpened());
+		}
+
+		[Fact]
+		public void LeavingTheLevelEndsWhatItStarted()
+		{
+			Game.start();
+			Game.boot();
+			fire("PLAY_LEVEL_1");
+			LevelObject left = LevelObject.getLevelObject();
+			fire("GOTO_MENU");
+			Game.frames(2000);
+			Assert.False(Dialog.isActive);
+			Assert.False(left.isAlive());
+
+			play();
+			Entity sawmill = Level.withRole("sawmill").Single();
+			ni.game.logic.features.FeatureBase production = ni.utils.EntityUtils.getGameObjectDescriptor(sawmill).getFeature(SystemStrings.str_propductionFeature);
+			GameContext.eventRouter.fireEvent(new BoosterEvent(DraculaStrings.str_booster_productionspeed_amulet, true, false));
+			GameContext.eventRouter.fireEvent(new BoosterEvent(DraculaStrings.str_booster_jobspeed_amulet, true, false));
+			Assert.Equal(ConfigValues.BoosterProductionSpeedAmulet(), production.timerCoeff);
+			fire("GOTO_MENU");
+			int ambient = played("forest_ambient");
+			int boosterEnds = 0;
+			GameContext.eventRouter.registerListener<BoosterEvent>(evt => boosterEnds++);
+			Game.frames(12000);
+			Assert.Equal(1f, production.timerCoeff);
+			Assert.Equal(ambient, played("forest_ambient"));
+			Assert.Equal(0, boosterEnds);
+			Assert.Equal(ConfigValues.BoosterJobspeedAmulet(), EELevelObject.myCharacterJobSpeedCoeff);
+			fire("PLAY_LEVEL_1");
+			Assert.Equal(1f, EELevelObject.myCharacterJobSpeedCoeff);
+		}
+
+		[Fact]
+		public void CompletingTheLevelScoresItShowsFireworksAndThenTheWinPopupThatRoutesOn()
+		{
+			DraculaLevel level = play();
+			for (int n = 2; n <= GameConfig2.getLevelsCount(); n++)
+			{
+				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + n, 3);
+			}
+			Game.frames(1000);
+			set("wood", 8);
+			set("stone", 4);
+			float time = GameContext.levelManager.getLevelTime();
+			Assert.True(level.isCompleted());
+			Assert.Contains("levelCompleted", Game.actions);
+			Assert.Contains(GameContext.windowManager.getWindows(), window => window.name == "fog: levelCompleted");
+			Assert.Equal(1, Level.variable("maxstar.alllevels"));
+			Game.frames(100);
+			ParticleSystem rocket = Object.FindObjectsOfType<ParticleSystem>(true).Single();
+			Assert.True(rocket.isPlaying);
+			Assert.Equal(3, Level.variable("lastLevelStars"));
+			Assert.Equal((int)time, Level.variable("lastLevelTime"));
+			Assert.Equal(3, GameContext.userProfile.getIntValue("Mina_STARS_LEVEL_1"));
+			Assert.Equal((int)time, GameContext.userProfile.getIntValue("Mina_BEST_TIME_LEVEL_1"));
+			Game.frames(5500);
+			Assert.Equal(new[] { 2, 4, 2 }, new[] { "Fireworks 1", "Fireworks 2", "Fireworks 3" }.Select(played));
+
+			Game.frames(1500);
+			Assert.False(rocket.isPlaying);
+			Assert.DoesNotContain(GameContext.windowManager.getWindows(), window => window.name == "fog: levelCompleted");
+			Assert.True(Comics.isActive);
+			Game.frames(3500);
+			Assert.True(((DraculaBootManager)GameContext.getBootManager()).myLevelWinPopup.isActive());
+			Assert.Equal(new[] { "win_window" }, GameContext.audioManager.getPlayedSounds());
+
+			Game.click(Game.named("RestartButton"));
+			Game.frames(1500);
+			DraculaLevel replay = (DraculaLevel)LevelObject.getLevelObject();
+			Assert.NotSame(level, replay);
+			Assert.False(replay.isCompleted());
+			GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_30", 2);
+			set("stone", 4);
+			Assert.Equal(1, played("task_completed"));
+			set("wood", 8);
+			Assert.True(replay.isCompleted());
+			Assert.Equal(0, Level.variable("maxstar.alllevels"));
+			Game.frames(11000);
+			Game.click(Game.named("NextButton"));
+			Game.frames(7500);
+			Assert.NotNull(Game.window<DraculaMapWindow>());
+			Assert.True(((NIButtonBase)Game.named("Level2")).isEnabled());
+		}
+	}
+}
