@@ -131,7 +131,7 @@ namespace Tests
 			Assert.False(treeBox.getChildByName<MeshAnimatorObject>("MouseIcon").isActive());
 			Assert.False(treeBox.getChildByName<TextObjectTMP>("ClickToContinueText").isActive());
 			TutorialArrow arrow = Object.FindObjectsOfType<TutorialArrow>().Single();
-			Vector2 tree = look("tree", 1).transform.position;
+			Vector2 tree = look("tree", 0).transform.position;
 			Assert.Equal(1f, Vector3.Dot(arrow.transform.right, (Vector3)(tree - (Vector2)arrow.transform.position).normalized), 3);
 			Game.frames(1000);
 			Assert.Equal(alpha, blink.getAlpha());
@@ -139,7 +139,7 @@ namespace Tests
 			Game.frames(1000);
 			Assert.Equal(1.5f, (tree - (Vector2)arrow.transform.position).magnitude, 1);
 
-			Game.click(look("tree", 1));
+			Game.click(look("tree", 0));
 			Assert.False(arrow.isAlive());
 			Vector2 rock = look("rock", 0).transform.position;
 			box = (FaceTutorialBox)TutorialManager.getTutorialBox();
@@ -163,10 +163,10 @@ namespace Tests
 
 			clickAnywhere();
 			BaseObject treeBox = TutorialManager.getTutorialBox();
-			Game.click(look("tree", 0));
+			Game.click(look("tree", 1));
 			Game.frames(50);
 			Assert.Same(treeBox, TutorialManager.getTutorialBox());
-			Game.click(look("tree", 1));
+			Game.click(look("tree", 0));
 			clickAnywhere();
 			clickAnywhere();
 			Assert.False(TutorialManager.isFogScreenOpened());

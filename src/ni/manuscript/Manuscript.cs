@@ -162,9 +162,15 @@ namespace ni.manuscript
 			setCurrentCommand(myCurrentCommand);
 		}
 
+		/// <summary>
+		/// The end of the script: the tutorial box and fog it may have left go with it, then its
+		/// completed listeners run.
+		/// </summary>
 		private void complete()
 		{
 			myCompleted = true;
+			ni.game.tutorial.TutorialManager.setTutorialBox(null);
+			ni.game.tutorial.TutorialManager.closeFogScreen();
 			foreach (VoidCallback listener in myCompletedListeners.ToArray())
 			{
 				listener();
