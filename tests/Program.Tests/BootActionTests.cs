@@ -88,7 +88,7 @@ namespace Tests
 		private static void passTutorial()
 		{
 			Level.click(Level.at("workerbase", -8, -3));
-			Level.click(Level.at("tree", 1, 3));
+			Level.click(Level.at("tree", 9, -3));
 			Level.click(Level.at("rock", 1, -3));
 			Level.click(Level.at("rock", 1, -3));
 			Game.frames(500);

@@ -172,6 +172,9 @@ namespace Tests
 		public void HidingTheTutorialsRunsTheTutorialOnFromItsEndLabel()
 		{
 			DraculaLevel level = play(true);
+			Manuscript script = level.myScripts.Single();
+			List<int> done = new List<int>();
+			script.addAfterCommandExecuteDelegate((manuscript, command) => done.Add(manuscript.getCurrentCommand()));
 			Game.frames(500);
 			Assert.True(TutorialManager.isTutorialActive());
 			BaseObject hide = Game.named("HideTutorialsCheckbox");
@@ -180,7 +183,7 @@ namespace Tests
 			Input.pressMouseButton();
 			Game.frames(1);
 
-			Manuscript script = level.myScripts.Single();
+			Assert.Equal(new[] { 8, 9, 10 }, done);
 			Assert.True(script.isCompleted());
 			Assert.Equal(SystemStrings.str_tutorial, script.getType());
 			Assert.False(ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial));

@@ -169,8 +169,8 @@ namespace Tests
 			playFromMap(boot, 1, GameConfig2.getMaxRegularMaps());
 
 			Assert.Contains(GameContext.windowManager.getWindows(), window => window.getName() == "authors");
-			Assert.True(AchieveManager.getAchieve(18).getCompleted());
-			Assert.True(AchieveManager.getAchieve(26).getCompleted());
+			Game.boot();
+			Assert.All(new[] { 3, 18, 26 }, id => Assert.True(AchieveManager.getAchieve(id).getCompleted()));
 		}
 
 		[Fact]

@@ -107,8 +107,10 @@ namespace dracula.ui
 					myTween2.destroy(false);
 				}
 				
-				// Unlistening stops events from reaching a destroyed window.
+				// Unlistening stops events from reaching a destroyed window, and a destroyed window
+				// no longer counts as shown.
 				myActionEventListenerHolder.unlisten();
+				isWindowShown = false;
 				
 				destroyShowJob();
 			});

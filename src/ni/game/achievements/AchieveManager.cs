@@ -68,10 +68,12 @@ namespace ni.game.achievements
 		private static readonly Dictionary<int, Achieve> myAchieves = new Dictionary<int, Achieve>();
 		private static readonly Queue<Achieve> myShowQueue = new Queue<Achieve>();
 		private static IListenerHolder myLevelListener;
+		private static string myName;
 		private static readonly List<KeyValuePair<CalcVarBase, ulong>> myVariableListeners = new List<KeyValuePair<CalcVarBase, ulong>>();
 
 		public static void loadConfig(string name)
 		{
+			myName = name;
 			myAchieves.Clear();
 			JsonSerializer.Array list = JsonSerializer.createFromTextFile(Str.create("Config/" + name), true).getArray("achieves");
 			for (int i = 0; i < list.size(); i++)
@@ -146,7 +148,8 @@ namespace ni.game.achievements
 		}
 
 		/// <summary>
-		/// A newly completed achievement is queued for showing and the game is told to show it.
+		/// A newly completed achievement is kept in the player's progress, queued for showing, and
+		/// the game is told to show it.
 		/// </summary>
 		public static void setAchieveCompleted(int id, bool completed)
 		{
@@ -158,6 +161,10 @@ namespace ni.game.achievements
 			achieve.myCompleted = completed;
 			if (completed)
 			{
+				if (GameContext.userProfile.isCreated())
+				{
+					save(myName);
+				}
 				myShowQueue.Enqueue(achieve);
 				GameContext.eventRouter.fireEvent(new ActionEvent("showAchieveWindow"));
 			}
