@@ -13,7 +13,7 @@ namespace Tests
 		[Fact]
 		public void ConfigValuesLoadEveryKeyAndAgreeByName()
 		{
-			Assert.Equal(60, ConfigValues.NewbieMode3StarsExtraTime());
+			Assert.Equal(60000, ConfigValues.NewbieMode3StarsExtraTime());
 			Assert.Equal(ConfigValues.NewbieMode3StarsExtraTime(), ConfigValues.GetInt("NewbieMode3StarsExtraTime"));
 			Assert.Equal(2f, ConfigValues.CharacterSpeed());
 			Assert.Equal(ConfigValues.BoosterProductionSpeedAmulet(), ConfigValues.GetFloat("booster_productionspeed_amulet"));
