@@ -19,11 +19,6 @@ namespace ni.core
 				myFrames.Add(Resources.Load<Texture>("Textures/" + frame));
 			}
 		}
-
-		public Texture getCursor()
-		{
-			return myFrames.Count == 0 ? null : myFrames[0];
-		}
 	}
 
 	/// <summary>
@@ -37,11 +32,6 @@ namespace ni.core
 		{
 			myExceptions.Add(exception);
 			Debug.LogError(message + exception);
-		}
-
-		public List<Exception> getExceptions()
-		{
-			return myExceptions;
 		}
 	}
 }

@@ -17,11 +17,6 @@ namespace ni.utils
 			mySlots[index] = value;
 		}
 
-		public T getBit(int index)
-		{
-			return mySlots[index];
-		}
-
 		public int size()
 		{
 			return mySlots.Length;

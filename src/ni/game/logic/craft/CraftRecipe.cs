@@ -43,11 +43,6 @@ namespace ni.game.logic.craft
 			return myType;
 		}
 
-		public List<CalcVarBase> getIngredients()
-		{
-			return myIngredients;
-		}
-
 		public List<CalcVarBase> getCraftProduct()
 		{
 			return myProducts;

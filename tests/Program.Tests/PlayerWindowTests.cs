@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class PlayerPauseTests
+	public class PlayerWindowTests
 	{
 		private static DraculaChangePlayerWindow openChangePlayer()
 		{
