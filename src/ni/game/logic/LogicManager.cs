@@ -55,6 +55,25 @@ namespace ni.game.logic
 			return variable;
 		}
 
+		/// <summary>
+		/// Whether each variable named in the list holds at least the amount given there.
+		/// </summary>
+		public bool hasAmounts(List<CalcVarBase> amounts)
+		{
+			return amounts.TrueForAll(amount => getVariable(amount.getName()).getValue() >= amount.getValue());
+		}
+
+		/// <summary>
+		/// Adds to each variable named in the list the amount given there, times the sign.
+		/// </summary>
+		public void addAmounts(List<CalcVarBase> amounts, float sign)
+		{
+			foreach (CalcVarBase amount in amounts)
+			{
+				getVariable(amount.getName()).inc(sign * amount.getValue());
+			}
+		}
+
 		public void setVariableValue(Str name, float value)
 		{
 			getVariable(name).setValue(value);

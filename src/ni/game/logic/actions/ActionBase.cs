@@ -117,10 +117,7 @@ namespace ni.game.logic.actions
 			base.process(feature, entity, complete);
 			if (checkAllConditions(entity))
 			{
-				foreach (CalcVarBase variable in myVariables)
-				{
-					GameContext.logicManager.getVariable(variable.getName()).inc(variable.getValue());
-				}
+				GameContext.logicManager.addAmounts(myVariables, 1);
 				GameContext.eventRouter.fireEvent(new ChangeVariablesActionEvent(this));
 			}
 			complete();

@@ -55,7 +55,7 @@ namespace ni.game.logic.craft
 
 		public bool canBeCompletedCraft()
 		{
-			return myIngredients.TrueForAll(ingredient => GameContext.logicManager.getVariable(ingredient.getName()).getValue() >= ingredient.getValue());
+			return GameContext.logicManager.hasAmounts(myIngredients);
 		}
 
 		public void setIsOpenByUser(bool open)
@@ -78,14 +78,8 @@ namespace ni.game.logic.craft
 			{
 				return false;
 			}
-			foreach (CalcVarBase ingredient in myIngredients)
-			{
-				GameContext.logicManager.getVariable(ingredient.getName()).inc(-ingredient.getValue());
-			}
-			foreach (CalcVarBase product in myProducts)
-			{
-				GameContext.logicManager.getVariable(product.getName()).inc(product.getValue());
-			}
+			GameContext.logicManager.addAmounts(myIngredients, -1);
+			GameContext.logicManager.addAmounts(myProducts, 1);
 			GameContext.eventRouter.fireEvent(new CraftCompleteEvent(this));
 			return true;
 		}

@@ -104,14 +104,7 @@ namespace ni.game.logic.features
 
 		public virtual bool checkConditions(Entity entity)
 		{
-			foreach (CalcVarBase cost in myCost)
-			{
-				if (GameContext.logicManager.getVariable(cost.getName()).getValue() < cost.getValue())
-				{
-					return false;
-				}
-			}
-			return true;
+			return GameContext.logicManager.hasAmounts(myCost);
 		}
 
 		/// <summary>
@@ -126,10 +119,7 @@ namespace ni.game.logic.features
 
 		public void payCost(float sign = 1)
 		{
-			foreach (CalcVarBase cost in myCost)
-			{
-				GameContext.logicManager.getVariable(cost.getName()).inc(-sign * cost.getValue());
-			}
+			GameContext.logicManager.addAmounts(myCost, -sign);
 		}
 
 		/// <summary>
