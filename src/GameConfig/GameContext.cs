@@ -145,7 +145,8 @@ namespace GameConfig
 		}
 
 		/// <summary>
-		/// One frame of the framework: the mouse click, jobs, then tweens.
+		/// One frame of the framework: the mouse click, jobs, then tweens. Gameplay holds while
+		/// paused and while the level waits for its first click.
 		/// </summary>
 		public static void update(float deltaTime)
 		{
@@ -154,7 +155,8 @@ namespace GameConfig
 				eventRouter.fireEvent(new MouseClickEvent());
 			}
 			jobProcessor.update(deltaTime);
-			if (!myGameplayPaused)
+			EELevelObject level = LevelObject.getLevelObject() as EELevelObject;
+			if (!myGameplayPaused && (level == null || level.isReadyToStart()))
 			{
 				gameplayProcessor.update(deltaTime);
 				entityEngine.update(deltaTime);

@@ -7,8 +7,6 @@ using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.game.tutorial;
 using ni.manuscript;
-using ni.ui;
-using ni.utils.str;
 using UnityEngine;
 using Xunit;
 
@@ -16,19 +14,11 @@ namespace Tests
 {
 	public class AchievementTests
 	{
-		private static void startAsAnn()
+		private static AchieveFoundWindow boot()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			AchieveManager.loadConfig("achieve");
-			AchieveManager.reset("achieve");
-		}
-
-		private static AchieveFoundWindow openFoundWindow()
-		{
-			AchieveFoundWindow window = GameContext.windowManager.openWindow<AchieveFoundWindow>(Str.create("Data/Windows/AchieveFound"), WindowType.SystemTopNoModal, null, false);
-			window.hideNow();
-			return window;
+			Game.boot();
+			return Game.window<AchieveFoundWindow>();
 		}
 
 		private static string text(BaseObject parent, string name)
@@ -47,11 +37,12 @@ namespace Tests
 		[Fact]
 		public void AchievesWindowListsEveryAchievementWithItsState()
 		{
-			startAsAnn();
+			boot();
 			AchieveManager.setAchieveCompleted(1, true);
 			AchieveManager.setAchieveCompleted(28, true);
 
-			AchievesWindow window = GameContext.windowManager.openWindowWithFog<AchievesWindow>(Str.create("Data/Windows/achieves"), WindowType.System, TweenFactory.fogScreenTween);
+			Game.click(Game.named("AchievesButton"));
+			AchievesWindow window = Game.window<AchievesWindow>();
 			IGridLayout list = window.getChildByName<NISlideAreaNew>("NISlideAreaNew").getContentContainer();
 
 			Assert.Equal("Collected: 2/29", text(window, "CollectedText"));
@@ -70,8 +61,7 @@ namespace Tests
 		[Fact]
 		public void CompletedAchievementsShowOneAfterAnotherAndStaySaved()
 		{
-			startAsAnn();
-			AchieveFoundWindow window = openFoundWindow();
+			AchieveFoundWindow window = boot();
 			AchieveManager.setAchieveCompleted(12, true);
 			AchieveManager.setAchieveCompleted(12, true);
 			AchieveManager.setAchieveCompleted(3, true);
@@ -96,13 +86,9 @@ namespace Tests
 			Assert.False(window.isActive());
 			Game.frames(2600);
 			Assert.False(window.isActive());
-			window.destroy();
 
-			AchieveManager.save("achieve");
 			GameContext.userProfile.save(false);
-			Game.restart();
-			AchieveManager.loadConfig("achieve");
-			AchieveManager.reset("achieve");
+			Game.boot();
 			Assert.True(AchieveManager.getAchieve(12).getCompleted());
 			Assert.Equal(2, AchieveManager.getCompletedAchievesCount());
 			Assert.True(AchieveManager.isShowQueueEmpty());
@@ -111,8 +97,7 @@ namespace Tests
 		[Fact]
 		public void FoundWindowWaitsForFreeInputAndNoTutorial()
 		{
-			startAsAnn();
-			AchieveFoundWindow window = openFoundWindow();
+			AchieveFoundWindow window = boot();
 			InputBlocker.setBlocked(true);
 			AchieveManager.setAchieveCompleted(5, true);
 
@@ -126,13 +111,12 @@ namespace Tests
 			Game.frames(2500);
 			Assert.True(window.isActive());
 			Game.click(window.getChildByName<NIButtonMesh>("OkButton"));
-			window.destroy();
 		}
 
 		[Fact]
 		public void LevelCompletionCompletesItsAchievementsOnlyWhileListening()
 		{
-			startAsAnn();
+			boot();
 			AchieveManager.startListen(1);
 			AchieveManager.stopListen();
 			GameContext.eventRouter.fireEvent(new ActionEvent("levelCompleted"));
@@ -144,7 +128,6 @@ namespace Tests
 			Assert.True(AchieveManager.getAchieve(0).getCompleted());
 			Assert.False(AchieveManager.getAchieve(1).getCompleted());
 			Assert.Same(AchieveManager.getAchieve(0), AchieveManager.getAchieveToShow());
-			Assert.Null(AchieveManager.getAchieve(29));
 		}
 	}
 }

@@ -245,11 +245,9 @@ namespace Tests
 			LevelObject replayed = LevelObject.getLevelObject();
 			Assert.False(first.isAlive());
 			Assert.Equal(1, replayed.getLevelNum());
-			replayed.setLevelNum(0);
 			fire("PLAY_NEXT_LEVEL");
 			Assert.False(replayed.isAlive());
-			Assert.Equal(1, LevelObject.getLevelObject().getLevelNum());
-			Assert.Equal(new[] { "Data/Levels/level1", "Data/Levels/level1", "Data/Levels/level1" }, loaded);
+			Assert.Equal(new[] { "Data/Levels/level1", "Data/Levels/level1", "Data/Levels/level2" }, loaded);
 		}
 
 		[Fact]

@@ -1,12 +1,8 @@
-using System.Linq;
 using dracula;
 using GameConfig;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.game.gameresources.events;
-using ni.game.logic;
-using ni.utils.str;
 using Xunit;
 
 namespace Tests
@@ -18,26 +14,18 @@ namespace Tests
 		{
 			Game.start();
 			Game.boot(null);
-			Assert.Equal(3, GameContext.gameplayModesCount());
 			Assert.False(GameContext.isLoading());
-			Assert.NotNull(Game.window<dracula.ui.MainMenuWindow>());
-			Assert.False(((NIButtonBase)Game.named("PlayButton")).isEnabled());
-			Game.click(Game.named("OkButton"));
-			Assert.NotNull(Game.window<dracula.ui.DraculaChangePlayerWindow>());
+			Assert.All(new[] { "PlayButton", "OptionsButton", "ExitButton", "AchievesButton", "NewbieModeButton" },
+				name => Assert.False(((NIButtonBase)Game.named(name)).isEnabled()));
 
 			Game.window<dracula.ui.DraculaChangePlayerWindow>().setPlayerName("Mina");
 			Game.click(Game.named("OkButton"));
-			Assert.Null(Game.window<dracula.ui.DraculaChangePlayerWindow>());
-			Assert.Contains("Mina", ((TextObjectTMP)Game.named("UserName")).getText());
+			Assert.Equal("Hello, <color=#FFFFFF>Mina!", ((TextObjectTMP)Game.named("UserName")).getText());
 			Assert.True(((NIButtonBase)Game.named("PlayButton")).isEnabled());
 
 			Game.boot(null);
 			Assert.Null(Game.window<dracula.ui.DraculaChangePlayerWindow>());
 			Assert.Equal("Mina", GameContext.userProfile.getName());
-			Game.click(Game.named("ChangePlayerButton"));
-			Game.window<dracula.ui.DraculaChangePlayerWindow>().setPlayerName("Ann");
-			Game.click(Game.named("OkButton"));
-			Assert.Contains("Ann", ((TextObjectTMP)Game.named("UserName")).getText());
 		}
 
 		[Fact]

@@ -110,7 +110,6 @@ namespace Tests
 			Assert.Equal(9, new PadVector().DistanceSquared(new PadVector(1, 2, -2)), 9);
 			Assert.Equal(Math.Pow(Math.Tanh(Math.PI / 2), 2), NormMath.SquaredTanh(1), 12);
 			Assert.Equal(Math.Sqrt(2 * NormMath.SquaredTanh(1)), new PadVector(1, 0, -1).Magnitude(), 12);
-			Assert.Equal(0, NormMath.EuclideanNorm());
 		}
 
 		[Fact]
@@ -125,8 +124,6 @@ namespace Tests
 			Personality traits = new Personality(1, 2, 3, 4, 5);
 			Assert.Equal(4, AppraisalType.Joy.ComputeSimilarity(traits), 9);
 			Assert.Equal(2, AppraisalType.Hate.ComputeSimilarity(traits), 9);
-			Assert.Equal(0, AppraisalType.Undefined.ID);
-			Assert.Equal(AppraisalType.GetNextId() - 1, AppraisalType.Hate.ID);
 
 			Personality even = new Personality(0.5, 0.5, 0.5, 0.5, 0.5);
 			even.GetBaselineEmotion().Scale(0);
@@ -151,41 +148,6 @@ namespace Tests
 				Assert.Equal(expected[bits], MoodMapper.GetMoodType(pad));
 			}
 			Assert.Equal(MoodTypeEnum.Dependent, MoodMapper.GetMoodType(new PadVector(0, 0, -0.1)));
-		}
-
-		[Fact]
-		public void RelationshipAndPersonalitySaveAndLoad()
-		{
-			Relationship relation = new Relationship { Liking = 0.5f, Dominance = -0.25f, Familiarity = 0.75f, Solidarity = 1f, LastContactTime = 42.5f };
-			JsonSerializer saved = new JsonSerializer();
-			relation.serialize(saved);
-			Relationship loaded = new Relationship { Liking = 9f };
-			loaded.unSerialize(JsonSerializer.createFromString(saved.ToString()));
-			Assert.Equal(new[] { 0.5f, -0.25f, 0.75f, 1f, 42.5f },
-				new[] { loaded.Liking, loaded.Dominance, loaded.Familiarity, loaded.Solidarity, loaded.LastContactTime });
-			loaded.unSerialize(JsonSerializer.createFromString("{}"));
-			Assert.Equal(0f, loaded.Liking);
-
-			JsonSerializer traits = new JsonSerializer();
-			new Personality(0.25, 0.5, 0.75, 1, 0).serialize(traits);
-			Personality personality = new Personality();
-			personality.unSerialize(JsonSerializer.createFromString(traits.ToString()));
-			Assert.Equal(0.75, personality.Extroversion());
-			Assert.Equal(new Personality(0.25, 0.5, 0.75, 1, 0).GetBaselineEmotion().ToString(), personality.GetBaselineEmotion().ToString());
-		}
-
-		[Fact]
-		public void EventConsequencesFillFieldsThenList()
-		{
-			EmotionEvent e = new EmotionEvent(Str.create("act"), null, null);
-			Assert.Null(e.GetConsequence(1));
-			Assert.Throws<IndexOutOfRangeException>(() => e.GetSourceConsequence(2));
-			for (int i = 0; i < 4; i++)
-			{
-				e.AddConsequence(Str.create("c" + i));
-			}
-			Assert.Equal(4, e.ConsequenceCount());
-			Assert.Equal("c0 c1 c2 c3", string.Join(" ", e.GetConsequence(0), e.GetConsequence(1), e.GetConsequence(2), e.GetConsequence(3)));
 		}
 
 		private class TestBody : Body

@@ -7,6 +7,7 @@ using ni.animation.mesh;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
+using ni.game.gameresources.events;
 using ni.ui;
 using ni.ui.std;
 using ni.utils.str;
@@ -17,14 +18,15 @@ namespace Tests
 {
 	public class ExtraBoxTests
 	{
-		private static T open<T>(string path) where T : ExtraBoxWindow
+		private static ExtraBoxWindow open()
 		{
-			return GameContext.windowManager.openWindowWithFog<T>(Str.create(path), WindowType.System, TweenFactory.fogScreenTween);
+			GameContext.eventRouter.fireEvent(new ActionEvent("EXTRA_WINDOW"));
+			return Game.window<ExtraBoxWindow>();
 		}
 
 		private static ExtraBoxWindow openTab(string tab)
 		{
-			ExtraBoxWindow window = open<ExtraBoxWindow>("Data/Windows/extra/ExtraBox");
+			ExtraBoxWindow window = open();
 			ExtraBoxWindow.EXTRA_CONTENT_SAVES_PATH = Path.Combine(Path.GetTempPath(), "program-extra-" + Guid.NewGuid());
 			Game.click(window.getChildByName<NIButtonMesh>(tab));
 			return window;
@@ -49,7 +51,7 @@ namespace Tests
 		{
 			for (int level = first; level <= last; level++)
 			{
-				GameContext.userProfile.setIntValue("Ann_STARS_LEVEL_" + level, level == 1 ? 3 : 2);
+				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + level, level == 1 ? 3 : 2);
 			}
 		}
 
@@ -63,12 +65,12 @@ namespace Tests
 		public void GuideListShowsTheProgressAndOpensTheGuidesOfTheReachedLevels()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			GameContext.setCurrentGameplayMode(DraculaStrings.str_expert, false);
 			passLevels(1, 2);
-			GameContext.userProfile.setIntValue("Ann_BEST_TIME_LEVEL_1", 65000);
+			GameContext.userProfile.setIntValue("Mina_BEST_TIME_LEVEL_1", 65000);
 
-			ExtraBoxWindow window = open<ExtraBoxWindow>("Data/Windows/extra/ExtraBox");
+			ExtraBoxWindow window = open();
 
 			BaseObject first = row(window, 0);
 			Assert.Equal("Level guides", text(window, "subTitle"));
@@ -106,11 +108,11 @@ namespace Tests
 		public void ExtraLevelsFollowTheSeparatorAndTheirGuidesGoRightWhenPassed()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			GameContext.setCurrentGameplayMode(DraculaStrings.str_relax, false);
 			passLevels(1, 51);
 
-			ExtraBoxWindow window = open<ExtraBoxWindow>("Data/Windows/extra/ExtraBox");
+			ExtraBoxWindow window = open();
 			scrollTo(50 * 1.1f);
 
 			Assert.True(row(window, 50).getChildByName<TextObjectTMP>("TextLabel").isActive());
@@ -130,7 +132,8 @@ namespace Tests
 		public void ConceptArtIsSavedAndShownFullscreen()
 		{
 			Game.start();
-			ExtraBoxWindow window = open<ExtraBoxWindow>("Data/Windows/extra/ExtraBox");
+			Game.boot();
+			ExtraBoxWindow window = open();
 			Assert.EndsWith("/My Games/Program Team/Program", ExtraBoxWindow.EXTRA_CONTENT_SAVES_PATH);
 			window.destroy();
 			window = openTab("ConceptArtButton");
@@ -163,6 +166,7 @@ namespace Tests
 		public void MusicPlaysPausesSeeksAndGivesTheGameMusicBack()
 		{
 			Game.start();
+			Game.boot();
 			Str gameMusic = Str.create("theme_menu");
 			GameContext.audioManager.playMusic(gameMusic, true, "Extra/Audio/Mp3");
 			ExtraBoxWindow window = openTab("MusicButton");
@@ -219,7 +223,7 @@ namespace Tests
 		public void CollectionShowsTheFoundItems()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			GameContext.userProfile.setIntValue("gnome2_collected", 1);
 
 			ExtraBoxWindow window = openTab("CollectionButton");
@@ -236,10 +240,9 @@ namespace Tests
 		public void SingleGuideOpensOnTheCurrentLevel()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			BaseObject.createObject<LevelObject>().setLevelNum(7);
+			Game.boot().playLevel("7");
 
-			SingleGuideWindow window = open<SingleGuideWindow>("Data/Windows/extra/SingleGuide");
+			SingleGuideWindow window = GameContext.windowManager.openWindowWithFog<SingleGuideWindow>(Str.create("Data/Windows/extra/SingleGuide"), WindowType.System, TweenFactory.fogScreenTween);
 
 			Assert.Equal("Guide to level 7", text(window, "subTitle"));
 			Assert.Equal("Keep one worker on the road repairs while the others gather stone.", text(row(window, 0), "guide_txt"));

@@ -126,6 +126,17 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// Frames, a tenth of a second at a time, until it is done or that time is over.
+		/// </summary>
+		public static void framesUntil(Func<bool> done, int milliseconds = 40000)
+		{
+			for (int time = 0; time < milliseconds && !done(); time += 100)
+			{
+				frames(100);
+			}
+		}
+
 		public static void click(BaseObject obj)
 		{
 			Input.pressMouseButton();

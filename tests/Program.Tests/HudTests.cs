@@ -23,29 +23,9 @@ namespace Tests
 {
 	public class HudTests
 	{
-		/// <summary>
-		/// Level 1 played as the host plays it, from the menu (in the relax mode when asked)
-		/// through the map and the start dialog to the first click, tutorials off.
-		/// </summary>
 		private static LevelMainUIWindow play(bool relax = false)
 		{
-			Game.start();
-			Game.boot();
-			GameContext.userProfile.setBoolValue("CURRENT_HINT_CHECKBOX_STATE", false);
-			if (relax)
-			{
-				Game.click(Game.named("RelaxModeButton"));
-			}
-			Game.click(Game.named("PlayButton"));
-			Game.frames(7000);
-			Game.click(Game.named("Level1"));
-			Game.frames(1500);
-			for (int line = 0; line < 3; line++)
-			{
-				Game.click(Game.named("NextButton"));
-			}
-			Game.frames(1000);
-			Game.click(Game.named("workerbase"));
+			Level.load(false, relax);
 			return DraculaBootManager.myLevelMainUIWindow;
 		}
 
@@ -177,14 +157,8 @@ namespace Tests
 			Game.frames(10000);
 			Entity sawmill = Level.withRole("sawmill").Single();
 			ProductionFeature production = (ProductionFeature)ni.utils.EntityUtils.getGameObjectDescriptor(sawmill).getFeature(SystemStrings.str_propductionFeature);
-			Blackboard blackboard = sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard;
-			// The sawmill stops making wood by itself and has an item of its own under way.
-			FeatureBase.getTimerTweenForFeature(sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index), production.myAutoProductionId).stop();
-			blackboard.setValue(FeatureBase.timerKey(production.myItemProductionId), new TimerTween(600000, false, () => production.produceResource(sawmill)));
-			int produced = 0;
-			GameContext.eventRouter.registerListener<ResourceProducedEvent>(evt => produced++);
 			Func<string, float> variable = Level.variable;
-			float wood = variable("wood");
+			float wood = variable("wood") - Level.fired<ResourceProducedEvent>().Count;
 			Func<string, int> changed = part => Level.withRole("tree").Concat(new[] { sawmill }).Count(entity =>
 				entity.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create(part)) is MeshAnimatorObject look
 				&& (!look.myMeshAnimator.isActive() || look.myMeshAnimator.getSequence() == Str.create("idle1")));
@@ -198,8 +172,7 @@ namespace Tests
 				(DraculaStrings.str_booster_worker_jobspeed_amulet, () => EELevelObject.myWorkerJobSpeedCoeff, 1.5f, 1),
 				(DraculaStrings.str_booster_worker_add_amulet, () => variable("workers.total") * 10 + variable("workers"), 33, 22),
 				(DraculaStrings.str_booster_levelup_amulet, () => changed("saw"), 1, 1),
-				(DraculaStrings.str_booster_gather_amulet, () => changed("leaves") * 100 + variable("wood") - wood, 412, 412),
-				(DraculaStrings.str_booster_produce_amulet, () => produced, 1, 1),
+				(DraculaStrings.str_booster_gather_amulet, () => changed("leaves") * 100 + variable("wood") - wood - Level.fired<ResourceProducedEvent>().Count, 412, 412),
 				(DraculaStrings.str_booster_productionspeed_amulet, () => production.timerCoeff, 1.5f, 1),
 			};
 			foreach (var booster in boosters)
@@ -214,6 +187,19 @@ namespace Tests
 				Game.frames(10100);
 				Assert.Equal(booster.after, booster.probe());
 			}
+		}
+
+		[Fact]
+		public void ProduceAmuletFromItsSlotMakesTheSawmillsWoodAtOnceAndTheSawmillGoesOn()
+		{
+			play();
+			Game.framesUntil(() => Game.named("BonusButton3") != null);
+			Game.click(Game.named("ChangeBonusButton3"));
+			float wood = Level.variable("wood");
+			Game.click(Game.named("BonusButton3"));
+			Assert.Equal(wood + 1, Level.variable("wood"));
+			Game.frames(10100);
+			Assert.Equal(wood + 2, Level.variable("wood"));
 		}
 
 		[Fact]

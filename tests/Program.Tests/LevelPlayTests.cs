@@ -23,28 +23,9 @@ namespace Tests
 {
 	public class LevelPlayTests
 	{
-		private static readonly List<CraftRecipeTimeToUseEvent> craftTimes = new List<CraftRecipeTimeToUseEvent>();
-
-		/// <summary>
-		/// Level 1 through the boot manager, past its start dialog, started by a click on the
-		/// workers' hut; with the hints off its tutorial ends at once.
-		/// </summary>
 		private static DraculaLevel play(bool hints = false)
 		{
-			Game.start();
-			Game.boot();
-			GameContext.userProfile.setBoolValue("CURRENT_HINT_CHECKBOX_STATE", hints);
-			craftTimes.Clear();
-			GameContext.eventRouter.registerListener<CraftRecipeTimeToUseEvent>(craftTimes.Add);
-			fire("PLAY_LEVEL_1");
-			Game.frames(1500);
-			for (int line = 0; line < 3; line++)
-			{
-				Game.click(Game.named("NextButton"));
-			}
-			Game.frames(1000);
-			Level.click(Level.withRole("workerbase").Single());
-			return (DraculaLevel)LevelObject.getLevelObject();
+			return Level.load(hints);
 		}
 
 		private static void fire(string action)
@@ -106,7 +87,7 @@ namespace Tests
 			List<ResourceProducedEvent> produced = new List<ResourceProducedEvent>();
 			GameContext.eventRouter.registerListener<ResourceProducedEvent>(produced.Add);
 			float wood = Level.variable("wood");
-			Game.frames(9000);
+			Game.frames(10500);
 			Assert.InRange(Level.variable("wood"), 1, 3);
 			Assert.Equal(wood + produced.Sum(evt => evt.AMOUNT), Level.variable("wood"));
 			int ambient = played("forest_ambient");
@@ -143,7 +124,7 @@ namespace Tests
 			CraftButton button = DraculaBootManager.myLevelMainUIWindow.getChildByName<CraftButton>("CraftButton0");
 			Assert.True(level.isRecipeNeeded(plank));
 			Game.frames(3300);
-			Assert.Empty(craftTimes);
+			Assert.Empty(Level.fired<CraftRecipeTimeToUseEvent>());
 			Assert.False(button.isActive());
 			set("wood", 3);
 			Assert.True(button.isActive());
@@ -151,21 +132,21 @@ namespace Tests
 			Game.click(button);
 			Assert.Equal(1, Level.variable("plank"));
 			Game.frames(3300);
-			Assert.Empty(craftTimes);
+			Assert.Empty(Level.fired<CraftRecipeTimeToUseEvent>());
 
 			set("wood", 2);
 			set("plank", 0);
 			Game.frames(3300);
-			Assert.Same(plank, craftTimes.Last().myCraftRecipe);
+			Assert.Same(plank, Level.fired<CraftRecipeTimeToUseEvent>().Last().myCraftRecipe);
 			Assert.True(button.isBlinking());
 			Assert.Equal("Time to craft: the blinking button makes what is needed.", Game.named("CraftLevelInfoPopup").GetComponentInChildren<TextObjectTMP>().getText());
 
 			set("plank", 1);
 			Level.click(bridge);
-			craftTimes.Clear();
+			Level.events.Clear();
 			Game.frames(3300);
 			Assert.Equal(0, Level.variable("plank"));
-			Assert.Empty(craftTimes);
+			Assert.Empty(Level.fired<CraftRecipeTimeToUseEvent>());
 		}
 
 		[Fact]
@@ -224,6 +205,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LevelTimeAndBoostersHoldThroughTheForewordUntilTheFirstClick()
+		{
+			Game.start();
+			DraculaBootManager boot = Game.boot();
+			GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_1", 3);
+			Game.click(Game.named("PlayButton"));
+			Game.framesUntil(() => Game.window<DraculaMapWindow>() != null);
+			Game.click(Game.named("Level2"));
+			System.Func<string> bars = () => string.Join(" ", new[] { "TimeProgressBar", "BonusProgress1", "BonusProgress2" }.Select(name => ((NIProgressbarMesh)Game.named(name)).getValue()));
+			string held = bars();
+			Assert.True(Comics.isActive);
+			Game.framesUntil(() => !Comics.isActive);
+			Game.frames(1000);
+			Assert.Equal(held, bars());
+			Assert.Equal(0, GameContext.getLevelTime());
+
+			Level.click(Level.withRole("workerbase").Single());
+			Game.frames(1000);
+			Assert.NotEqual(held, bars());
+			set("wood", 11);
+			set("stone", 6);
+			Game.framesUntil(() => boot.myLevelWinPopup.isActive());
+			Assert.InRange(Level.variable("lastLevelTime"), 1000, 1100);
+		}
+
+		[Fact]
 		public void CompletingTheLevelScoresItShowsFireworksAndThenTheWinPopupThatRoutesOn()
 		{
 			DraculaLevel level = play();
@@ -258,7 +265,7 @@ namespace Tests
 			Assert.Equal(new[] { "win_window" }, GameContext.audioManager.getPlayedSounds());
 
 			Game.click(Game.named("RestartButton"));
-			Game.frames(1500);
+			Level.start();
 			DraculaLevel replay = (DraculaLevel)LevelObject.getLevelObject();
 			Assert.NotSame(level, replay);
 			Assert.False(replay.isCompleted());

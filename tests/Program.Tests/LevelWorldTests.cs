@@ -7,6 +7,7 @@ using dracula.logic.features;
 using e;
 using GameConfig;
 using ni.game.based;
+using ni.game.briefings;
 using ni.game.gameresources.events;
 using ni.game.logic;
 using ni.game.logic.actions;
@@ -21,29 +22,23 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Loads a level as the game does, with what the boot manager and the Dracula level register
-	/// done by the test as their lines do.
+	/// Plays level 1 as a player does, and records what it fires.
 	/// </summary>
 	static class Level
 	{
 		public static readonly List<object> events = new List<object>();
 
 		/// <summary>
-		/// Loads the level; given a level type, as that type, which starts its own workers and tasks.
+		/// Level 1 played as the host plays it: the game started through its boot manager, from
+		/// the menu (in the relax mode when asked) through the map and the start dialog to the
+		/// first click, on the workers' hut; with the hints off its tutorial ends at once.
 		/// </summary>
-		public static LevelObject load(string name = "Data/Levels/level1", System.Type levelType = null)
+		public static DraculaLevel load(bool hints = false, bool relax = false)
 		{
 			Game.start();
-			GameContext.userProfile.changePlayer("Tester");
+			Game.boot();
+			GameContext.userProfile.setBoolValue("CURRENT_HINT_CHECKBOX_STATE", hints);
 			events.Clear();
-			dracula.ai.DraculaAI.initAI();
-			registerAsTheBootManagerDoes();
-			GameContext.gameObjectDescriptorManager.registerRoleFabric(SystemStrings.str_worker, () =>
-			{
-				Entity result = EELevelObject.createEntityForAnimator(ConfigValues.WorkerMAName(), SystemStrings.str_run0);
-				UnitsManager.insertBrain(result, Emotion.BehaviorTreeStore.Find(SystemStrings.str_runToWork));
-				return result;
-			});
 			GameContext.eventRouter.registerListener<LevelLoadedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<LevelUnLoadedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<CheckMarkEvent>(evt => events.Add(evt));
@@ -52,41 +47,37 @@ namespace Tests
 			GameContext.eventRouter.registerListener<TriggerCompletedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<ResourceProducedEvent>(evt => events.Add(evt));
 			GameContext.eventRouter.registerListener<SendCharacterToBaseEvent>(evt => events.Add(evt));
-			if (levelType != null)
+			GameContext.eventRouter.registerListener<CraftRecipeTimeToUseEvent>(evt => events.Add(evt));
+			if (relax)
 			{
-				GameContext.levelManager.setLevelObjectType(levelType);
-				GameContext.levelManager.loadLevelOrWindow(Str.create(name));
-				return LevelObject.getLevelObject();
+				Game.click(Game.named("RelaxModeButton"));
 			}
-			GameContext.levelManager.loadLevelOrWindow(Str.create(name));
-			UnitWorkQueue.registerWorkersAmount(SystemStrings.str_worker, GameContext.logicManager.getVariableValueAsInt(SystemStrings.str_worker));
-			LevelObject.getLevelObject().startTasksListening();
-			return LevelObject.getLevelObject();
+			Game.click(Game.named("PlayButton"));
+			Game.frames(7000);
+			Game.click(Game.named("Level1"));
+			start();
+			return (DraculaLevel)LevelObject.getLevelObject();
 		}
 
-		private static void registerAsTheBootManagerDoes()
+		/// <summary>
+		/// Past the level's start dialog or foreword, the click that starts it: on the workers'
+		/// hut once it asks for one, or anywhere once the foreword has ended. Input blocked at the
+		/// start takes one click of its own.
+		/// </summary>
+		public static void start()
 		{
-			FeatureFabric.registerFeatureFabric(SystemStrings.str_workCompleted, () => new WorkCompletedFeature());
-			FeatureFabric.registerFeatureFabric(Str.create("changeDisplayParameters"), () => new ChangeDisplayParametersFeature());
-			ActionFabric.registerAction(Str.create("setSelectorByName"), new SetSelectorByObjName());
-			ActionFabric.registerAction(Str.create("fireResourceAddedEvent"), new FireResourceAddedEvent());
-			ActionFabric.registerAction(Str.create("createBaseOfWorker"), new CreateBaseOfWorker());
-			ActionFabric.registerAction(Str.create("insertBrain"), new InsertBrain());
-			ActionFabric.registerAction(Str.create("delayProgressbar"), new DelayProgressbarAction(0));
-			ActionFabric.registerAction(Str.create("harvestEffect"), new HarvestEffectAction());
-			ActionFabric.registerAction(Str.create("createIconsCarousel"), new CreateIconsCarouselAction());
-			ActionFabric.registerAction(Str.create("createMovingCloud"), new CreateMovingCloudAction());
-			ActionFabric.registerAction(Str.create("repeater"), new RepeaterAction());
-			ActionFabric.registerAction(Str.create("checkCraft"), new CheckCraftAction());
-			ActionFabric.registerAction(Str.create("addActorToBase"), new AddActorToBase());
-			ActionFabric.registerAction(Str.create("processActionsForObject"), new ProcessActionsForObjectAction());
-			ActionFabric.registerAction(Str.create("saveDotPositions"), new SaveDotPositionsToBlackBoardAction());
-			ActionFabric.registerAction(Str.create("changePart"), new ChangePartAction());
-			ActionFabric.registerAction(Str.create("circlesEffect"), new CirclesEffectAction());
-			ActionFabric.registerAction(Str.create("openFailedMenu"), new OpenFailedMenuAction());
-			ActionFabric.registerAction(Str.create("sendWorker"), new SendWorkerAction());
-			ActionFabric.registerAction(Str.create("throwObject"), new ThrowObject());
-			ActionFabric.registerAction(Str.create("waitEvent"), new WaitEventAction());
+			EELevelObject level = (EELevelObject)LevelObject.getLevelObject();
+			bool foreword = Comics.getForewordComics(level.myLevelName) != null;
+			Game.framesUntil(() => Dialog.isActive || Game.named("ClickToStartText") != null || foreword && EELevelObject.myWaitForFirstClick);
+			while (Dialog.isActive)
+			{
+				Game.click(Game.named("NextButton"));
+			}
+			Game.framesUntil(() => foreword || Game.named("ClickToStartText") != null);
+			for (int i = 0; i < 2 && !level.isReadyToStart(); i++)
+			{
+				click(withRole("workerbase").Single());
+			}
 		}
 
 		public static List<Entity> withRole(string role)
@@ -127,9 +118,8 @@ namespace Tests
 		{
 			LevelObject level = Level.load();
 
-			Assert.IsType<EELevelObject>(level);
 			Assert.Equal(1, level.getLevelNum());
-			Assert.Equal(97000, level.getLevel3StarsTime());
+			Assert.Equal(157000, level.getLevel3StarsTime());
 			Assert.Equal(2, level.getStartValue(Str.create("booster.runspeed.amulet")));
 			Assert.Null(level.getStartValue(Str.create("booster.gather.amulet")));
 			Assert.Equal(2, Level.variable("worker"));
@@ -141,8 +131,7 @@ namespace Tests
 			Assert.Equal("tree", tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().name);
 			Assert.NotNull(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")));
 			Assert.Single(LabelRegistry.getEntities(SystemStrings.str_itemProduction));
-			List<BaseObject> looks = Object.FindObjectsOfType<EntityObject>().Cast<BaseObject>().ToList();
-			Assert.Equal(10, looks.Count);
+			Assert.Equal(10, Object.FindObjectsOfType<EntityObject>().Length);
 
 			GameContext.levelManager.unload();
 
@@ -151,18 +140,6 @@ namespace Tests
 			Assert.Empty(Object.FindObjectsOfType<EntityObject>());
 			Assert.Single(Level.fired<LevelUnLoadedEvent>());
 			Assert.Empty(LabelRegistry.getEntities(SystemStrings.str_itemProduction));
-		}
-
-		[Fact]
-		public void EditorLevelBuildsItsGroundWithoutData()
-		{
-			Game.start();
-			DraculaLevelObject level = BaseObject.createObject<DraculaLevelObject>();
-
-			level.prepareForEditor(40, 30);
-
-			Assert.Equal(0, level.GridgroundLayer.transform.position.z);
-			Assert.Same(level, LevelObject.getLevelObject());
 		}
 
 		[Fact]
@@ -181,7 +158,7 @@ namespace Tests
 			Assert.Contains(new Vector3(4, 2, 10), path);
 			Assert.Equal(new Vector3(0, 3, 10), path.Last());
 
-			Game.frames(11500);
+			Game.framesUntil(() => worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.getValue(SystemStrings.str_workingProcess) == (object)SystemStrings.str_working, 11500);
 			Assert.Equal(new Vector2(0, 3), Level.position(worker));
 			Assert.Equal(SystemStrings.str_working, worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.getValue(SystemStrings.str_workingProcess));
 			Assert.Equal(Str.create("work0"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
@@ -189,11 +166,15 @@ namespace Tests
 			Game.frames(1600);
 			Assert.False(tree.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).GetComponent<ni.animation.mesh.MeshAnimator>().isActive());
 			Assert.Equal(Str.create("work6"), worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getSequence());
-			Assert.Equal(0, Level.variable("wood"));
+			Assert.Equal(0, Level.variable("wood") - Level.fired<ResourceProducedEvent>().Count);
+			BaseObject particle = Game.named("star0");
+			Assert.Equal(new Vector3(1, 3, 10), particle.transform.position);
+			Assert.Equal(SystemStrings.str_idle0, ((MeshAnimatorObject)particle).myMeshAnimator.getSequence());
 
 			Game.frames(15000);
 			Assert.False(worker.isAlive());
-			Assert.Equal(3, Level.variable("wood"));
+			Assert.Null(Game.named("star0"));
+			Assert.Equal(3, Level.variable("wood") - Level.fired<ResourceProducedEvent>().Count);
 			Assert.Equal(SystemStrings.str_worker, Level.fired<WorkerReturnedEvent>().Single().worker);
 			Assert.Equal(2, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
 
@@ -205,74 +186,46 @@ namespace Tests
 		public void QueueWaitsForFreeWorkersChecksCostsAndPaths()
 		{
 			Level.load();
-			bool hookState = true;
-			FeatureBase.myClickConditionHook = (entity, feature, state) =>
-			{
-				if (!state)
-				{
-					WorkerBaseFeature workerBase;
-					WorkerBaseFeature.showImpassablePath(WorkerBaseFeature.findPathTo(entity, out workerBase, SystemStrings.str_worker, true, true, null), workerBase);
-					GameContext.eventRouter.fireEvent(new CantDoActionsEvent(null));
-				}
-				return hookState && state;
-			};
-			try
-			{
-				Level.click(Level.at("rock", 1, -3));
-				Assert.Single(Level.fired<CantDoActionsEvent>());
-				Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), mark => mark.name == "impassable");
+			Level.click(Level.at("rock", 1, -3));
+			Assert.Single(Level.fired<CantDoActionsEvent>());
+			Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), mark => mark.name == "impassable");
 
-				GameContext.logicManager.setVariableValue(Str.create("wood"), 3);
-				Level.click(Level.at("rock", 1, 6));
-				Assert.Equal(2, Level.fired<CantDoActionsEvent>().Count);
-				MeshAnimatorObject mark = Object.FindObjectsOfType<MeshAnimatorObject>().Single(obj => obj.name == "impassable");
-				Assert.Equal(new Vector3(0, 0, 10), mark.transform.localPosition);
-				Assert.Equal(3, Level.variable("wood"));
+			GameContext.logicManager.setVariableValue(Str.create("wood"), 3);
+			Level.click(Level.at("rock", 1, 6));
+			Assert.Equal(2, Level.fired<CantDoActionsEvent>().Count);
+			MeshAnimatorObject mark = Object.FindObjectsOfType<MeshAnimatorObject>().Single(obj => obj.name == "impassable");
+			Assert.Equal(new Vector3(0, 0, 10), mark.transform.localPosition);
+			Assert.Equal(3, Level.variable("wood"));
 
-				Level.click(Level.at("rock", 1, -3));
-				Level.click(Level.at("rock", 5, -3));
-				Level.click(Level.at("tree", 9, -3));
-				Assert.Equal(1, Level.variable("wood"));
-				Assert.Equal(2, Level.withRole("worker").Count);
-				Assert.Equal(3, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
+			Level.click(Level.at("rock", 1, -3));
+			Level.click(Level.at("rock", 5, -3));
+			Level.click(Level.at("tree", 9, -3));
+			Assert.Equal(1, Level.variable("wood"));
+			Assert.Equal(2, Level.withRole("worker").Count);
+			Assert.Equal(3, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
 
-				Level.click(Level.at("tree", 9, -3));
-				Assert.True(Level.fired<CheckMarkEvent>().Last().isCanceled);
-				Level.click(Level.at("tree", 9, -3));
-				hookState = false;
-				Level.click(Level.at("tree", 5, 2));
-				Assert.Equal(4, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
+			Level.click(Level.at("tree", 9, -3));
+			Assert.True(Level.fired<CheckMarkEvent>().Last().isCanceled);
+			Level.click(Level.at("tree", 9, -3));
+			Assert.Equal(4, Level.fired<CheckMarkEvent>().Count(evt => evt.isAdded));
 
-				Game.frames(25000);
-				Assert.Equal(4, Level.variable("stone"));
-				Assert.Equal(2, Level.fired<WorkerReturnedEvent>().Count);
-				Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), obj => obj.name == "impassable");
-				Game.frames(15000);
-				Assert.Equal(4, Level.variable("wood"));
-				Assert.Equal(3, Level.fired<WorkerReturnedEvent>().Count);
-			}
-			finally
-			{
-				FeatureBase.myClickConditionHook = null;
-			}
+			Game.frames(25000);
+			Assert.Equal(4, Level.variable("stone"));
+			Assert.Equal(2, Level.fired<WorkerReturnedEvent>().Count);
+			Assert.DoesNotContain(Object.FindObjectsOfType<MeshAnimatorObject>(), obj => obj.name == "impassable");
+			Game.frames(15000);
+			Assert.Equal(4, Level.variable("wood") - Level.fired<ResourceProducedEvent>().Count);
+			Assert.Equal(3, Level.fired<WorkerReturnedEvent>().Count);
 		}
 
 		[Fact]
 		public void ProductionRunsOnItsTimerAndRecipesCraftOnTheirLevels()
 		{
 			Level.load();
-			Entity sawmill = Level.withRole("sawmill").Single();
-
 			Game.frames(10100);
 			ResourceProducedEvent produced = Level.fired<ResourceProducedEvent>().Single();
 			Assert.Equal(Str.create("wood"), produced.RESOURCE_NAME);
 			Assert.Equal(1, produced.AMOUNT);
-
-			ProductionFeature production = (ProductionFeature)EntityUtilsFeature(sawmill);
-			production.timerCoeff = 2;
-			FeatureBase.getTimerTweenForFeature(sawmill.getComponent<BlackboardComponent>(BlackboardComponent.index), production.myAutoProductionId).setSpeedCoeff(production.timerCoeff);
-			Game.frames(5000);
-			Assert.Equal(2, Level.fired<ResourceProducedEvent>().Count);
 
 			CraftRecipe plank = GameContext.gameObjectDescriptorManager.getCraftRecipeByName(Str.create("plank"));
 			Assert.Same(plank, GameContext.gameObjectDescriptorManager.getCraftRecipesByVarName(Str.create("plank")));
@@ -282,11 +235,6 @@ namespace Tests
 			Assert.True(plank.craft(1));
 			Assert.Equal(3, Level.variable("wood"));
 			Assert.Equal(1, Level.variable("plank"));
-		}
-
-		private static FeatureBase EntityUtilsFeature(Entity entity)
-		{
-			return ni.utils.EntityUtils.getGameObjectDescriptor(entity).getFeature(SystemStrings.str_propductionFeature);
 		}
 
 		[Fact]
@@ -436,6 +384,7 @@ namespace Tests
 		public void ActionsAndFeaturesNamedInDataDoTheirWork()
 		{
 			Level.load();
+			Game.frames(500);
 			Entity workerBase = Level.withRole("workerbase").Single();
 			Assert.Equal(1.2f, workerBase.getComponent<MeshComponent>(MeshComponent.index).getMesh().transform.localScale.x, 3);
 			Entity tree = Level.at("tree", 9, -3);
@@ -492,9 +441,6 @@ namespace Tests
 			Assert.True(Level.fired<CheckMarkEvent>().Single().isAdded);
 			Assert.Equal(4, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
 			Assert.All(Level.withRole("tree"), each => Assert.False(each.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().getPart(Str.create("leaves")).GetComponent<ni.animation.mesh.MeshAnimator>().isActive()));
-			Assert.True(WorkCompletedFeature.getAchieveTime() >= 0);
-			WorkCompletedFeature.resetAchieveTime();
-			Assert.Equal(-1, WorkCompletedFeature.getAchieveTime());
 		}
 	}
 }

@@ -48,23 +48,18 @@ namespace Tests
 			GameConfig2.setEdition("standard");
 		}
 
-		/// <summary>
-		/// Plays a level without foreword up to its start: a click once it asks for one.
-		/// </summary>
 		private static void play(DraculaBootManager boot, int levelNum)
 		{
 			boot.playLevel(levelNum.ToString());
-			framesUntil(() => Game.named("ClickToStartText") != null);
-			Level.click(Level.withRole("workerbase").Single());
+			Level.start();
 		}
 
 		/// <summary>
-		/// Frames past the level's foreword, up to where its tasks listen.
+		/// The level on the screen, started, its tasks listening.
 		/// </summary>
 		private static LevelObject listening()
 		{
-			framesUntil(() => !Comics.isActive);
-			Game.frames(150);
+			Level.start();
 			return LevelObject.getLevelObject();
 		}
 
@@ -74,14 +69,6 @@ namespace Tests
 			{
 				SubCondition goal = level.getTask(i).getSubCondition(0);
 				goal.getCalcVar().setValue(goal.getValue());
-			}
-		}
-
-		private static void framesUntil(Func<bool> done, int milliseconds = 40000)
-		{
-			for (int time = 0; time < milliseconds && !done(); time += 100)
-			{
-				Game.frames(100);
 			}
 		}
 
@@ -115,10 +102,10 @@ namespace Tests
 				LevelObject level = listening();
 				Assert.Equal(n, level.getLevelNum());
 				reachTargets(level);
-				framesUntil(() => boot.myLevelWinPopup.isActive());
+				Game.framesUntil(() => boot.myLevelWinPopup.isActive());
 				Assert.True(3 == LogicHelper.getLevelStars(n), "level " + n);
 				Game.click(boot.myLevelWinPopup.getChildByName<NIButtonMesh>("NextButton"));
-				framesUntil(() => n == last || Game.window<DraculaMapWindow>() != null);
+				Game.framesUntil(() => n == last || Game.window<DraculaMapWindow>() != null);
 			}
 		}
 
@@ -152,7 +139,7 @@ namespace Tests
 					Assert.Equal(TypeConvert.asFloat(data.getVariableValue(goal.getCalcVar().getName())), goal.getValue());
 					Assert.True(goal.isTrue(), "level " + n + " " + goal.getCalcVar().getName());
 				}
-				framesUntil(() => completed == n && boot.myLevelWinPopup.isActive(), 15000);
+				Game.framesUntil(() => completed == n && boot.myLevelWinPopup.isActive(), 15000);
 				Assert.True(completed == n && boot.myLevelWinPopup.isActive(), "level " + n);
 				boot.myLevelWinPopup.hideNow();
 			}
@@ -164,7 +151,7 @@ namespace Tests
 		{
 			DraculaBootManager boot = newGame();
 			Game.click(Game.named("PlayButton"));
-			framesUntil(() => Game.window<DraculaMapWindow>() != null);
+			Game.framesUntil(() => Game.window<DraculaMapWindow>() != null);
 
 			playFromMap(boot, 1, GameConfig2.getMaxRegularMaps());
 
@@ -183,7 +170,7 @@ namespace Tests
 				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + n, 1);
 			}
 			GameContext.eventRouter.fireEvent(new ActionEvent("GOTO_EXTRA_MAP"));
-			framesUntil(() => Game.window<DraculaMapWindow>() != null);
+			Game.framesUntil(() => Game.window<DraculaMapWindow>() != null);
 			Assert.Null(Game.named("Level50"));
 
 			playFromMap(boot, GameConfig2.getMaxRegularMaps() + 1, GameConfig2.getMaxRegularMaps() + GameConfig2.getMaxExtraMaps());
@@ -207,11 +194,11 @@ namespace Tests
 			}
 			if (levelNum == 33)
 			{
-				framesUntil(() => Game.named("CraftButton0") != null);
+				Game.framesUntil(() => Game.named("CraftButton0") != null);
 				Game.click(Game.named("CraftButton0"));
 				Assert.Equal(1, Level.variable("potionfly"));
 			}
-			framesUntil(() => (Game.named("AchieveName") as TextObjectTMP)?.getText() == name, 20000);
+			Game.framesUntil(() => (Game.named("AchieveName") as TextObjectTMP)?.getText() == name, 20000);
 			Assert.True(AchieveManager.getAchieve(achieve).getCompleted());
 			Assert.Equal(name, ((TextObjectTMP)Game.named("AchieveName")).getText());
 		}
@@ -228,7 +215,7 @@ namespace Tests
 				Assert.Equal(Collection[i], EntityUtils.getGameObjectDescriptor(found).getName().String);
 				Level.click(found);
 				string key = "gnome" + (i + 1) + "_collected";
-				framesUntil(() => GameContext.userProfile.getIntValue(key) == 1);
+				Game.framesUntil(() => GameContext.userProfile.getIntValue(key) == 1);
 				Assert.Equal(1, GameContext.userProfile.getIntValue(key));
 			}
 			Assert.True(AchieveManager.getAchieve(12).getCompleted());

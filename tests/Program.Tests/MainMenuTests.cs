@@ -5,6 +5,7 @@ using GameConfig;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
+using ni.game.gameresources.events;
 using ni.game.logic;
 using ni.ui;
 using Xunit;
@@ -13,11 +14,17 @@ namespace Tests
 {
 	public class MainMenuTests
 	{
-		private const string MENU = "Data/Windows/mainMenuStandard";
-
-		private static MainMenuWindow openMenu(string path = MENU)
+		private static MainMenuWindow boot()
 		{
-			return Game.open<MainMenuWindow>(path, new MainMenuWindowFabric());
+			Game.start();
+			Game.boot();
+			return Game.window<MainMenuWindow>();
+		}
+
+		private static MainMenuWindow goToMenu()
+		{
+			GameContext.eventRouter.fireEvent(new ActionEvent("GOTO_MENU"));
+			return Game.window<MainMenuWindow>();
 		}
 
 		private static T child<T>(BaseObject parent, string name) where T : BaseObject
@@ -25,41 +32,15 @@ namespace Tests
 			return parent.getChildByName<T>(name);
 		}
 
-		private static BonusButtonInfoPopup tooltip()
-		{
-			return UnityEngine.Object.FindObjectsOfType<BonusButtonInfoPopup>(true).Single();
-		}
-
 		private static string tooltipText()
 		{
-			BonusButtonInfoPopup popup = tooltip();
-			return popup.isActive() ? popup.getChildByName<TextObjectTMP>("TextObjectTMP").getText() : null;
-		}
-
-		[Fact]
-		public void MenuWaitsForAPlayerThenGreetsIt()
-		{
-			Game.start();
-			MainMenuWindow menu = openMenu();
-
-			Assert.Contains("mainMenuWindowCreated", Game.actions);
-			Assert.False(child<TextObjectTMP>(menu, "UserName").isActive());
-			Assert.All(new[] { "PlayButton", "OptionsButton", "ExitButton", "AchievesButton", "NewbieModeButton" },
-				name => Assert.False(child<NIButtonMesh>(menu, name).isEnabled()));
-
-			GameContext.userProfile.setCurrentPlayer("Ann");
-
-			Assert.Equal("Hello, <color=#FFFFFF>Ann!", child<TextObjectTMP>(menu, "UserName").getText());
-			Assert.True(child<NIButtonMesh>(menu, "PlayButton").isEnabled());
-			Assert.Equal("GOTO_ACHIEVES", child<NIButtonMesh>(menu, "AchievesButton").BUTTON_ACTION);
+			return UnityEngine.Object.FindObjectsOfType<BonusButtonInfoPopup>().SingleOrDefault()?.getChildByName<TextObjectTMP>("TextObjectTMP").getText();
 		}
 
 		[Fact]
 		public void ModeButtonsSetTheModeAndLockThemselvesWhileArrowsWrap()
 		{
-			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			MainMenuWindow menu = openMenu();
+			MainMenuWindow menu = boot();
 			TextObjectTMP modeText = child<TextObjectTMP>(menu, "GameplayModeText");
 
 			Game.click(child<NIButtonMesh>(menu, "ExpertModeButton"));
@@ -91,9 +72,7 @@ namespace Tests
 		[Fact]
 		public void TooltipsFollowTheMouse()
 		{
-			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			MainMenuWindow menu = openMenu();
+			MainMenuWindow menu = boot();
 			MeshAnimatorObject zone = child<MeshAnimatorObject>(menu, "GameplayModeHoverZone");
 
 			Game.hover(zone);
@@ -114,13 +93,9 @@ namespace Tests
 		[Fact]
 		public void PlayLeavesForTheMapAndExtraStaysLockedInTheStandardEdition()
 		{
-			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			MainMenuWindow menu = openMenu();
-			NIButtonMesh extra = child<NIButtonMesh>(menu, "PlayButtonExtra");
+			MainMenuWindow menu = boot();
 
-			Assert.False(extra.isEnabled());
-			Game.click(extra);
+			Game.click(child<NIButtonMesh>(menu, "PlayButtonExtra"));
 			Assert.DoesNotContain("GOTO_EXTRA_MAP_FROM_LOBBY", Game.actions);
 
 			LogicHelper.setExtraMode(true);
@@ -134,21 +109,25 @@ namespace Tests
 		[Fact]
 		public void CollectorUnlocksTheExtraMapsOncePerMode()
 		{
-			Game.start();
+			boot();
 			GameConfig2.setEdition("collector");
-			GameContext.userProfile.setCurrentPlayer("Ann");
 			for (int level = 1; level <= GameConfig2.getMaxRegularMaps(); level++)
 			{
-				GameContext.userProfile.setIntValue("Ann_STARS_LEVEL_" + level, 3);
+				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + level, 3);
 			}
-			MainMenuWindow menu = openMenu("Data/Windows/mainMenuCollector");
+			MainMenuWindow menu = goToMenu();
 			MeshAnimatorObject locker = child<MeshAnimatorObject>(menu, "PlayButtonExtraLocker");
 			AnyClickWindow tutorial = Game.window<AnyClickWindow>();
+			TextObjectTMP prompt = tutorial.getChildByName<TextObjectTMP>("ClickToContinueText");
 
 			Assert.NotNull(Game.window<ni.game.tutorial.FogScreen>());
 			Assert.Equal("The extra maps are open!", tutorial.getChildByName<TextObjectTMP>("TutorialText").getText());
+			Assert.Equal("Click to continue", prompt.getText());
+			Game.click(tutorial);
+			Assert.True(tutorial.isAlive());
+			Game.frames(500);
+			Assert.InRange(prompt.getAlpha(), 0.4f, 0.6f);
 
-			Game.frames(150);
 			Game.click(tutorial);
 			Game.frames(1500);
 			Assert.False(tutorial.isAlive());
@@ -162,18 +141,15 @@ namespace Tests
 			Assert.Contains("GOTO_EXTRA_MAP_FROM_LOBBY", Game.actions);
 			Assert.True(LogicHelper.isExtraMode());
 
-			menu.destroy();
-			menu = openMenu("Data/Windows/mainMenuCollector");
+			menu = goToMenu();
 			Assert.Null(Game.window<AnyClickWindow>());
-			Assert.True(child<NIButtonMesh>(menu, "PlayButtonExtra").isEnabled());
+			Assert.False(child<MeshAnimatorObject>(menu, "PlayButtonExtraLocker").isActive());
 		}
 
 		[Fact]
 		public void OptionsAndExitOpenTheirWindows()
 		{
-			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			MainMenuWindow menu = openMenu();
+			MainMenuWindow menu = boot();
 
 			Game.click(child<NIButtonMesh>(menu, "OptionsButton"));
 			OptionsWindow options = Game.window<OptionsWindow>();

@@ -1,26 +1,26 @@
 using System.Linq;
 using dracula.ui;
 using GameConfig;
-using ni.core;
 using ni.game.based;
+using ni.game.based.render;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.utils.str;
+using ni.game.gameresources.events;
 using Xunit;
 
 namespace Tests
 {
 	public class MapTests
 	{
-		private static DraculaMapWindow openMap(Str path, int passedLevels)
+		private static DraculaMapWindow openMap(string action, int passedLevels)
 		{
-			GameContext.userProfile.setCurrentPlayer("Ann");
 			for (int level = 1; level <= passedLevels; level++)
 			{
-				GameContext.userProfile.setIntValue("Ann_STARS_LEVEL_" + level, level == 2 ? 3 : 1);
+				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + level, level == 2 ? 3 : 1);
 			}
-			GameContext.windowManager.registerWindowFabric(path, new DraculaMapWindowFabric());
-			GameContext.levelManager.loadLevelOrWindow(path);
+			GameContext.eventRouter.fireEvent(new ActionEvent(action));
+			Game.framesUntil(() => Game.window<DraculaMapWindow>() != null);
+			Game.actions.Clear();
 			return Game.window<DraculaMapWindow>();
 		}
 
@@ -38,7 +38,8 @@ namespace Tests
 		public void MapOpensTheRegularLevelsUpToTheFirstNotPassed()
 		{
 			Game.start();
-			DraculaMapWindow map = openMap(BaseBootManager.str_DataWindows_map, 3);
+			Game.boot();
+			DraculaMapWindow map = openMap("GOTO_MAP", 3);
 
 			Assert.NotNull(level(map, 50));
 			Assert.Null(level(map, 51));
@@ -52,40 +53,42 @@ namespace Tests
 			MapInfoPopup popup = map.getChildByName<MapInfoPopup>("MapInfoPopup");
 			Assert.True(popup.isActive());
 			Assert.Equal("Level 4", popup.getChildByName<TextObjectTMP>("TextObjectTMP").getText());
+			Assert.Equal(0.7f + 2 * 0.3f, popup.getChildByName<MultilineBack>("MultilineBack").getWindowWidth(), 3);
+			Assert.Equal(TextObjectTMP.LINE_HEIGHT + 2 * 0.3f, popup.getChildByName<MultilineBack>("MultilineBack").getWindowHeight(), 3);
 			Game.leave(level(map, 4));
 			Game.frames(600);
 			Assert.False(popup.isActive());
 
 			Game.click(level(map, 5));
-			Game.click(level(map, 4));
 			foreach (string button in new[] { "StonesButton", "BookButton", "DrillButton", "BackButton" })
 			{
 				Game.click(map.getChildByName<NIButtonMesh>(button));
 			}
-			Assert.Equal(new[] { "PLAY_LEVEL_4", "GOTO_STONESWINDOW", "GOTO_BOOKWINDOW", "GOTO_DRILLWINDOW", "GOTO_MENU" }, Game.actions);
+			Assert.Equal(new[] { "GOTO_STONESWINDOW", "GOTO_BOOKWINDOW", "GOTO_DRILLWINDOW", "GOTO_MENU" }, Game.actions.Take(4));
 		}
 
 		[Fact]
 		public void ExtraMapOpensTheExtraLevelsUpToTheFirstNotPassed()
 		{
 			Game.start();
+			Game.boot();
 			GameConfig2.setEdition("collector");
-			DraculaMapWindow map = openMap(BaseBootManager.str_DataWindows_mapExtra, 52);
+			DraculaMapWindow map = openMap("GOTO_EXTRA_MAP", 52);
 
 			Assert.Null(level(map, 50));
 			Assert.Equal(new[] { 51, 52, 53 }, enabledLevels(map, 51, 65));
 			Assert.Equal("51", level(map, 51).getChildByName<TextObjectTMP>("Title").getText());
 
 			Game.click(level(map, 53));
-			Game.click(map.getChildByName<NIButtonMesh>("BackButton"));
-			Assert.Equal(new[] { "PLAY_LEVEL_53", "GOTO_MENU" }, Game.actions);
+			Assert.Equal(new[] { "PLAY_LEVEL_53" }, Game.actions);
 		}
 
 		[Fact]
 		public void DebugMapOpensEveryLevel()
 		{
 			Game.start();
-			DraculaMapWindow map = openMap(BaseBootManager.str_DataWindows_debugMap, 0);
+			Game.boot();
+			DraculaMapWindow map = openMap("GOTO_DEBUG_MAP", 0);
 
 			Assert.Equal(65, enabledLevels(map, 1, 65).Length);
 			Game.click(level(map, 65));

@@ -6,8 +6,8 @@ using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.briefings;
+using ni.game.gameresources.events;
 using ni.ui;
-using ni.utils.str;
 using Xunit;
 
 namespace Tests
@@ -18,25 +18,26 @@ namespace Tests
 		{
 			for (int level = first; level <= last; level++)
 			{
-				GameContext.userProfile.setIntValue("Ann_STARS_LEVEL_" + level, 1);
+				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + level, 1);
 			}
 		}
 
-		private static T openWithShading<T>(string path) where T : UIWindowBaseObject
+		private static T open<T>(string action) where T : UIWindowBaseObject
 		{
-			return GameContext.windowManager.openWindow<T>(Str.create(path), WindowType.Popup, null, false);
+			GameContext.eventRouter.fireEvent(new ActionEvent(action));
+			return Game.window<T>();
 		}
 
 		[Fact]
 		public void BooksFollowTheRegularLevelsAndBackReportsTheClose()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			passLevels(1, 21);
 			int closed = 0;
 			GameContext.eventRouter.registerListener<AdditionalMapWindowClosedEvent>(evt => closed++);
 
-			BookWindow window = openWithShading<BookWindow>("Data/Windows/BookWindow");
+			BookWindow window = open<BookWindow>("GOTO_BOOKWINDOW");
 
 			Assert.Equal("2/7", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			Assert.Equal(new[] { true, true, false, false, false, false, false },
@@ -53,48 +54,35 @@ namespace Tests
 		public void DrillPartsFollowTheExtraLevels()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			passLevels(1, 58);
 
-			DrillWindow window = openWithShading<DrillWindow>("Data/Windows/DrillWindow");
+			DrillWindow window = open<DrillWindow>("GOTO_DRILLWINDOW");
 
 			Assert.Equal("2/5", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			Assert.True(window.getChildByName<MeshAnimatorObject>("silverspring").isActive());
 			Assert.False(window.getChildByName<MeshAnimatorObject>("clockhands").isActive());
 
 			passLevels(59, 65);
-			window = openWithShading<DrillWindow>("Data/Windows/DrillWindow");
+			window = open<DrillWindow>("GOTO_DRILLWINDOW");
 			Assert.Equal("5/5", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			Assert.True(window.getChildByName<MeshAnimatorObject>("clockface").isActive());
 			Assert.False(window.getChildByName<MeshAnimatorObject>("goldenstring").isActive());
 		}
 
-		private static StonesWindow openStones()
-		{
-			return GameContext.windowManager.openWindowWithShadingTween<StonesWindow>(Str.create("Data/Windows/StonesWindow"), WindowType.Popup);
-		}
-
 		[Fact]
-		public void StonesShowTheGroupsOfTheTierReached()
+		public void StonesShowTheTierReachedAndTurnBrokenShardsUntilSolvedThenPlayTheComic()
 		{
 			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
+			Game.boot();
 			passLevels(1, 26);
-
-			StonesWindow window = openStones();
-
+			StonesWindow window = open<StonesWindow>("GOTO_STONESWINDOW");
 			Assert.Equal("31/128", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			Assert.Equal(new[] { true, true, true, false, false },
 				new[] { "shard13", "shard60", "shard16", "shard31", "shard36" }.Select(n => window.getChildByName<MeshAnimatorObject>(n).isActive()));
-		}
 
-		[Fact]
-		public void StonePuzzleTurnsBrokenShardsUntilSolvedThenPlaysTheComic()
-		{
-			Game.start();
-			GameContext.userProfile.setCurrentPlayer("Ann");
-			passLevels(1, 48);
-			StonesWindow window = openStones();
+			passLevels(27, 48);
+			window = open<StonesWindow>("GOTO_STONESWINDOW");
 			Assert.Equal("128/128", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			NIButtonBase back = window.getChildByName<NIButtonBase>("BackButton");
 			List<MeshAnimatorObject> shards = new List<MeshAnimatorObject>();
@@ -123,8 +111,8 @@ namespace Tests
 			Game.frames(9100);
 			Assert.False(Comics.isActive);
 
-			Game.restart();
-			window = openStones();
+			Game.boot();
+			window = open<StonesWindow>("GOTO_STONESWINDOW");
 			MeshAnimatorObject solved = window.getChildByName<MeshAnimatorObject>(broken[0].getName());
 			Game.click(solved);
 			Assert.Equal(0, solved.TransformDataComponent.getRotationAngle());

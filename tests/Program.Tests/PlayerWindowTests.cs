@@ -1,3 +1,4 @@
+using System.IO;
 using dracula.ui;
 using GameConfig;
 using ni.game.based;
@@ -5,7 +6,6 @@ using ni.game.based.text;
 using ni.game.based.ui;
 using ni.game.gameresources.events;
 using ni.ui;
-using ni.utils.str;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +15,10 @@ namespace Tests
 	{
 		private static DraculaChangePlayerWindow openChangePlayer()
 		{
-			return GameContext.windowManager.openWindowWithFog<DraculaChangePlayerWindow>(Str.create("Data/Windows/changePlayerWindow"), WindowType.System);
+			BaseObject button = Game.named("ChangePlayerButton");
+			Game.click(button);
+			Game.leave(button);
+			return Game.window<DraculaChangePlayerWindow>();
 		}
 
 		private static void type(string text)
@@ -28,9 +31,10 @@ namespace Tests
 		public void ChangePlayerTakesATypedNameOrAListedPlayer()
 		{
 			Game.start();
+			Game.boot(null);
 			int changes = 0;
 			GameContext.eventRouter.registerListener<PlayerChangedEvent>(evt => changes++);
-			DraculaChangePlayerWindow window = openChangePlayer();
+			DraculaChangePlayerWindow window = Game.window<DraculaChangePlayerWindow>();
 			NIButtonMesh ok = window.getChildByName<NIButtonMesh>("OkButton");
 
 			Assert.False(window.getChildByName<NIButtonMesh>("CancelButton").isActive());
@@ -42,45 +46,39 @@ namespace Tests
 			type("\bMinx\ba");
 			Assert.Equal("Mina", window.getChildByName<TextObjectTMP>("NameText").getText());
 			Game.click(ok);
-
 			Assert.False(window.isAlive());
 			Assert.Equal(1, changes);
-			Game.restart();
-			Assert.Equal("Mina", GameContext.userProfile.getName());
 
-			GameContext.eventRouter.registerListener<PlayerChangedEvent>(evt => changes++);
 			window = openChangePlayer();
 			Assert.True(window.getChildByName<NIButtonMesh>("CancelButton").isActive());
 			Assert.Equal("Mina", window.getChildByName<TextObjectTMP>("PlayerName0").getText());
 			type("Ann\n");
 			Assert.False(window.isAlive());
-			Assert.Equal("Ann", GameContext.userProfile.getName());
+			Assert.Equal("Hello, <color=#FFFFFF>Ann!", ((TextObjectTMP)Game.named("UserName")).getText());
 
 			window = openChangePlayer();
+			Assert.Equal("Ann", window.getChildByName<TextObjectTMP>("PlayerName1").getText());
 			Game.click(window.getChildByName<NIButtonMesh>("Player0"));
 			Game.click(window.getChildByName<NIButtonMesh>("OkButton"));
 			Assert.Equal(3, changes);
-			Game.restart();
 			Assert.Equal("Mina", GameContext.userProfile.getName());
-			Assert.Equal(2, GameContext.userProfile.getNumberOfPlayers());
-			Assert.Equal("Ann", GameContext.userProfile.getPlayerByInd(1));
 		}
 
 		[Fact]
-		public void InfoWindowShowsItsTextAndOkRunsTheCallback()
+		public void AnUnwritableSaveFolderIsReportedAndThePlayersLiveOnlyWhileTheGameRuns()
 		{
 			Game.start();
-			InfoWindow window = GameContext.windowManager.openWindowWithFog<InfoWindow>(Str.create("Data/Windows/infoWindow"), WindowType.System);
-			int closed = 0;
-			window.setInfoText("%USER_PROFILES_INFO_FILE_ERROR%");
-			window.setClosedDelegate(() => closed++);
+			System.Environment.SetEnvironmentVariable("PROGRAM_SAVE_DIR", Path.Combine(Path.GetTempFileName(), "saves"));
+			Game.boot(null);
+			InfoWindow window = Game.window<InfoWindow>();
 
 			Assert.StartsWith("The players' file", window.getChildByName<TextObjectTMP>("InfoText").getText());
 			Game.click(window.getChildByName<NIButtonMesh>("OkButton"));
-
-			Assert.Equal(1, closed);
 			Assert.False(window.isAlive());
-			Assert.Null(Game.window<ni.game.tutorial.FogScreen>());
+
+			Game.window<DraculaChangePlayerWindow>().setPlayerName("Mina");
+			Game.click(Game.named("OkButton"));
+			Assert.Equal("Hello, <color=#FFFFFF>Mina!", ((TextObjectTMP)Game.named("UserName")).getText());
 		}
 	}
 }

@@ -47,11 +47,6 @@ namespace dracula.ui
 			}
 		}
 
-		public string getPlayerName()
-		{
-			return myName;
-		}
-
 		public void setPlayerName(string name)
 		{
 			myName = name.Length > MAX_NAME_LENGTH ? name.Substring(0, MAX_NAME_LENGTH) : name;

@@ -14,11 +14,6 @@ namespace dracula.logic.features
 	{
 		private static float ourAchieveTime = -1;
 
-		public static float getAchieveTime()
-		{
-			return ourAchieveTime;
-		}
-
 		public static void resetAchieveTime()
 		{
 			ourAchieveTime = -1;

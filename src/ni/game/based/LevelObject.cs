@@ -41,11 +41,6 @@ namespace ni.game.based
 			return ourLevelObject;
 		}
 
-		public void setLevelNum(int levelNum)
-		{
-			myLevelNum = levelNum;
-		}
-
 		public int getLevelNum()
 		{
 			return myLevelNum;
@@ -237,7 +232,8 @@ namespace ni.game.based
 		private bool myReadyToStart;
 
 		/// <summary>
-		/// A level waiting for the first click keeps input blocked until that click.
+		/// A level waiting for the first click keeps input blocked until that click, and starts on
+		/// it unless the click is a dialog's or the level waits for a click on itself.
 		/// </summary>
 		protected override void init()
 		{
@@ -248,6 +244,10 @@ namespace ni.game.based
 				{
 					myWaitForFirstClick = false;
 					InputBlocker.setBlocked(false);
+					if (!ni.game.briefings.Dialog.isActive && !isPauseListenerAlive())
+					{
+						setReadyToStart(true);
+					}
 				}
 			});
 		}

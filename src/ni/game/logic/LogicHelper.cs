@@ -106,10 +106,5 @@ namespace ni.game.logic
 		{
 			myTutorialsAllowed = GameContext.userProfile.getBool("CURRENT_HINT_CHECKBOX_STATE", true);
 		}
-
-		public static bool areTutorialsAllowed()
-		{
-			return myTutorialsAllowed;
-		}
 	}
 }

@@ -18,9 +18,6 @@ namespace ni.game.logic.actions
 	{
 		private Str myType;
 		private readonly List<SubCondition> myConditions = new List<SubCondition>();
-		private VoidCallback myComplete;
-		protected FeatureBase myFeature;
-		protected Entity myEntity;
 
 		public virtual void loadFromJson(JsonSerializer json)
 		{
@@ -44,22 +41,6 @@ namespace ni.game.logic.actions
 
 		public virtual void process(FeatureBase feature, Entity entity, VoidCallback complete)
 		{
-			myFeature = feature;
-			myEntity = entity;
-			myComplete = complete;
-		}
-
-		/// <summary>
-		/// Ends the step that process began.
-		/// </summary>
-		protected void complete()
-		{
-			VoidCallback callback = myComplete;
-			myComplete = null;
-			if (callback != null)
-			{
-				callback();
-			}
 		}
 
 		protected bool checkAllConditions(Entity entity)

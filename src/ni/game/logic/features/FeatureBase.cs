@@ -219,7 +219,9 @@ namespace ni.game.logic.features
 
 	/// <summary>
 	/// Makes resources on a timer while its object lives: every time milliseconds, sped up by
-	/// timerCoeff, each resource is produced and the actions run.
+	/// timerCoeff, each resource is produced and the actions run. An object labelled
+	/// itemProduction makes them as items: its timer, kept under the item id, starts over after
+	/// each item, also when the item is made at once.
 	/// </summary>
 	public class ProductionFeature : FeatureBase
 	{
@@ -238,14 +240,17 @@ namespace ni.game.logic.features
 			BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
 			TimerTween timer = new TimerTween(getTime(), true, () => produceResource(entity));
 			timer.setSpeedCoeff(timerCoeff);
-			blackboard.myBlackboard.setValue(timerKey(myAutoProductionId), timer);
+			bool item = LabelRegistry.getEntities(SystemStrings.str_itemProduction).Contains(entity);
+			blackboard.myBlackboard.setValue(timerKey(item ? myItemProductionId : myAutoProductionId), timer);
 		}
 
 		public void produceResource(Entity entity)
 		{
+			BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
+			TimerTween itemTimer = getTimerTweenForFeature(blackboard, myItemProductionId);
 			if (!entity.isAlive())
 			{
-				getTimerTweenForFeature(entity.getComponent<BlackboardComponent>(BlackboardComponent.index), myAutoProductionId).stop();
+				(itemTimer ?? getTimerTweenForFeature(blackboard, myAutoProductionId)).stop();
 				return;
 			}
 			foreach (CalcVarBase resource in myResources)
@@ -253,6 +258,10 @@ namespace ni.game.logic.features
 				GameContext.eventRouter.fireEvent(new gameresources.events.ResourceProducedEvent(resource.getName(), resource.getValue()));
 			}
 			doActions(entity, null);
+			if (itemTimer != null)
+			{
+				itemTimer.restart();
+			}
 		}
 	}
 
@@ -283,7 +292,7 @@ namespace ni.game.logic.features
 		private readonly float myDuration;
 		private readonly bool myRepeat;
 		private readonly VoidCallback myCallback;
-		private readonly JobHandle myJob;
+		private JobHandle myJob;
 		private float myElapsed;
 		private float mySpeedCoeff = 1;
 
@@ -318,6 +327,16 @@ namespace ni.game.logic.features
 		public void stop()
 		{
 			GameContext.gameplayProcessor.removeJob(myJob);
+		}
+
+		/// <summary>
+		/// Runs again from the start of its time, whether it was stopped or not.
+		/// </summary>
+		public void restart()
+		{
+			stop();
+			myElapsed = 0;
+			myJob = GameContext.gameplayProcessor.addJob(0, tick, "timer", true);
 		}
 	}
 

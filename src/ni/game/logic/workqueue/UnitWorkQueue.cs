@@ -35,7 +35,6 @@ namespace ni.game.logic.workqueue
 		public Entity myWorkerBaseEntity;
 		public Str myRole;
 		public Str myDot;
-		private static readonly List<BaseObject> myImpassableMarks = new List<BaseObject>();
 
 		public override void loadFromJson(ni.serialization.JsonSerializer json)
 		{
@@ -92,7 +91,6 @@ namespace ni.game.logic.workqueue
 				mark.setName("impassable");
 				mark.setSequence(Str.create("blocked"));
 				mark.transform.localPosition = new Vector3(node.getValue().Position.x, node.getValue().Position.y, node.getValue().myLayer);
-				myImpassableMarks.Add(mark);
 				GameContext.gameplayProcessor.addJob(2000, () => mark.destroy(), "impassable path");
 			}
 		}
@@ -268,8 +266,10 @@ namespace ni.game.logic.workqueue
 			{
 				blackboard.setValue(SystemStrings.str_workingProcess, SystemStrings.str_working);
 				worker.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().setSequence(SystemStrings.str_work0);
-				worker.getComponent<JobSpeedComponent>(JobSpeedComponent.index).startWork(request.myActorWorkFeature.getTime(), () =>
+				int time = (int)(request.myActorWorkFeature.getTime() * GameContext.getBootManager().getWorkTimeCoeff(request.myTarget));
+				worker.getComponent<JobSpeedComponent>(JobSpeedComponent.index).startWork(time, () =>
 				{
+					showWorkCompletedParticle(request.myTarget);
 					request.myTarget.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_queueForWork_unbinded, true);
 					blackboard.setValue(SystemStrings.str_lastWorkedItem, EntityUtils.getGameObjectDescriptor(request.myTarget).getName());
 					blackboard.setValue(SystemStrings.str_workingProcess, SystemStrings.str_stopped);
@@ -280,6 +280,24 @@ namespace ni.game.logic.workqueue
 					}
 				});
 			});
+		}
+
+		/// <summary>
+		/// Plays the boot manager's work-completed particle at the object for a second.
+		/// </summary>
+		private static void showWorkCompletedParticle(Entity target)
+		{
+			ni.core.BaseBootManager boot = GameContext.getBootManager();
+			if (boot.particleTexture == null)
+			{
+				return;
+			}
+			MeshAnimatorObject particle = BaseObject.createObject<MeshAnimatorObject>(LevelObject.getLevelObject());
+			particle.setName(boot.particleTexture.String);
+			particle.setMesh(boot.particleTexture);
+			particle.setSequence(boot.particleSequence);
+			particle.transform.position = target.getComponent<MeshComponent>(MeshComponent.index).getMesh().transform.position;
+			GameContext.gameplayProcessor.addJob(1000, () => particle.destroy(), "work completed particle");
 		}
 
 		private static void returnToBase(Entity worker, WorkRequest request)
