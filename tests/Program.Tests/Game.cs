@@ -18,24 +18,15 @@ namespace Tests
 	{
 		public static readonly List<string> actions = new List<string>();
 
+		/// <summary>
+		/// A new start of the framework alone, on a new save folder.
+		/// </summary>
 		public static void start()
 		{
 			clear();
 			System.Environment.SetEnvironmentVariable("PROGRAM_SAVE_DIR", Path.Combine(Path.GetTempPath(), "program-tests-" + Guid.NewGuid()));
-			restart();
-		}
-
-		/// <summary>
-		/// A new start of the game on the same save folder.
-		/// </summary>
-		public static void restart()
-		{
-			clear();
 			GameConfig2.setEdition("standard");
 			BaseObject.createObject<ni.core.BaseBootManager>().startGame();
-			GameContext.registerGameplayMode(dracula.DraculaStrings.str_newbie);
-			GameContext.registerGameplayMode(dracula.DraculaStrings.str_expert);
-			GameContext.registerGameplayMode(dracula.DraculaStrings.str_relax, false);
 			actions.Clear();
 			GameContext.eventRouter.registerListener<ActionEvent>(evt => actions.Add(evt.ACTION));
 			// The start ends with the main menu on the screen; the tests begin from an empty one.
@@ -157,14 +148,9 @@ namespace Tests
 			obj.gameObject.SendMessage("OnMouseExit");
 		}
 
-		public static T open<T>(string path, ni.game.based.IObjectFabric fabric = null) where T : ni.ui.UIWindowBaseObject
+		public static T open<T>(string path) where T : ni.ui.UIWindowBaseObject
 		{
-			if (fabric == null)
-			{
-				return GameContext.windowManager.openWindow<T>(Str.create(path), ni.ui.WindowType.HUD, null, false);
-			}
-			GameContext.windowManager.registerWindowFabric(Str.create(path), fabric);
-			return (T)GameContext.windowManager.openWindow<ni.ui.UIWindowBaseObject>(Str.create(path), ni.ui.WindowType.HUD, null, false);
+			return GameContext.windowManager.openWindow<T>(Str.create(path), ni.ui.WindowType.HUD, null, false);
 		}
 
 		public static T window<T>() where T : ni.ui.UIWindowBaseObject

@@ -215,23 +215,24 @@ namespace Tests
 			Game.frames(20);
 			App.Popups.CraftLevelInfoPopup popup = hud.getChildByName<App.Popups.CraftLevelInfoPopup>("CraftLevelInfoPopup");
 			Assert.True(button.isActive());
-			Assert.True(button.isBlinking());
+			Assert.True(Level.blinking(button));
 			Assert.True(popup.isActive());
 			Assert.Equal("A new recipe! The blinking button crafts it.", popup.getChildByName<TextObjectTMP>("TextObjectTMP").getText());
 			Assert.False(button.isEnabled());
 
 			GameContext.logicManager.getVariable(Str.create("wood")).inc(2);
 			Game.frames(20);
+			Assert.False(plank.craft(2));
 			Game.click(button);
 			Assert.Equal(1, Level.variable("plank"));
 			Assert.Equal(0, Level.variable("wood"));
-			Assert.False(button.isBlinking());
+			Assert.False(Level.blinking(button));
 			Game.frames(3500);
 			Assert.False(popup.isActive());
 
 			GameContext.eventRouter.fireEvent(new CraftRecipeTimeToUseEvent(plank));
 			Game.frames(20);
-			Assert.True(button.isBlinking());
+			Assert.True(Level.blinking(button));
 			Assert.Equal("Time to craft: the blinking button makes what is needed.", popup.getChildByName<TextObjectTMP>("TextObjectTMP").getText());
 		}
 	}

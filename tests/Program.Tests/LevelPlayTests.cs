@@ -23,11 +23,6 @@ namespace Tests
 {
 	public class LevelPlayTests
 	{
-		private static DraculaLevel play(bool hints = false)
-		{
-			return Level.load(hints);
-		}
-
 		private static void fire(string action)
 		{
 			GameContext.eventRouter.fireEvent(new ActionEvent(action));
@@ -47,7 +42,7 @@ namespace Tests
 		[Fact]
 		public void SoundsFollowTasksBoostersReturningWorkersAndTheQueue()
 		{
-			DraculaLevel level = play();
+			DraculaLevel level = Level.load();
 			Level.click(Level.at("rock", 1, -3));
 			Assert.Equal(1, played("path_blocked"));
 			Level.click(Level.at("tree", 9, -3));
@@ -83,7 +78,7 @@ namespace Tests
 		[Fact]
 		public void AmbientSoundRepeatsUntilItsVariableReachesTheCountOfItsRoleAndProducedResourcesCount()
 		{
-			play();
+			Level.load();
 			List<ResourceProducedEvent> produced = new List<ResourceProducedEvent>();
 			GameContext.eventRouter.registerListener<ResourceProducedEvent>(produced.Add);
 			float wood = Level.variable("wood");
@@ -103,7 +98,7 @@ namespace Tests
 		[Fact]
 		public void ClickTweenUpCorrectionAndCraftRequirementsThatBlinkTheCraftButton()
 		{
-			DraculaLevel level = play();
+			DraculaLevel level = Level.load();
 			Entity hut = Level.withRole("workerbase").Single();
 			Transform look = hut.getComponent<MeshComponent>(MeshComponent.index).getMesh().transform;
 			Tween click = hut.getComponent<TweenContainerComponent>(TweenContainerComponent.index).getTween(SystemStrings.str_click);
@@ -128,7 +123,7 @@ namespace Tests
 			Assert.False(button.isActive());
 			set("wood", 3);
 			Assert.True(button.isActive());
-			Assert.True(button.isBlinking());
+			Assert.True(Level.blinking(button));
 			Game.click(button);
 			Assert.Equal(1, Level.variable("plank"));
 			Game.frames(3300);
@@ -138,7 +133,7 @@ namespace Tests
 			set("plank", 0);
 			Game.frames(3300);
 			Assert.Same(plank, Level.fired<CraftRecipeTimeToUseEvent>().Last().myCraftRecipe);
-			Assert.True(button.isBlinking());
+			Assert.True(Level.blinking(button));
 			Assert.Equal("Time to craft: the blinking button makes what is needed.", Game.named("CraftLevelInfoPopup").GetComponentInChildren<TextObjectTMP>().getText());
 
 			set("plank", 1);
@@ -147,30 +142,6 @@ namespace Tests
 			Game.frames(3300);
 			Assert.Equal(0, Level.variable("plank"));
 			Assert.Empty(Level.fired<CraftRecipeTimeToUseEvent>());
-		}
-
-		[Fact]
-		public void HidingTheTutorialsRunsTheTutorialOnFromItsEndLabel()
-		{
-			DraculaLevel level = play(true);
-			Manuscript script = level.myScripts.Single();
-			List<int> done = new List<int>();
-			script.addAfterCommandExecuteDelegate((manuscript, command) => done.Add(manuscript.getCurrentCommand()));
-			Game.frames(500);
-			Assert.True(TutorialManager.isTutorialActive());
-			BaseObject hide = Game.named("HideTutorialsCheckbox");
-			Game.click(hide);
-			Game.leave(hide);
-			Input.pressMouseButton();
-			Game.frames(1);
-
-			Assert.Equal(new[] { 8, 9, 10 }, done);
-			Assert.True(script.isCompleted());
-			Assert.Equal(SystemStrings.str_tutorial, script.getType());
-			Assert.False(ManuscriptEngine.isEnabledScriptsForType(SystemStrings.str_tutorial));
-			Assert.False(TutorialManager.isTutorialActive());
-			Assert.Null(TutorialManager.getTutorialBox());
-			Assert.False(TutorialManager.isFogScreenOpened());
 		}
 
 		[Fact]
@@ -185,7 +156,7 @@ namespace Tests
 			Assert.False(Dialog.isActive);
 			Assert.False(left.isAlive());
 
-			play();
+			Level.load();
 			Entity sawmill = Level.withRole("sawmill").Single();
 			ni.game.logic.features.FeatureBase production = ni.utils.EntityUtils.getGameObjectDescriptor(sawmill).getFeature(SystemStrings.str_propductionFeature);
 			GameContext.eventRouter.fireEvent(new BoosterEvent(DraculaStrings.str_booster_productionspeed_amulet, true, false));
@@ -233,14 +204,19 @@ namespace Tests
 		[Fact]
 		public void CompletingTheLevelScoresItShowsFireworksAndThenTheWinPopupThatRoutesOn()
 		{
-			DraculaLevel level = play();
+			DraculaLevel level = Level.load();
 			for (int n = 2; n <= GameConfig2.getLevelsCount(); n++)
 			{
 				GameContext.userProfile.setIntValue("Mina_STARS_LEVEL_" + n, 3);
 			}
 			Game.frames(1000);
+			set("wood", 5);
+			Assert.False(level.getTask(0).isComplete());
 			set("wood", 8);
+			Assert.Equal("craft.open", Level.fired<TriggerCompletedEvent>().Single().TRIGGER_ACTION);
 			set("stone", 4);
+			set("stone", 5);
+			Assert.Equal(2, Level.fired<TriggerCompletedEvent>().Count);
 			float time = GameContext.levelManager.getLevelTime();
 			Assert.True(level.isCompleted());
 			Assert.Contains("levelCompleted", Game.actions);

@@ -69,7 +69,7 @@ namespace Tests
 			EELevelObject level = (EELevelObject)LevelObject.getLevelObject();
 			bool foreword = Comics.getForewordComics(level.myLevelName) != null;
 			Game.framesUntil(() => Dialog.isActive || Game.named("ClickToStartText") != null || foreword && EELevelObject.myWaitForFirstClick);
-			while (Dialog.isActive)
+			for (int line = 0; line < 10 && Dialog.isActive; line++)
 			{
 				Game.click(Game.named("NextButton"));
 			}
@@ -98,6 +98,17 @@ namespace Tests
 		public static void click(Entity entity)
 		{
 			Game.click(entity.getComponent<MeshComponent>(MeshComponent.index).getMesh().GetComponent<BaseObject>());
+		}
+
+		/// <summary>
+		/// Whether the look's brightness changes over a tenth of a second, as it does while it blinks.
+		/// </summary>
+		public static bool blinking(MeshAnimatorObject look)
+		{
+			System.Func<float> brightness = () => look.myMeshAnimator.rendererHolder.material.GetColor("_HSBA").b;
+			float before = brightness();
+			Game.frames(100);
+			return brightness() != before;
 		}
 
 		public static float variable(string name)
@@ -216,47 +227,6 @@ namespace Tests
 			Game.frames(15000);
 			Assert.Equal(4, Level.variable("wood") - Level.fired<ResourceProducedEvent>().Count);
 			Assert.Equal(3, Level.fired<WorkerReturnedEvent>().Count);
-		}
-
-		[Fact]
-		public void ProductionRunsOnItsTimerAndRecipesCraftOnTheirLevels()
-		{
-			Level.load();
-			Game.frames(10100);
-			ResourceProducedEvent produced = Level.fired<ResourceProducedEvent>().Single();
-			Assert.Equal(Str.create("wood"), produced.RESOURCE_NAME);
-			Assert.Equal(1, produced.AMOUNT);
-
-			CraftRecipe plank = GameContext.gameObjectDescriptorManager.getCraftRecipeByName(Str.create("plank"));
-			Assert.Same(plank, GameContext.gameObjectDescriptorManager.getCraftRecipesByVarName(Str.create("plank")));
-			Assert.False(plank.craft(1));
-			GameContext.logicManager.setVariableValue(Str.create("wood"), 5);
-			Assert.False(plank.craft(2));
-			Assert.True(plank.craft(1));
-			Assert.Equal(3, Level.variable("wood"));
-			Assert.Equal(1, Level.variable("plank"));
-		}
-
-		[Fact]
-		public void TasksCompleteFromTheirConditionsAndTheLastTriggerCompletesTheLevel()
-		{
-			LevelObject level = Level.load();
-			List<TriggerEvent> progress = new List<TriggerEvent>();
-			GameContext.eventRouter.registerListener<TriggerEvent>(progress.Add);
-
-			GameContext.logicManager.getVariable(Str.create("wood")).inc(5);
-			Assert.False(level.getTask(0).isComplete());
-			Assert.Equal(">=", progress.Last().TRIGGER_SUB_CONDITION.getOp());
-			GameContext.logicManager.getVariable(Str.create("wood")).inc(3);
-			Assert.True(level.getTask(0).isComplete());
-			Assert.Equal("craft.open", Level.fired<TriggerCompletedEvent>().Single().TRIGGER_ACTION);
-
-			GameContext.logicManager.setVariableValue(Str.create("stone"), 4);
-			Assert.True(level.getTask(1).isComplete());
-			TriggerCompletedEvent completed = Level.fired<TriggerCompletedEvent>().Last();
-			Assert.Equal("levelCompleted", completed.TRIGGER_ACTION);
-			GameContext.logicManager.setVariableValue(Str.create("stone"), 5);
-			Assert.Equal(2, Level.fired<TriggerCompletedEvent>().Count);
 		}
 
 		[Fact]

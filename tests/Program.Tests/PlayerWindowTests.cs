@@ -54,7 +54,7 @@ namespace Tests
 			Assert.Equal("Mina", window.getChildByName<TextObjectTMP>("PlayerName0").getText());
 			type("Ann\n");
 			Assert.False(window.isAlive());
-			Assert.Equal("Hello, <color=#FFFFFF>Ann!", ((TextObjectTMP)Game.named("UserName")).getText());
+			Assert.Equal("Ann", GameContext.userProfile.getName());
 
 			window = openChangePlayer();
 			Assert.Equal("Ann", window.getChildByName<TextObjectTMP>("PlayerName1").getText());

@@ -64,11 +64,6 @@ namespace dracula.ui
 			myBlinkEndJob = null;
 		}
 
-		public bool isBlinking()
-		{
-			return myBlinkTween != null;
-		}
-
 		protected override void onUpdateEvent()
 		{
 			bool canCraft = myCraftRecipe != null && myCraftRecipe.canBeCompletedCraft();
