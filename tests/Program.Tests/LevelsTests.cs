@@ -11,7 +11,6 @@ using ni.game.achievements;
 using ni.game.based;
 using ni.game.based.text;
 using ni.game.based.ui;
-using ni.game.briefings;
 using ni.game.gameresources.events;
 using ni.game.logic;
 using ni.game.logic.actions;
