@@ -238,9 +238,9 @@ namespace ni.game.logic.features
 		public override void onBind(Entity entity)
 		{
 			BlackboardComponent blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index);
-			TimerTween timer = new TimerTween(getTime(), true, () => produceResource(entity));
-			timer.setSpeedCoeff(timerCoeff);
 			bool item = LabelRegistry.getEntities(SystemStrings.str_itemProduction).Contains(entity);
+			TimerTween timer = new TimerTween(getTime(), !item, () => produceResource(entity));
+			timer.setSpeedCoeff(timerCoeff);
 			blackboard.myBlackboard.setValue(timerKey(item ? myItemProductionId : myAutoProductionId), timer);
 		}
 
