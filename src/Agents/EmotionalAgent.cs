@@ -53,12 +53,36 @@ namespace Agents
         /// <param name="json">The serializer that will serialize the data</param>
         public void serialize(JsonSerializer json)
         {
-            // Writes only the id and personality. Race, faction, actions, relations and
-            // consequences are read by unSerialize but not written here, so they do not survive a
-            // save and load.
+            // Writes every field that unSerialize reads, in the same form.
             json.add("id", myId);
+            json.add("race", myRace);
+            json.add("faction", myFaction);
             
             myPersonality.serialize(json.addObject("personality"));
+
+            JsonSerializer.Array actionsArray = json.addArray("actions");
+            foreach (KeyValuePair<Str, float> action in myActionsDictionary)
+            {
+                JsonSerializer jsonElement = actionsArray.addItem();
+                jsonElement.add("tag", action.Key);
+                jsonElement.add("praiseworthiness", action.Value);
+            }
+
+            JsonSerializer.Array socialRelationsArray = json.addArray("relations");
+            foreach (KeyValuePair<Str, Relationship> relation in mySocialRelations)
+            {
+                JsonSerializer jsonElement = socialRelationsArray.addItem();
+                relation.Value.serialize(jsonElement);
+                jsonElement.add("tag", relation.Key);
+            }
+
+            JsonSerializer.Array consequencesArray = json.addArray("consequences");
+            foreach (KeyValuePair<Str, float> consequence in myConsequencesDictionary)
+            {
+                JsonSerializer jsonElement = consequencesArray.addItem();
+                jsonElement.add("tag", consequence.Key);
+                jsonElement.add("desirability", consequence.Value);
+            }
         }
 
         #endregion
@@ -176,8 +200,8 @@ namespace Agents
         /// <returns>The liking value of the relation between them</returns>
         private double getRelationWithEntity(EmotionalAgent other)
         {
-            // The most specific match wins: agent ID, then faction, then race. Relationship.Liking
-            // is read with no null check, so at least one of the three keys must resolve.
+            // The most specific match wins: agent ID, then faction, then race. With no match the
+            // other is neither liked nor disliked.
             Relationship relation = mySocialRelations.B(other.myId);
             if (relation == null)
             {
@@ -188,7 +212,7 @@ namespace Agents
             {
                 relation = mySocialRelations.B(other.myRace);
             }
-            return relation.Liking;
+            return relation != null ? relation.Liking : 0d;
         }
 
         /// <summary>
@@ -314,9 +338,8 @@ namespace Agents
                 }
             }
 
-            // Scaled by relation as well, so a negative relation inverts the chosen emotion's
-            // vector.
-            return consequenceEmotion.ToPad(null).Scale(desirability).Scale(relation);
+            // The emotion chosen already carries the relation's sign, so only its strength scales.
+            return consequenceEmotion.ToPad(null).Scale(desirability).Scale(Math.Abs(relation));
         }
 
         /// <summary>

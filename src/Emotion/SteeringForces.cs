@@ -7,15 +7,17 @@ namespace Emotion
     {
         /// <summary>
         /// After Normalize, a nonzero vector has squared length 1, so the check only filters out
-        /// zero or tiny input. The torque ignores direction and speed: it is a fixed spin about z,
-        /// scaled by frame time.
+        /// zero or tiny input. The torque about z turns the body's heading (its x axis, as in
+        /// RotationSteering.RotateTowards) the shorter way to the direction, in proportion to the
+        /// angle left and to speed, scaled by frame time.
         /// </summary>
         public static void ApplyAlignTorque(Vector2 direction, Rigidbody body, float speed)
         {
             direction.Normalize();
             if (direction.sqrMagnitude > 0.001f)
             {
-                body.AddTorque(new Vector3(0f, 0f, 10f * Time.deltaTime));
+                float turn = Mathf.DeltaAngle(body.transform.rotation.eulerAngles.z, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg);
+                body.AddTorque(new Vector3(0f, 0f, turn * Mathf.Deg2Rad * speed * Time.deltaTime));
             }
         }
 

@@ -73,16 +73,24 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Interpolates along the shorter way round, so 350 to 10 passes through 0.
+		/// The shorter signed turn from current to target, in degrees.
 		/// </summary>
-		public static float LerpAngle(float a, float b, float t)
+		public static float DeltaAngle(float current, float target)
 		{
-			float delta = Repeat(b - a, 360f);
+			float delta = Repeat(target - current, 360f);
 			if (delta > 180f)
 			{
 				delta -= 360f;
 			}
-			return a + delta * Clamp01(t);
+			return delta;
+		}
+
+		/// <summary>
+		/// Interpolates along the shorter way round, so 350 to 10 passes through 0.
+		/// </summary>
+		public static float LerpAngle(float a, float b, float t)
+		{
+			return a + DeltaAngle(a, b) * Clamp01(t);
 		}
 	}
 

@@ -52,17 +52,17 @@ namespace Tests
 
 			Assert.Equal("", Support.CaptureLog(() => manager.update(1 / 60f, 1 / 60f)));
 
+			// Saved and loaded again, the hero appraises the theft as before.
 			JsonSerializer saved = new JsonSerializer();
 			hero.serialize(saved);
-			Assert.Equal("hero", saved.getString("id", null));
-			Assert.Null(saved.getString("race", null));
 			EmotionalAgent restored = EmotionalAgent.FromJson(JsonSerializer.createFromString(saved.ToString()));
-			Assert.Same(hero.Id, restored.Id);
-			Assert.Equal(0.6, restored.Personality.Extroversion(), 6);
+			Assert.Same(hero.Race, restored.Race);
+			restored.ReceiveEvent(theft);
+			Assert.Equal(Separator + reports[2], Support.CaptureLog(() => restored.update(0f, 0f)));
 		}
 
 		[Fact]
-		public void ActionEmotionScalesByRelationFoundByIdThenFactionThenRace()
+		public void EmotionsScaleByRelationFoundByIdThenFactionThenRace()
 		{
 			EmotionalAgent judge = EmotionalAgent.FromJson(JsonSerializer.createFromString(
 				"{\"id\":\"judge\",\"personality\":{},\"actions\":[{\"tag\":\"help\",\"praiseworthiness\":0.8}]," +
@@ -85,6 +85,22 @@ namespace Tests
 				double pleasure = double.Parse(Regex.Match(log, @"vecAction = PAD\[pleasure=([^,]+),").Groups[1].Value, CultureInfo.CurrentCulture);
 				Assert.Equal(0.5 * 0.8 * liking[i], pleasure, 6);
 			}
+
+			// A stranger matches no relation and moves nothing; a harm to the disliked thief is
+			// gloated over as strongly as the thief is disliked.
+			EmotionalAgent gloater = EmotionalAgent.FromJson(JsonSerializer.createFromString(
+				"{\"id\":\"gloater\",\"personality\":{},\"relations\":[{\"tag\":\"thief\",\"l\":-0.5}]," +
+				"\"consequences\":[{\"tag\":\"hurt\",\"desirability\":-0.8}]}"));
+			EmotionEvent trip = new EmotionEvent(Str.create("trip"),
+				EmotionalAgent.FromJson(JsonSerializer.createFromString("{\"id\":\"stranger\",\"personality\":{}}")),
+				EmotionalAgent.FromJson(JsonSerializer.createFromString(sources[0])));
+			trip.AddConsequence(Str.create("hurt"));
+			gloater.ReceiveEvent(trip);
+			string gloat = Support.CaptureLog(() => gloater.update(0f, 0f));
+			Assert.Contains("emotion = Gloating\n", gloat);
+			double joy = double.Parse(Regex.Match(gloat, @"vecConsequence = PAD\[pleasure=([^,]+),").Groups[1].Value, CultureInfo.CurrentCulture);
+			Assert.Equal(0.3 * 0.8 * 0.5, joy, 6);
+			Assert.Equal("", Support.CaptureLog(() => gloater.update(0f, 0f)));
 		}
 
 		[Fact]

@@ -50,8 +50,11 @@ namespace Tests
 				Time.advance(0.5f);
 				SteeringForces.ApplyAlignTorque(Vector2.zero, body, 1f);
 				Assert.Equal(0f, body.angularVelocity.z);
+				// The body heads along x: it turns the shorter way, clockwise to face down.
 				SteeringForces.ApplyAlignTorque(new Vector2(1f, 0f), body, 1f);
-				Assert.True(body.angularVelocity.z > 0f);
+				Assert.Equal(0f, body.angularVelocity.z);
+				SteeringForces.ApplyAlignTorque(new Vector2(0f, -3f), body, 2f);
+				Assert.Equal(-Mathf.PI / 2 * 2f * 0.5f * 0.5f, body.angularVelocity.z, 4);
 			}
 			finally
 			{

@@ -90,6 +90,13 @@ namespace ni.serialization
 			return new JsonSerializer(obj);
 		}
 
+		public Array addArray(string key)
+		{
+			JsonArray arr = new JsonArray();
+			myObject[key] = arr;
+			return new Array(arr);
+		}
+
 		public JSONNode getJSONNode(string key)
 		{
 			JsonNode node;
@@ -170,6 +177,13 @@ namespace ni.serialization
 			public int size()
 			{
 				return myArray.Count;
+			}
+
+			public JsonSerializer addItem()
+			{
+				JsonObject obj = new JsonObject();
+				myArray.Add(obj);
+				return new JsonSerializer(obj);
 			}
 
 			public JsonSerializer getItem(int index)
