@@ -177,6 +177,7 @@ namespace dracula {
 
         HashMap<ni.game.logic.craft.CraftRecipe, List<GameEntity>> entityRequireCraft = new HashMap<ni.game.logic.craft.CraftRecipe, List<GameEntity>>();
         HashMap<ni.game.logic.craft.CraftRecipe, int> requiredAmountOfCraft = new HashMap<ni.game.logic.craft.CraftRecipe, int>();
+        HashMap<(ni.game.logic.craft.CraftRecipe, GameEntity), int> entityRequiredAmountOfCraft = new HashMap<(ni.game.logic.craft.CraftRecipe, GameEntity), int>();
         private readonly HashMap<Str, IListenerHolder> myAddLabelListeners = new HashMap<Str, IListenerHolder>();
         private readonly HashMap<Str, List<FeatureBase>> myFeaturesUnderBoostProductionSpeed = new HashMap<Str, List<FeatureBase>>();
 
@@ -188,8 +189,10 @@ namespace dracula {
             }
 
             // Amounts from every entity needing the same recipe add up into one total.
-            // reduceRecipeRequirement takes 1 off that total per use.
+            // reduceRecipeRequirement takes 1 off that total per use, and an entity's removal
+            // takes off its own amount.
             requiredAmountOfCraft.put(recipe, requiredAmountOfCraft.get(recipe) + amount);
+            entityRequiredAmountOfCraft.put((recipe, entity), entityRequiredAmountOfCraft.get((recipe, entity)) + amount);
             entitiesList.Add(entity);
         }
 
@@ -200,7 +203,10 @@ namespace dracula {
                 entityRequireCraft.put(recipe, entitiesList);
             }
 
-            entitiesList.Remove(entity);
+            if (entitiesList.Remove(entity)) {
+                requiredAmountOfCraft.put(recipe, requiredAmountOfCraft.get(recipe) - entityRequiredAmountOfCraft.get((recipe, entity)));
+                entityRequiredAmountOfCraft.Remove((recipe, entity));
+            }
         }
 
         /// <summary>

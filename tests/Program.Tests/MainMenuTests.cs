@@ -134,6 +134,16 @@ namespace Tests
 			Assert.InRange(locker.getAlpha(), 0.4f, 0.6f);
 			Assert.True(GameContext.userProfile.isFlagSet("newbie_EXTRA_UNLOCKING_SHOWN"));
 
+			// Another mode, chosen while the lock fades, shows its own unlock.
+			Game.click(child<NIButtonMesh>(menu, "ChangeGameplayModeButton1"));
+			Assert.Equal(1f, locker.getAlpha());
+			tutorial = Game.window<AnyClickWindow>();
+			Game.frames(500);
+			Game.click(tutorial);
+			Game.frames(1500);
+			Assert.False(tutorial.isAlive());
+			Assert.True(GameContext.userProfile.isFlagSet(GameContext.currentGameplayMode() + "_EXTRA_UNLOCKING_SHOWN"));
+
 			Game.frames(1600);
 			Assert.False(locker.isActive());
 			Assert.Null(Game.window<ni.game.tutorial.FogScreen>());

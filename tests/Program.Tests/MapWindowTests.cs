@@ -82,6 +82,13 @@ namespace Tests
 				new[] { "shard13", "shard60", "shard16", "shard31", "shard36" }.Select(n => window.getChildByName<MeshAnimatorObject>(n).isActive()));
 
 			passLevels(27, 48);
+			// Closed before it is solved, the window leaves no shard pulsing.
+			window = open<StonesWindow>("GOTO_STONESWINDOW");
+			MeshAnimatorObject pulsing = window.getChildByName<MeshAnimatorObject>("shard13");
+			Assert.True(Level.blinking(pulsing));
+			Game.click(window.getChildByName<BaseObject>("BackButton"));
+			Assert.False(Level.blinking(pulsing));
+
 			window = open<StonesWindow>("GOTO_STONESWINDOW");
 			Assert.Equal("128/128", window.getChildByName<TextObjectTMP>("CounterText").getText());
 			NIButtonBase back = window.getChildByName<NIButtonBase>("BackButton");

@@ -460,12 +460,12 @@ namespace dracula.ui
 							}
 						}
 					});
-					// This block dereferences all three arrays for the slot without null checks.
+					// A slot may lack any of its three parts.
 					if (this.myBonusButtonsRaycastEnterDelegates[boosterGroup] != null)
 					{
-						this.myBonusButtons[boosterGroup].removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
-						this.myBonusButtonsDark[boosterGroup].removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
-						this.myBonusActives[boosterGroup].removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
+						this.myBonusButtons[boosterGroup]?.removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
+						this.myBonusButtonsDark[boosterGroup]?.removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
+						this.myBonusActives[boosterGroup]?.removeOnHoverEnterDelegate(this.myBonusButtonsRaycastEnterDelegates[boosterGroup]);
 					}
 					if (this.myBonusButtons[boosterGroup] != null)
 					{

@@ -92,9 +92,15 @@ namespace dracula.ui
             GameContext.eventRouter.fireEvent(new ActionEvent("mainMenuWindowCreated"));
 
             // After a mode change, any unlock tweens still running are dropped and the lock is set
-            // up again, because the unlock-shown flag is kept per gameplay mode.
+            // up again, because the unlock-shown flag is kept per gameplay mode. An unlock cut
+            // short ends as its fade would: tooltips free and the fog window closed.
             listenEvents<GameplayModeChangedEvent>(delegate (GameplayModeChangedEvent evt)
             {
+                if (isShowingLockAnimation)
+                {
+                    isShowingLockAnimation = false;
+                    myFogScreen.destroy();
+                }
                 if(myExtraUnlockingTween1 != null)
                 {
                     TweenManager.remove(myExtraUnlockingTween1);

@@ -289,6 +289,14 @@ namespace dracula.ui.d9windows
 
 		private void setupPuzzleMode()
 		{
+			// Closed before it is solved, the window stops the pulse of the shards still broken.
+			addDestroyHandler(delegate
+			{
+				for (int i = 0; i < myTweensToKill.Count; i++)
+				{
+					myTweensToKill[i].destroy(false);
+				}
+			}, null);
 			for (int i = 0; i < allShards.Count; i++)
 			{
 				MeshAnimatorObject shardObject = allShards[i];
@@ -303,6 +311,7 @@ namespace dracula.ui.d9windows
 				{
 					Tween t = TweenFactory.createTween(shardMA, false);
 					TweenManager.add(t);
+					myTweensToKill.Add(t);
 					shardMA.addCollider();
 					shardMA.CheckMeshAnimationSystem = false;
 					shardMA.addLBClickListener(() => {
