@@ -16,7 +16,7 @@ namespace Agents
 		public override ni.ai.b3.NodeResult Execute(D.Entity entity, Emotion.BehaviorTreeRunner blackboard, ni.ai.b3.NodeResult result = ni.ai.b3.NodeResult.Running)
 		{
 			Emotion.BehaviorTreeRunner.StackEntry nodeData = blackboard.CurrentStackEntry();
-			// As in DelayNode2, zero means the deadline has not been set for this run.
+			// As in RandomDelayNode, zero means the deadline has not been set for this run.
 			if (nodeData.myFloat == 0)
 			{
 				nodeData.myFloat = GameConfig.InputBlocker.elapsedTimeTotal(true) + myDelay;

@@ -61,7 +61,7 @@ namespace Tests
 		[Fact]
 		public void SequenceStopsAtFirstSuccessAndSelectorAtFirstFailure()
 		{
-			// As documented in KK.cs, SequenceNode tries children until one succeeds, SelectorNode
+			// As documented in CompositeNodes.cs, SequenceNode tries children until one succeeds, SelectorNode
 			// runs them until one fails.
 			Assert.Equal("s1\n", Tick(Support.NewRunner(Sequence(Fail, new TraceNode("s1"), new TraceNode("s2"))), NodeResult.Success));
 			Assert.Equal("", Tick(Support.NewRunner(Sequence(Fail, Fail)), NodeResult.Failure));
@@ -75,7 +75,7 @@ namespace Tests
 		public void RunnerResumesTheCallStackWhereItStopped()
 		{
 			BehaviorTreeRunner runner = Support.NewRunner(Selector(new TraceNode("a"),
-				Sequence(Fail, new DelayNode2(1000, 0), new TraceNode("never")), new TraceNode("b")));
+				Sequence(Fail, new RandomDelayNode(1000, 0), new TraceNode("never")), new TraceNode("b")));
 			Time.advance(1f);
 
 			Assert.Equal("a\n", Tick(runner, NodeResult.Running));
@@ -85,7 +85,7 @@ namespace Tests
 			Assert.Equal("b\n", Tick(runner, NodeResult.Running));
 			Assert.Null(runner.CurrentStackEntry());
 
-			Assert.Equal("", Tick(Support.NewRunner(new DelayNode2(1000, 0, new IdleNode())), NodeResult.Success));
+			Assert.Equal("", Tick(Support.NewRunner(new RandomDelayNode(1000, 0, new IdleNode())), NodeResult.Success));
 		}
 
 		[Fact]

@@ -4,14 +4,14 @@ namespace Agents
 	/// Behaviour-tree wait node: succeeds after a randomised delay of myDelay ± myDiff
 	/// milliseconds, or at once if the optional inner node succeeds.
 	/// </summary>
-	public class DelayNode2 : Emotion.BehaviorNode
+	public class RandomDelayNode : Emotion.BehaviorNode
 	{
 		private int myDelay;
 		private int myDiff;
 		private Emotion.BehaviorNode myNode;
 		
 		
-		public DelayNode2(int delay, int diff, Emotion.BehaviorNode node = null) : base("Delay")
+		public RandomDelayNode(int delay, int diff, Emotion.BehaviorNode node = null) : base("Delay")
 		{
 			myDelay = delay;
 			myDiff = diff;
