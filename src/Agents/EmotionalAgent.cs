@@ -30,16 +30,16 @@ namespace Agents
         /// Action tag mapped to praiseworthiness, whose sign chooses the positive or negative
         /// action emotion.
         /// </summary>
-        private readonly d<Str, float> myActionsDictionary = new d<Str, float>();
+        private readonly HashMap<Str, float> myActionsDictionary = new HashMap<Str, float>();
         /// <summary>
         /// Consequence tag mapped to desirability.
         /// </summary>
-        private readonly d<Str, float> myConsequencesDictionary = new d<Str, float>();
+        private readonly HashMap<Str, float> myConsequencesDictionary = new HashMap<Str, float>();
         /// <summary>
         /// Relationship keys may be an agent ID, a faction or a race. getRelationWithEntity tries
         /// them in that order.
         /// </summary>
-        private readonly d<Str, Relationship> mySocialRelations = new d<Str, Relationship>();
+        private readonly HashMap<Str, Relationship> mySocialRelations = new HashMap<Str, Relationship>();
         
         private readonly List<EmotionEvent> myIncomeEvents = new List<EmotionEvent>();
 
@@ -138,7 +138,7 @@ namespace Agents
                 for (int i = 0; i < actionsArray.size(); i++)
                 {
                     JsonSerializer jsonElement = actionsArray.getItem(i);
-                    myActionsDictionary.a(jsonElement.getStr("tag"), 
+                    myActionsDictionary.put(jsonElement.getStr("tag"), 
                         jsonElement.getFloat("praiseworthiness", 0f));
                 }
             }
@@ -151,7 +151,7 @@ namespace Agents
                     JsonSerializer jsonElement = socialRelationsArray.getItem(i);
                     Relationship relation = new Relationship();
                     relation.unSerialize(jsonElement);
-                    mySocialRelations.a(jsonElement.getStr("tag"), relation);
+                    mySocialRelations.put(jsonElement.getStr("tag"), relation);
                 }
             }
             
@@ -161,7 +161,7 @@ namespace Agents
                 for (int i = 0; i < consequencesArray.size(); i++)
                 {
                     JsonSerializer jsonElement = consequencesArray.getItem(i);
-                    myConsequencesDictionary.a(jsonElement.getStr("tag"), 
+                    myConsequencesDictionary.put(jsonElement.getStr("tag"), 
                         jsonElement.getFloat("desirability", 0f));
                 }
             }
@@ -202,15 +202,15 @@ namespace Agents
         {
             // The most specific match wins: agent ID, then faction, then race. With no match the
             // other is neither liked nor disliked.
-            Relationship relation = mySocialRelations.B(other.myId);
+            Relationship relation = mySocialRelations.get(other.myId);
             if (relation == null)
             {
-                relation = mySocialRelations.B(other.myFaction);
+                relation = mySocialRelations.get(other.myFaction);
             }
 
             if (relation == null)
             {
-                relation = mySocialRelations.B(other.myRace);
+                relation = mySocialRelations.get(other.myRace);
             }
             return relation != null ? relation.Liking : 0d;
         }
@@ -285,7 +285,7 @@ namespace Agents
         private PadVector getConsequenceEmotion(Str consequence, out EmotionType consequenceEmotion)
         {
             // A desirability of exactly 0 counts as Joy.
-            if (myConsequencesDictionary.B(consequence) >= 0d)
+            if (myConsequencesDictionary.get(consequence) >= 0d)
             {
                 consequenceEmotion = EmotionType.Joy;
             }
@@ -306,7 +306,7 @@ namespace Agents
         /// <returns>The PAD of the consequence in the specified context</returns>
         private PadVector getSourceConsequenceEmotion(EmotionEvent incomeEvent, Str consequence, out EmotionType consequenceEmotion)
         {
-            double desirability = myConsequencesDictionary.B(consequence);
+            double desirability = myConsequencesDictionary.get(consequence);
             double relation = getRelationWithEntity(incomeEvent.Target);
 
             // Liking of 0 falls into the not-liked branch, but the final scale by relation then
@@ -352,7 +352,7 @@ namespace Agents
             EmotionType actionEmotion;
             // B is used for both action and consequence tags, even when a tag may not be in the
             // dictionary.
-            double actionSeverity = myActionsDictionary.B(incomeEvent.Action);
+            double actionSeverity = myActionsDictionary.get(incomeEvent.Action);
             PadVector actionPad = getEmotionsFromAction(incomeEvent, actionSeverity, out actionEmotion);
             Debug.Log("actionEmotion = " + actionEmotion);
             PadVector result = actionPad;

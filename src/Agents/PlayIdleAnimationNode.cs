@@ -66,13 +66,13 @@ namespace Agents
 				}
 				// The sequence, camera and sound are deferred through this component's callback,
 				// which removes itself after it runs once.
-				deltaTimeUpdaterComponent.A(
+				deltaTimeUpdaterComponent.setCallback(
 					new b.VoidCallback(() =>
 					{
 						ni.utils.EntityUtils.setCamera(entity, 6);
 						meshAnimatorComponent.getAnimator().setSequence(idle.name);
 						GameConfig.GameContext.audioManager.playSound("worker_happy", false, 3);
-						deltaTimeUpdaterComponent.G();
+						deltaTimeUpdaterComponent.removeCallback();
 					}));
 
 				// The counter is reset before the end hook is installed, so every loop counts from

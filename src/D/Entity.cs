@@ -215,12 +215,12 @@ namespace D
 				{
 					sequence.getAnimator().advance(deltaTime);
 				}
-				e.J brain = entity.getComponent<e.J>(e.J.index);
+				e.BrainComponent brain = entity.getComponent<e.BrainComponent>(e.BrainComponent.index);
 				if (brain != null && brain.myBrain != null && brain.myBrain.RootTask() != null)
 				{
 					brain.myBrain.Tick();
 				}
-				e.n path = entity.getComponent<e.n>(e.n.index);
+				e.PathFollowComponent path = entity.getComponent<e.PathFollowComponent>(e.PathFollowComponent.index);
 				if (path != null && entity.isAlive())
 				{
 					path.follow(entity, deltaTime);

@@ -13,10 +13,10 @@ namespace GameConfig {
   public static class ConfigValues {
     private static readonly ni.utils.str.Str strResPath = ni.utils.str.Str.create("Config/appConfig");
 
-    private static readonly Emotion.d<ni.utils.str.Str, int> _intHashMap           = new Emotion.d<ni.utils.str.Str, int>();
-    private static readonly Emotion.d<ni.utils.str.Str, float> _floatHashMap       = new Emotion.d<ni.utils.str.Str, float>();
-    private static readonly Emotion.d<ni.utils.str.Str, bool> _boolHashMap         = new Emotion.d<ni.utils.str.Str, bool>();
-    private static readonly Emotion.d<ni.utils.str.Str, ni.utils.str.Str> _strHashMap = new Emotion.d<ni.utils.str.Str, ni.utils.str.Str>();
+    private static readonly Emotion.HashMap<ni.utils.str.Str, int> _intHashMap           = new Emotion.HashMap<ni.utils.str.Str, int>();
+    private static readonly Emotion.HashMap<ni.utils.str.Str, float> _floatHashMap       = new Emotion.HashMap<ni.utils.str.Str, float>();
+    private static readonly Emotion.HashMap<ni.utils.str.Str, bool> _boolHashMap         = new Emotion.HashMap<ni.utils.str.Str, bool>();
+    private static readonly Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str> _strHashMap = new Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str>();
     /// <summary>
     /// This initializer must stay above the static constructor, because static field initializers
     /// run in textual order before the constructor body, and LoadValues reads json.
@@ -35,91 +35,91 @@ namespace GameConfig {
     /// </summary>
     public static void LoadValues() {
       _NewbieMode3StarsExtraTime = getInt("NewbieMode3StarsExtraTime");
-        _intHashMap.a(ni.utils.str.Str.create("NewbieMode3StarsExtraTime"), _NewbieMode3StarsExtraTime);
+        _intHashMap.put(ni.utils.str.Str.create("NewbieMode3StarsExtraTime"), _NewbieMode3StarsExtraTime);
       _boosterWorkerRunspeedAmuletTime = getInt("boosterWorkerRunspeedAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterWorkerRunspeedAmuletTime"), _boosterWorkerRunspeedAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterWorkerRunspeedAmuletTime"), _boosterWorkerRunspeedAmuletTime);
       _CharacterSpeed = getFloat("CharacterSpeed");
-        _floatHashMap.a(ni.utils.str.Str.create("CharacterSpeed"), _CharacterSpeed);
+        _floatHashMap.put(ni.utils.str.Str.create("CharacterSpeed"), _CharacterSpeed);
       _TimeoutBuildingIncome = getInt("TimeoutBuildingIncome");
-        _intHashMap.a(ni.utils.str.Str.create("TimeoutBuildingIncome"), _TimeoutBuildingIncome);
+        _intHashMap.put(ni.utils.str.Str.create("TimeoutBuildingIncome"), _TimeoutBuildingIncome);
       _booster_productionspeed_amulet = getFloat("booster_productionspeed_amulet");
-        _floatHashMap.a(ni.utils.str.Str.create("booster_productionspeed_amulet"), _booster_productionspeed_amulet);
+        _floatHashMap.put(ni.utils.str.Str.create("booster_productionspeed_amulet"), _booster_productionspeed_amulet);
       _boosterProduceAmuletTime = getInt("boosterProduceAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterProduceAmuletTime"), _boosterProduceAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterProduceAmuletTime"), _boosterProduceAmuletTime);
       _boosterWorkerJobspeedAmuletTime = getInt("boosterWorkerJobspeedAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterWorkerJobspeedAmuletTime"), _boosterWorkerJobspeedAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterWorkerJobspeedAmuletTime"), _boosterWorkerJobspeedAmuletTime);
       _boosterStoneAmuletIncValue = getInt("boosterStoneAmuletIncValue");
-        _intHashMap.a(ni.utils.str.Str.create("boosterStoneAmuletIncValue"), _boosterStoneAmuletIncValue);
+        _intHashMap.put(ni.utils.str.Str.create("boosterStoneAmuletIncValue"), _boosterStoneAmuletIncValue);
       _achieveTooltipOffsetY = getFloat("achieveTooltipOffsetY");
-        _floatHashMap.a(ni.utils.str.Str.create("achieveTooltipOffsetY"), _achieveTooltipOffsetY);
+        _floatHashMap.put(ni.utils.str.Str.create("achieveTooltipOffsetY"), _achieveTooltipOffsetY);
       _timeToShowAchieveFoundPopup = getInt("timeToShowAchieveFoundPopup");
-        _intHashMap.a(ni.utils.str.Str.create("timeToShowAchieveFoundPopup"), _timeToShowAchieveFoundPopup);
+        _intHashMap.put(ni.utils.str.Str.create("timeToShowAchieveFoundPopup"), _timeToShowAchieveFoundPopup);
       _boosterLevelupAmuletTime = getInt("boosterLevelupAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterLevelupAmuletTime"), _boosterLevelupAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterLevelupAmuletTime"), _boosterLevelupAmuletTime);
       _boosterWorkerAddAmuletTime = getInt("boosterWorkerAddAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterWorkerAddAmuletTime"), _boosterWorkerAddAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterWorkerAddAmuletTime"), _boosterWorkerAddAmuletTime);
       _booster_worker_add = getInt("booster_worker_add");
-        _intHashMap.a(ni.utils.str.Str.create("booster_worker_add"), _booster_worker_add);
+        _intHashMap.put(ni.utils.str.Str.create("booster_worker_add"), _booster_worker_add);
       _mapInfoPopupShowTimeout = getInt("mapInfoPopupShowTimeout");
-        _intHashMap.a(ni.utils.str.Str.create("mapInfoPopupShowTimeout"), _mapInfoPopupShowTimeout);
+        _intHashMap.put(ni.utils.str.Str.create("mapInfoPopupShowTimeout"), _mapInfoPopupShowTimeout);
       // A missing string key yields null, and that null is stored in the map as well.
       _boosterStoneAmuletVariable = getStr("boosterStoneAmuletVariable");
-        _strHashMap.a(ni.utils.str.Str.create("boosterStoneAmuletVariable"), _boosterStoneAmuletVariable);
+        _strHashMap.put(ni.utils.str.Str.create("boosterStoneAmuletVariable"), _boosterStoneAmuletVariable);
       _boosterRunspeedAmuletTime = getInt("boosterRunspeedAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterRunspeedAmuletTime"), _boosterRunspeedAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterRunspeedAmuletTime"), _boosterRunspeedAmuletTime);
       _WorkerIdleTimeAfterJob = getInt("WorkerIdleTimeAfterJob");
-        _intHashMap.a(ni.utils.str.Str.create("WorkerIdleTimeAfterJob"), _WorkerIdleTimeAfterJob);
+        _intHashMap.put(ni.utils.str.Str.create("WorkerIdleTimeAfterJob"), _WorkerIdleTimeAfterJob);
       _boosterStoneAmuletTime = getInt("boosterStoneAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterStoneAmuletTime"), _boosterStoneAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterStoneAmuletTime"), _boosterStoneAmuletTime);
       _mapInfoPopupHideTimeout = getInt("mapInfoPopupHideTimeout");
-        _intHashMap.a(ni.utils.str.Str.create("mapInfoPopupHideTimeout"), _mapInfoPopupHideTimeout);
+        _intHashMap.put(ni.utils.str.Str.create("mapInfoPopupHideTimeout"), _mapInfoPopupHideTimeout);
       _boosterJobspeedAmuletTime = getInt("boosterJobspeedAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterJobspeedAmuletTime"), _boosterJobspeedAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterJobspeedAmuletTime"), _boosterJobspeedAmuletTime);
       _mapInfoPopupOffsetY = getInt("mapInfoPopupOffsetY");
-        _intHashMap.a(ni.utils.str.Str.create("mapInfoPopupOffsetY"), _mapInfoPopupOffsetY);
+        _intHashMap.put(ni.utils.str.Str.create("mapInfoPopupOffsetY"), _mapInfoPopupOffsetY);
       _boostersCount = getInt("boostersCount");
-        _intHashMap.a(ni.utils.str.Str.create("boostersCount"), _boostersCount);
+        _intHashMap.put(ni.utils.str.Str.create("boostersCount"), _boostersCount);
       _booster_worker_jobspeed_amulet = getFloat("booster_worker_jobspeed_amulet");
-        _floatHashMap.a(ni.utils.str.Str.create("booster_worker_jobspeed_amulet"), _booster_worker_jobspeed_amulet);
+        _floatHashMap.put(ni.utils.str.Str.create("booster_worker_jobspeed_amulet"), _booster_worker_jobspeed_amulet);
       _WorkerMAName = getStr("WorkerMAName");
-        _strHashMap.a(ni.utils.str.Str.create("WorkerMAName"), _WorkerMAName);
+        _strHashMap.put(ni.utils.str.Str.create("WorkerMAName"), _WorkerMAName);
       _maxWorkerIconsToShow = getInt("maxWorkerIconsToShow");
-        _intHashMap.a(ni.utils.str.Str.create("maxWorkerIconsToShow"), _maxWorkerIconsToShow);
+        _intHashMap.put(ni.utils.str.Str.create("maxWorkerIconsToShow"), _maxWorkerIconsToShow);
       _LevelCompletedEventDelay = getInt("LevelCompletedEventDelay");
-        _intHashMap.a(ni.utils.str.Str.create("LevelCompletedEventDelay"), _LevelCompletedEventDelay);
+        _intHashMap.put(ni.utils.str.Str.create("LevelCompletedEventDelay"), _LevelCompletedEventDelay);
       _booster_worker_add_amulet = getInt("booster_worker_add_amulet");
-        _intHashMap.a(ni.utils.str.Str.create("booster_worker_add_amulet"), _booster_worker_add_amulet);
+        _intHashMap.put(ni.utils.str.Str.create("booster_worker_add_amulet"), _booster_worker_add_amulet);
       _booster_runspeed_amulet = getFloat("booster_runspeed_amulet");
-        _floatHashMap.a(ni.utils.str.Str.create("booster_runspeed_amulet"), _booster_runspeed_amulet);
+        _floatHashMap.put(ni.utils.str.Str.create("booster_runspeed_amulet"), _booster_runspeed_amulet);
       // Like other string keys, this is null when absent from the config.
       _comment = getStr("comment");
-        _strHashMap.a(ni.utils.str.Str.create("comment"), _comment);
+        _strHashMap.put(ni.utils.str.Str.create("comment"), _comment);
       _booster_jobspeed_amulet = getFloat("booster_jobspeed_amulet");
-        _floatHashMap.a(ni.utils.str.Str.create("booster_jobspeed_amulet"), _booster_jobspeed_amulet);
+        _floatHashMap.put(ni.utils.str.Str.create("booster_jobspeed_amulet"), _booster_jobspeed_amulet);
       _boosterProductionspeedAmuletTime = getInt("boosterProductionspeedAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterProductionspeedAmuletTime"), _boosterProductionspeedAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterProductionspeedAmuletTime"), _boosterProductionspeedAmuletTime);
       _boosterWoodAmuletIncValue = getInt("boosterWoodAmuletIncValue");
-        _intHashMap.a(ni.utils.str.Str.create("boosterWoodAmuletIncValue"), _boosterWoodAmuletIncValue);
+        _intHashMap.put(ni.utils.str.Str.create("boosterWoodAmuletIncValue"), _boosterWoodAmuletIncValue);
       _timeToBlinkCraftButton = getInt("timeToBlinkCraftButton");
-        _intHashMap.a(ni.utils.str.Str.create("timeToBlinkCraftButton"), _timeToBlinkCraftButton);
+        _intHashMap.put(ni.utils.str.Str.create("timeToBlinkCraftButton"), _timeToBlinkCraftButton);
       _boosterGatherAmuletTime = getInt("boosterGatherAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterGatherAmuletTime"), _boosterGatherAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterGatherAmuletTime"), _boosterGatherAmuletTime);
       _boosterVerticalProgressbarTime = getInt("boosterVerticalProgressbarTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterVerticalProgressbarTime"), _boosterVerticalProgressbarTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterVerticalProgressbarTime"), _boosterVerticalProgressbarTime);
       _booster_worker_runspeed_amulet = getFloat("booster_worker_runspeed_amulet");
-        _floatHashMap.a(ni.utils.str.Str.create("booster_worker_runspeed_amulet"), _booster_worker_runspeed_amulet);
+        _floatHashMap.put(ni.utils.str.Str.create("booster_worker_runspeed_amulet"), _booster_worker_runspeed_amulet);
       _boosterWoodAmuletTime = getInt("boosterWoodAmuletTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterWoodAmuletTime"), _boosterWoodAmuletTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterWoodAmuletTime"), _boosterWoodAmuletTime);
       _boosterHorizontalProgressbarTime = getInt("boosterHorizontalProgressbarTime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterHorizontalProgressbarTime"), _boosterHorizontalProgressbarTime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterHorizontalProgressbarTime"), _boosterHorizontalProgressbarTime);
       _boosterWoodAmuletVariable = getStr("boosterWoodAmuletVariable");
-        _strHashMap.a(ni.utils.str.Str.create("boosterWoodAmuletVariable"), _boosterWoodAmuletVariable);
+        _strHashMap.put(ni.utils.str.Str.create("boosterWoodAmuletVariable"), _boosterWoodAmuletVariable);
       _boosterInfoPopupLifetime = getInt("boosterInfoPopupLifetime");
-        _intHashMap.a(ni.utils.str.Str.create("boosterInfoPopupLifetime"), _boosterInfoPopupLifetime);
+        _intHashMap.put(ni.utils.str.Str.create("boosterInfoPopupLifetime"), _boosterInfoPopupLifetime);
       _WorkerSpeed = getFloat("WorkerSpeed");
-        _floatHashMap.a(ni.utils.str.Str.create("WorkerSpeed"), _WorkerSpeed);
+        _floatHashMap.put(ni.utils.str.Str.create("WorkerSpeed"), _WorkerSpeed);
       _ToddySpeed = getFloat("ToddySpeed");
-        _floatHashMap.a(ni.utils.str.Str.create("ToddySpeed"), _ToddySpeed);
+        _floatHashMap.put(ni.utils.str.Str.create("ToddySpeed"), _ToddySpeed);
     }
     private static int _NewbieMode3StarsExtraTime;
     public static int NewbieMode3StarsExtraTime() {
@@ -393,7 +393,7 @@ namespace GameConfig {
     }
 
     public static int GetInt(ni.utils.str.Str key) {
-      return _intHashMap.B(key);
+      return _intHashMap.get(key);
     }
 
     public static float GetFloat(string num) {
@@ -401,7 +401,7 @@ namespace GameConfig {
     }
 
     public static float GetFloat(ni.utils.str.Str key) {
-      return _floatHashMap.B(key);
+      return _floatHashMap.get(key);
     }
 
     public static bool GetBool(string num) {
@@ -412,7 +412,7 @@ namespace GameConfig {
     /// The bool map is never filled by LoadValues.
     /// </summary>
     public static bool GetBool(ni.utils.str.Str key) {
-      return _boolHashMap.B(key);
+      return _boolHashMap.get(key);
     }
 
     public static ni.utils.str.Str GetString(string num) {
@@ -420,7 +420,7 @@ namespace GameConfig {
     }
 
     public static ni.utils.str.Str GetString(ni.utils.str.Str key) {
-      return _strHashMap.B(key);
+      return _strHashMap.get(key);
     }
   }
 }

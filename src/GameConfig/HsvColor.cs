@@ -9,9 +9,9 @@ namespace GameConfig
 	{
 		public HsvColor(float hue, float saturation, float value)
 		{
-			this.Hue = J.a(hue);
-			this.Saturation = J.A(saturation);
-			this.Value = J.A(value);
+			this.Hue = HsvClamp.clampHue(hue);
+			this.Saturation = HsvClamp.clampComponent(saturation);
+			this.Value = HsvClamp.clampComponent(value);
 		}
 		public readonly float Hue;
 		public readonly float Saturation;

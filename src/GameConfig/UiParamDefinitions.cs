@@ -10,7 +10,7 @@ namespace GameConfig
 		/// Keyed by component kind, either str_multiline or str_buttonBase. It is filled by the
 		/// static constructor below.
 		/// </summary>
-		public static global::Emotion.d<ni.utils.str.Str, global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str>> paramsMap = new global::Emotion.d<ni.utils.str.Str, global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str>>();
+		public static global::Emotion.HashMap<ni.utils.str.Str, global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str>> paramsMap = new global::Emotion.HashMap<ni.utils.str.Str, global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str>>();
 		public static readonly ni.utils.str.Str str_int = ni.utils.str.Str.create("int");
 		public static readonly ni.utils.str.Str str_float = ni.utils.str.Str.create("float");
 		public static readonly ni.utils.str.Str str_string = ni.utils.str.Str.create("string");
@@ -22,30 +22,30 @@ namespace GameConfig
 		/// </summary>
 		static UiParamDefinitions()
 		{
-			global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str> d = new global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str>();
-			d.a(ni.utils.str.Str.create("size_x"), UiParamDefinitions.str_int);
-			d.a(ni.utils.str.Str.create("size_y"), UiParamDefinitions.str_int);
-			d.a(ni.utils.str.Str.create("Width"), UiParamDefinitions.str_float);
-			d.a(ni.utils.str.Str.create("Height"), UiParamDefinitions.str_float);
-			d.a(ni.utils.str.Str.create("minWidth"), UiParamDefinitions.str_float);
-			d.a(ni.utils.str.Str.create("minHeight"), UiParamDefinitions.str_float);
-			d.a(ni.utils.str.Str.create("myTexturePath"), UiParamDefinitions.str_string);
-			d.a(ni.utils.str.Str.create("resName"), UiParamDefinitions.str_string);
-			d.a(ni.utils.str.Str.create("sequenceName"), UiParamDefinitions.str_string);
+			global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str> multilineParams = new global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str>();
+			multilineParams.put(ni.utils.str.Str.create("size_x"), UiParamDefinitions.str_int);
+			multilineParams.put(ni.utils.str.Str.create("size_y"), UiParamDefinitions.str_int);
+			multilineParams.put(ni.utils.str.Str.create("Width"), UiParamDefinitions.str_float);
+			multilineParams.put(ni.utils.str.Str.create("Height"), UiParamDefinitions.str_float);
+			multilineParams.put(ni.utils.str.Str.create("minWidth"), UiParamDefinitions.str_float);
+			multilineParams.put(ni.utils.str.Str.create("minHeight"), UiParamDefinitions.str_float);
+			multilineParams.put(ni.utils.str.Str.create("myTexturePath"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("resName"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("sequenceName"), UiParamDefinitions.str_string);
 			// The size and UV lists are typed "string", not a numeric type.
-			d.a(ni.utils.str.Str.create("myWidths"), UiParamDefinitions.str_string);
-			d.a(ni.utils.str.Str.create("myHeights"), UiParamDefinitions.str_string);
-			d.a(ni.utils.str.Str.create("myUVX"), UiParamDefinitions.str_string);
-			d.a(ni.utils.str.Str.create("myUVY"), UiParamDefinitions.str_string);
-			UiParamDefinitions.paramsMap.a(UiParamDefinitions.str_multiline, d);
-			global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str> d2 = new global::Emotion.d<ni.utils.str.Str, ni.utils.str.Str>();
-			d2.a(ni.utils.str.Str.create("buttonAction"), UiParamDefinitions.str_string);
-			d2.a(ni.utils.str.Str.create("hoverSound"), UiParamDefinitions.str_string);
-			d2.a(ni.utils.str.Str.create("clickSound"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("myWidths"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("myHeights"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("myUVX"), UiParamDefinitions.str_string);
+			multilineParams.put(ni.utils.str.Str.create("myUVY"), UiParamDefinitions.str_string);
+			UiParamDefinitions.paramsMap.put(UiParamDefinitions.str_multiline, multilineParams);
+			global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str> buttonParams = new global::Emotion.HashMap<ni.utils.str.Str, ni.utils.str.Str>();
+			buttonParams.put(ni.utils.str.Str.create("buttonAction"), UiParamDefinitions.str_string);
+			buttonParams.put(ni.utils.str.Str.create("hoverSound"), UiParamDefinitions.str_string);
+			buttonParams.put(ni.utils.str.Str.create("clickSound"), UiParamDefinitions.str_string);
 			// The one boolean parameter of the button group.
-			d2.a(ni.utils.str.Str.create("myBlockRepeatedClick"), UiParamDefinitions.str_bool);
-			d2.a(ni.utils.str.Str.create("myKeyCode"), UiParamDefinitions.str_string);
-			UiParamDefinitions.paramsMap.a(UiParamDefinitions.str_buttonBase, d2);
+			buttonParams.put(ni.utils.str.Str.create("myBlockRepeatedClick"), UiParamDefinitions.str_bool);
+			buttonParams.put(ni.utils.str.Str.create("myKeyCode"), UiParamDefinitions.str_string);
+			UiParamDefinitions.paramsMap.put(UiParamDefinitions.str_buttonBase, buttonParams);
 		}
 	}
 }

@@ -116,7 +116,7 @@ namespace e
 	/// Path following: the checkpoints a character walks through at its run speed, and the spot
 	/// where its last path ended. On arrival its brain is told it is at its place.
 	/// </summary>
-	public class n
+	public class PathFollowComponent
 	{
 		public const int index = 6;
 		private const float DefaultSpeed = 2f;
@@ -124,18 +124,18 @@ namespace e
 		public bool isFollowing;
 		private ni.game.spots.SpotNode myLastSpot;
 
-		public void A()
+		public void clearPath()
 		{
 			myCheckpoints.Clear();
 			isFollowing = false;
 		}
 
-		public void A(ni.game.spots.SpotNode spot)
+		public void setLastSpot(ni.game.spots.SpotNode spot)
 		{
 			myLastSpot = spot;
 		}
 
-		public ni.game.spots.SpotNode C()
+		public ni.game.spots.SpotNode getLastSpot()
 		{
 			return myLastSpot ?? ni.game.based.SpotManager.findNearestSpot(Vector3.zero);
 		}
@@ -151,7 +151,7 @@ namespace e
 			float step = deltaTime * (speed == null || speed.getValue == null ? DefaultSpeed : speed.getValue());
 			while (myCheckpoints.Count > 0 && step > 0)
 			{
-				Vector3 position = transform.I();
+				Vector3 position = transform.getPosition();
 				Vector3 target = myCheckpoints[0];
 				Vector2 delta = new Vector2(target.x - position.x, target.y - position.y);
 				float distance = delta.magnitude;
@@ -175,7 +175,7 @@ namespace e
 			if (myCheckpoints.Count == 0)
 			{
 				isFollowing = false;
-				J brain = entity.getComponent<J>(J.index);
+				BrainComponent brain = entity.getComponent<BrainComponent>(BrainComponent.index);
 				if (brain != null && brain.myBrain != null)
 				{
 					brain.myBrain.SetBoolVariable(ni.game.logic.SystemStrings.str_atPlace, true);
@@ -187,7 +187,7 @@ namespace e
 	/// <summary>
 	/// A character's brain.
 	/// </summary>
-	public class J
+	public class BrainComponent
 	{
 		public const int index = 7;
 		public Emotion.BehaviorTreeRunner myBrain;
@@ -271,12 +271,12 @@ namespace e
 		public const int index = 12;
 		private VoidCallback myCallback;
 
-		public void A(VoidCallback callback)
+		public void setCallback(VoidCallback callback)
 		{
 			myCallback = callback;
 		}
 
-		public void G()
+		public void removeCallback()
 		{
 			myCallback = null;
 		}
@@ -293,18 +293,18 @@ namespace e
 	/// <summary>
 	/// Where an entity's dots are: its position moved by the dot's offset.
 	/// </summary>
-	public static class K
+	public static class DotHelper
 	{
-		public static Vector3 B(D.Entity entity, Str dotName)
+		public static Vector3 getDotPosition(D.Entity entity, Str dotName)
 		{
 			DescriptorComponent descriptor = entity.getComponent<DescriptorComponent>(DescriptorComponent.index);
 			ni.game.spots.Dot dot = descriptor == null || descriptor.myGameObjectDescriptor == null ? null : descriptor.myGameObjectDescriptor.getDot(dotName);
-			return dot == null ? entity.getComponent<MeshComponent>(MeshComponent.index).I() : A(entity, dot);
+			return dot == null ? entity.getComponent<MeshComponent>(MeshComponent.index).getPosition() : addDotOffset(entity, dot);
 		}
 
-		public static Vector3 A(D.Entity entity, ni.game.spots.Dot dot)
+		public static Vector3 addDotOffset(D.Entity entity, ni.game.spots.Dot dot)
 		{
-			Vector3 position = entity.getComponent<MeshComponent>(MeshComponent.index).I();
+			Vector3 position = entity.getComponent<MeshComponent>(MeshComponent.index).getPosition();
 			return new Vector3(position.x + dot.myX, position.y + dot.myY, position.z);
 		}
 	}

@@ -51,12 +51,12 @@ namespace e
 			set { myTransform.localPosition = new Vector3(x, y, value); }
 		}
 
-		public Vector2 i()
+		public Vector2 getPosition2D()
 		{
 			return new Vector2(x, y);
 		}
 
-		public Vector3 I()
+		public Vector3 getPosition()
 		{
 			return myTransform.localPosition;
 		}
@@ -69,7 +69,7 @@ namespace e
 		/// <summary>
 		/// Puts the object on a layer: the layer is its depth.
 		/// </summary>
-		public void a(int layer)
+		public void setLayer(int layer)
 		{
 			z = layer;
 		}

@@ -89,7 +89,7 @@ namespace Tests
 
 		public static Vector2 position(Entity entity)
 		{
-			return entity.getComponent<MeshComponent>(MeshComponent.index).i();
+			return entity.getComponent<MeshComponent>(MeshComponent.index).getPosition2D();
 		}
 
 		public static void click(Entity entity)
@@ -161,7 +161,7 @@ namespace Tests
 			Assert.True(Level.fired<CheckMarkEvent>().Single().isAdded);
 			Entity worker = Level.withRole("worker").Single();
 			Assert.Equal(1, UnitWorkQueue.getWorkersAtBaseCount(SystemStrings.str_worker));
-			List<Vector3> path = worker.getComponent<n>(n.index).myCheckpoints.ToList();
+			List<Vector3> path = worker.getComponent<PathFollowComponent>(PathFollowComponent.index).myCheckpoints.ToList();
 			Assert.DoesNotContain(new Vector3(0, 0, 10), path);
 			Assert.Contains(new Vector3(4, 2, 10), path);
 			Assert.Equal(new Vector3(0, 3, 10), path.Last());
@@ -233,21 +233,21 @@ namespace Tests
 			Entity workerBase = Level.withRole("workerbase").Single();
 			Entity worker = EELevelObject.createEntityForDescriptor(SystemStrings.str_worker);
 			UnitsManager.insertBrain(worker, Emotion.BehaviorTreeStore.Find(SystemStrings.str_runToWork));
-			Emotion.BehaviorTreeRunner brain = worker.getComponent<e.J>(e.J.index).myBrain;
+			Emotion.BehaviorTreeRunner brain = worker.getComponent<e.BrainComponent>(e.BrainComponent.index).myBrain;
 			UnitsManager.setTaskToBrain(worker, Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing));
-			Assert.Same(brain, worker.getComponent<e.J>(e.J.index).myBrain);
+			Assert.Same(brain, worker.getComponent<e.BrainComponent>(e.BrainComponent.index).myBrain);
 			Assert.Same(Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing), brain.RootTask());
 
 			UnitsManager.placeEntityAtDot(worker, Str.create("door"), workerBase);
-			Assert.Equal(new Vector3(-8, -4, 9.995f), worker.getComponent<MeshComponent>(MeshComponent.index).I());
+			Assert.Equal(new Vector3(-8, -4, 9.995f), worker.getComponent<MeshComponent>(MeshComponent.index).getPosition());
 			worker.getComponent<MeshComponent>(MeshComponent.index).setPosition(new Vector3(1, 3, 10));
-			worker.getComponent<n>(n.index).A(SpotManager.findNearestSpot(new Vector3(4, -3, 0)));
+			worker.getComponent<PathFollowComponent>(PathFollowComponent.index).setLastSpot(SpotManager.findNearestSpot(new Vector3(4, -3, 0)));
 
 			UnitsManager.sendCharacterToBase(worker, workerBase, Str.create("door"));
 			Assert.Same(worker, Level.fired<SendCharacterToBaseEvent>().Single().myEntity);
-			n path = worker.getComponent<n>(n.index);
+			PathFollowComponent path = worker.getComponent<PathFollowComponent>(PathFollowComponent.index);
 			Assert.Equal(new[] { new Vector3(0, -3, 10), new Vector3(-4, -3, 10), new Vector3(-8, -3, 10), new Vector3(-8, -4, 10) }, path.myCheckpoints);
-			Assert.Equal(new Vector2(-8, -3), path.C().Position);
+			Assert.Equal(new Vector2(-8, -3), path.getLastSpot().Position);
 			bool back = false;
 			worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_actionsAtPlace, new b.VoidCallback(() => back = true));
 			Game.frames(12000);
@@ -260,7 +260,7 @@ namespace Tests
 			Entity bird = EELevelObject.createEntityForAnimator(Str.create("bird"), Str.create("fly"));
 			UnitsManager.insertBrain(bird, Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing));
 			UnitsManager.sendCharacterToBase(bird, workerBase, Str.create("door"));
-			Assert.Equal(new[] { new Vector3(-8, -4, 10) }, bird.getComponent<n>(n.index).myCheckpoints);
+			Assert.Equal(new[] { new Vector3(-8, -4, 10) }, bird.getComponent<PathFollowComponent>(PathFollowComponent.index).myCheckpoints);
 		}
 
 		[Fact]
@@ -278,9 +278,9 @@ namespace Tests
 			EntityObject look = Object.FindObjectsOfType<EntityObject>().Single(obj => obj.name == "bird");
 			Assert.Equal("BirdsHolder", look.transform.parent.name);
 			Entity bird = look.myEntity;
-			Assert.True(bird.getComponent<n>(n.index).isFollowing);
+			Assert.True(bird.getComponent<PathFollowComponent>(PathFollowComponent.index).isFollowing);
 			Assert.Equal(Str.create("fly"), look.myMeshAnimator.getSequence());
-			Vector3 to = bird.getComponent<n>(n.index).myCheckpoints.Single();
+			Vector3 to = bird.getComponent<PathFollowComponent>(PathFollowComponent.index).myCheckpoints.Single();
 			Assert.True(System.Math.Abs(to.x) == 15 || System.Math.Abs(to.y) == 8);
 			Assert.Equal(5, to.z);
 			Assert.InRange(look.transform.localScale.x, 0.5f, 1f);
@@ -390,7 +390,7 @@ namespace Tests
 			GameContext.eventRouter.fireEvent(new WorkerReturnedEvent(SystemStrings.str_worker));
 			Assert.True(done);
 			Assert.False(leaves.isActive());
-			Assert.NotNull(tree.getComponent<e.J>(e.J.index));
+			Assert.NotNull(tree.getComponent<e.BrainComponent>(e.BrainComponent.index));
 
 			FeatureBase bases = new FeatureBase();
 			bases.loadFromJson(ni.serialization.JsonSerializer.createFromString(@"{""type"": ""test"", ""actions"": [

@@ -734,12 +734,12 @@ namespace dracula.ui
 						this.myBonusActives[index].myMeshAnimator.setCurrentSequenceFPS(15f);
 						if (boosterEffect != null)
 						{
-							boosterEffect.G();
+							boosterEffect.removeCallback();
 						}
 					}
 					else if (boosterEffect != null)
 					{
-						boosterEffect.G();
+						boosterEffect.removeCallback();
 					}
 				}
 				if (this.myBonusIcons[index] != null)

@@ -47,7 +47,7 @@ namespace dracula.logic.actions
 			}
 			Entity actor = GameContext.gameObjectDescriptorManager.createUnit(myRole);
 			Emotion.BehaviorNode tree = Emotion.BehaviorTreeStore.Find(SystemStrings.str_pathFollowing);
-			if (actor.getComponent<e.J>(e.J.index) == null)
+			if (actor.getComponent<e.BrainComponent>(e.BrainComponent.index) == null)
 			{
 				UnitsManager.insertBrain(actor, tree);
 			}
@@ -56,7 +56,7 @@ namespace dracula.logic.actions
 				UnitsManager.setTaskToBrain(actor, tree);
 			}
 			UnitsManager.placeEntityAtDot(actor, myDot, entity, true);
-			actor.getComponent<n>(n.index).A(SpotManager.findNearestSpot(actor.getComponent<MeshComponent>(MeshComponent.index).I()));
+			actor.getComponent<PathFollowComponent>(PathFollowComponent.index).setLastSpot(SpotManager.findNearestSpot(actor.getComponent<MeshComponent>(MeshComponent.index).getPosition()));
 			actor.getComponent<SequenceComponent>(SequenceComponent.index).getAnimator().setSequence(SystemStrings.str_run0);
 			actor.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard.setValue(SystemStrings.str_actionsAtPlace, new VoidCallback(() =>
 			{

@@ -45,7 +45,7 @@ namespace dracula.logic.actions
 				if (!Str.isNullOrEmpty(myDescriptor))
 				{
 					Entity workerBase = EELevelObject.createEntityForDescriptor(myDescriptor);
-					workerBase.getComponent<MeshComponent>(MeshComponent.index).setPosition(entity.getComponent<MeshComponent>(MeshComponent.index).I());
+					workerBase.getComponent<MeshComponent>(MeshComponent.index).setPosition(entity.getComponent<MeshComponent>(MeshComponent.index).getPosition());
 				}
 				else
 				{

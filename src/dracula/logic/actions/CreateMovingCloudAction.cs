@@ -33,7 +33,7 @@ namespace dracula.logic.actions
 
 		protected override void show(MeshAnimatorObject effect, Entity entity, float progress)
 		{
-			Vector3 start = K.B(entity, myDot);
+			Vector3 start = DotHelper.getDotPosition(entity, myDot);
 			effect.transform.localPosition = new Vector3(start.x + myDX * progress, start.y + myDY * progress, start.z);
 		}
 	}

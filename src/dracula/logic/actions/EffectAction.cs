@@ -87,7 +87,7 @@ namespace dracula.logic.actions
 		/// </summary>
 		protected virtual void show(MeshAnimatorObject effect, Entity entity, float progress)
 		{
-			effect.transform.localPosition = K.B(entity, myDot);
+			effect.transform.localPosition = DotHelper.getDotPosition(entity, myDot);
 		}
 	}
 }

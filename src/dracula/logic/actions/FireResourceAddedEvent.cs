@@ -38,7 +38,7 @@ namespace dracula.logic.actions
 			base.process(feature, entity, complete);
 			if (checkAllConditions(entity))
 			{
-				GameContext.eventRouter.fireEvent(new ResourcesAddedEvent(myVariables, K.B(entity, myDot)));
+				GameContext.eventRouter.fireEvent(new ResourcesAddedEvent(myVariables, DotHelper.getDotPosition(entity, myDot)));
 			}
 			complete();
 		}

@@ -40,7 +40,7 @@ namespace dracula.logic.actions
 				Blackboard blackboard = entity.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard;
 				foreach (KeyValuePair<Str, Str> dot in myDots)
 				{
-					blackboard.setValue(dot.Value, K.B(entity, dot.Key));
+					blackboard.setValue(dot.Value, DotHelper.getDotPosition(entity, dot.Key));
 				}
 			}
 			complete();

@@ -36,9 +36,9 @@ namespace dracula.logic.actions
 
 		protected override void show(MeshAnimatorObject effect, Entity entity, float progress)
 		{
-			Vector3 start = K.B(entity, myDot);
+			Vector3 start = DotHelper.getDotPosition(entity, myDot);
 			Entity target = findTarget(start);
-			effect.transform.localPosition = target == null ? start : start + (K.B(target, myTargetDot) - start) * progress;
+			effect.transform.localPosition = target == null ? start : start + (DotHelper.getDotPosition(target, myTargetDot) - start) * progress;
 		}
 
 		private Entity findTarget(Vector3 from)
@@ -51,7 +51,7 @@ namespace dracula.logic.actions
 			float nearestDistance = float.MaxValue;
 			foreach (Entity candidate in GameContext.gameObjectDescriptorManager.getEntitiesWithRole(myTarget))
 			{
-				float distance = (K.B(candidate, null) - from).sqrMagnitude;
+				float distance = (DotHelper.getDotPosition(candidate, null) - from).sqrMagnitude;
 				if (distance < nearestDistance)
 				{
 					nearest = candidate;

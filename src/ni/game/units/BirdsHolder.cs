@@ -80,8 +80,8 @@ namespace ni.game.units
 				{
 					D.Entity bird = getBird();
 					
-					e.n pathFollowComponent = bird.getComponent<e.n>(e.n.index);
-					pathFollowComponent.A();
+					e.PathFollowComponent pathFollowComponent = bird.getComponent<e.PathFollowComponent>(e.PathFollowComponent.index);
+					pathFollowComponent.clearPath();
 					pathFollowComponent.isFollowing = true;
 					
 					// The sides are 0 left, 1 top, 2 right and 3 bottom; the bird's single
@@ -117,7 +117,7 @@ namespace ni.game.units
 			return new b.VoidCallback(() =>
 			{
 				character.getComponent<e.MeshComponent>(e.MeshComponent.index).getMesh().setActive(false);
-				character.getComponent<e.n>(e.n.index).A();
+				character.getComponent<e.PathFollowComponent>(e.PathFollowComponent.index).clearPath();
 			});
 		}
 
@@ -168,7 +168,7 @@ namespace ni.game.units
 				myBirds.Add(bird);
 				
 				ni.animation.mesh.MeshAnimator animator = bird.getComponent<e.SequenceComponent>(e.SequenceComponent.index).getAnimator();
-				bird.getComponent<e.MeshComponent>(e.MeshComponent.index).a(myLayer);
+				bird.getComponent<e.MeshComponent>(e.MeshComponent.index).setLayer(myLayer);
 				
 				float scale = (myMaxScale - myMinScale) * ni.utils.math.NIMathUtils.rndFloat() + myMinScale;
 				animator.TransformDataComponent.setScale(scale, scale);

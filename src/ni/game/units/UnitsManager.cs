@@ -21,15 +21,15 @@ namespace ni.game.units
 		public static void insertBrain(D.Entity entity, Emotion.BehaviorNode startBrainTask)
 		{
 			entity.add<e.RotationComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.RotationComponent>());
-			entity.add<e.n>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.n>());
-			e.J brainComponent = entity.add<e.J>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.J>());
+			entity.add<e.PathFollowComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.PathFollowComponent>());
+			e.BrainComponent brainComponent = entity.add<e.BrainComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.BrainComponent>());
 			brainComponent.myBrain = new Emotion.BehaviorTreeRunner(entity, new Emotion.Environment());
 			brainComponent.myBrain.SetRootTask(startBrainTask);
 		}
 
 		public static void setTaskToBrain(D.Entity entity, Emotion.BehaviorNode startBrainTask)
 		{
-			entity.getComponent<e.J>(e.J.index).myBrain.SetRootTask(startBrainTask);
+			entity.getComponent<e.BrainComponent>(e.BrainComponent.index).myBrain.SetRootTask(startBrainTask);
 		}
 		
 		/// <summary>
@@ -49,7 +49,7 @@ namespace ni.game.units
 				return;
 			}
 
-			Vector3 targetPos = e.K.B(baseEntity, dotName);
+			Vector3 targetPos = e.DotHelper.getDotPosition(baseEntity, dotName);
 			entityTransformData.x = targetPos.x + offsetX;
 			entityTransformData.y = targetPos.y + offsetY;
 			if (superposePivots)
@@ -72,19 +72,19 @@ namespace ni.game.units
 		{
 			ni.game.based.EELevelObject level = (ni.game.based.EELevelObject) ni.game.based.LevelObject.getLevelObject();
 			
-			Vector3 pointToTarget = e.K.B(target, targetDot);
+			Vector3 pointToTarget = e.DotHelper.getDotPosition(target, targetDot);
 			ni.game.spots.SpotNode finishSpot = ni.game.based.SpotManager.findNearestSpot(pointToTarget);
 
 			// The final checkpoint uses the target's own depth rather than the depth of a spot
 			// layer.
 			pointToTarget.z = target.getComponent<e.MeshComponent>(e.MeshComponent.index).z;
 			e.MeshComponent transformData = character.getComponent<e.MeshComponent>(e.MeshComponent.index);
-			e.n pathFollowComponent = character.getComponent<e.n>(e.n.index);
+			e.PathFollowComponent pathFollowComponent = character.getComponent<e.PathFollowComponent>(e.PathFollowComponent.index);
 
 			e.DescriptorComponent objectModelComponent = character.getComponent<e.DescriptorComponent>(e.DescriptorComponent.index);
 			if (objectModelComponent != null && objectModelComponent.myGameObjectDescriptor != null && !objectModelComponent.myGameObjectDescriptor.isIgnoreSpots())
 			{
-				ni.game.spots.SpotNode start = pathFollowComponent.C();
+				ni.game.spots.SpotNode start = pathFollowComponent.getLastSpot();
 				ni.algo.graph.Graph<ni.game.spots.SpotNode> graph = level.getSpotGraph();
 				graph.clearNodeStates();
 				myPathResult.Clear();
@@ -102,7 +102,7 @@ namespace ni.game.units
 				{
 					ni.algo.graph.Node<ni.game.spots.SpotNode> node = tempList[i];
 					Vector2 nodePosition = node.getValue().Position;
-					Vector2 characterPosition = transformData.i();
+					Vector2 characterPosition = transformData.getPosition2D();
 					float dist = (nodePosition - characterPosition).sqrMagnitude;
 					if (dist < minDist)
 					{
@@ -117,7 +117,7 @@ namespace ni.game.units
 				myPathResult.Clear();
 				tempList = ni.algo.graph.WaveSearch<ni.game.spots.SpotNode>.findPath(realStart, graph.getNode(finishSpot), spot => spot.isBlocked() ? 10000 : 1, myPathResult);
 
-				pathFollowComponent.A();
+				pathFollowComponent.clearPath();
 				pathFollowComponent.isFollowing = true;
 				
 				for (int i = 0; i < tempList.Count; i++)
@@ -131,13 +131,13 @@ namespace ni.game.units
 			}
 			else
 			{
-				pathFollowComponent.A();
+				pathFollowComponent.clearPath();
 				pathFollowComponent.isFollowing = true;
 				pathFollowComponent.myCheckpoints.Add(pointToTarget);
 			}
 			
 			// The finish spot is recorded so that the next path can start from it.
-			pathFollowComponent.A(finishSpot);
+			pathFollowComponent.setLastSpot(finishSpot);
 			
 			GameConfig.GameContext.eventRouter.fireEvent<SendCharacterToBaseEvent>(new SendCharacterToBaseEvent(character, target));
 		}
@@ -151,18 +151,18 @@ namespace ni.game.units
 			Vector3 targetPosition;
 			if (dot != null)
 			{
-				targetPosition = e.K.A(target, dot);
+				targetPosition = e.DotHelper.addDotOffset(target, dot);
 			}
 			else
 			{
-				targetPosition = e.K.B(target, dotName);
+				targetPosition = e.DotHelper.getDotPosition(target, dotName);
 			}
 
 			ni.game.spots.SpotNode finishSpot = ni.game.based.SpotManager.findNearestSpot(targetPosition);
 			// The target takes its depth from the finish spot's layer.
 			targetPosition.z = finishSpot.myLayer;
 
-			ni.game.spots.SpotNode start = ni.game.based.SpotManager.findNearestSpot(character.getComponent<e.MeshComponent>(e.MeshComponent.index).I());
+			ni.game.spots.SpotNode start = ni.game.based.SpotManager.findNearestSpot(character.getComponent<e.MeshComponent>(e.MeshComponent.index).getPosition());
 
 			ni.game.based.EELevelObject level = (ni.game.based.EELevelObject) ni.game.based.LevelObject.getLevelObject();
 			ni.algo.graph.Graph<ni.game.spots.SpotNode> graph = level.getSpotGraph();
@@ -171,8 +171,8 @@ namespace ni.game.units
 			System.Collections.Generic.List<ni.algo.graph.Node<ni.game.spots.SpotNode>> path =
 				ni.algo.graph.WaveSearch<ni.game.spots.SpotNode>.findPath(graph.getNode(start), graph.getNode(finishSpot), spot => spot.isBlocked() ? 10000 : 1, myPathResult);
 
-			e.n pathFollowComponent = character.getComponent<e.n>(e.n.index);
-			pathFollowComponent.A();
+			e.PathFollowComponent pathFollowComponent = character.getComponent<e.PathFollowComponent>(e.PathFollowComponent.index);
+			pathFollowComponent.clearPath();
 			pathFollowComponent.isFollowing = true;
 			for (int i = 0; i < path.Count; i++)
 			{
@@ -182,7 +182,7 @@ namespace ni.game.units
 			}
 			
 			pathFollowComponent.myCheckpoints.Add(targetPosition);
-			pathFollowComponent.A(finishSpot);
+			pathFollowComponent.setLastSpot(finishSpot);
 		}
 	}
 

@@ -64,8 +64,8 @@ namespace ni.game.logic.workqueue
 			}
 			ActorWorkFeature work = (ActorWorkFeature)EntityUtils.getGameObjectDescriptor(entity).getFeature(SystemStrings.str_actorWork);
 			Graph<SpotNode> graph = ((EELevelObject)LevelObject.getLevelObject()).getSpotGraph();
-			SpotNode start = SpotManager.findNearestSpot(K.B(workerBase.myWorkerBaseEntity, fromBase ? workerBase.myDot : null));
-			SpotNode finish = SpotManager.findNearestSpot(K.B(entity, toDot && work != null ? work.myDot : null));
+			SpotNode start = SpotManager.findNearestSpot(DotHelper.getDotPosition(workerBase.myWorkerBaseEntity, fromBase ? workerBase.myDot : null));
+			SpotNode finish = SpotManager.findNearestSpot(DotHelper.getDotPosition(entity, toDot && work != null ? work.myDot : null));
 			graph.clearNodeStates();
 			return WaveSearch<SpotNode>.findPath(graph.getNode(start), graph.getNode(finish), spot => spot.isBlocked() ? 10000 : 1, result);
 		}
@@ -251,7 +251,7 @@ namespace ni.game.logic.workqueue
 			job.myWorkRequest = request;
 			Entity baseEntity = request.myBase.myWorkerBaseEntity;
 			UnitsManager.placeEntityAtDot(worker, request.myBase.myDot, baseEntity, true);
-			worker.getComponent<n>(n.index).A(SpotManager.findNearestSpot(worker.getComponent<MeshComponent>(MeshComponent.index).I()));
+			worker.getComponent<PathFollowComponent>(PathFollowComponent.index).setLastSpot(SpotManager.findNearestSpot(worker.getComponent<MeshComponent>(MeshComponent.index).getPosition()));
 			Blackboard blackboard = worker.getComponent<BlackboardComponent>(BlackboardComponent.index).myBlackboard;
 			blackboard.setValue(SystemStrings.str_workingProcess, SystemStrings.str_runToWork);
 			blackboard.setValue(SystemStrings.str_actionsAtPlace, new b.VoidCallback(() => startWork(worker, request)));

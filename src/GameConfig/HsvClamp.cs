@@ -3,14 +3,14 @@ namespace GameConfig
 	/// <summary>
 	/// Clamps for colour components: hue to [0, 360], the others to [0, 1].
 	/// </summary>
-	public static class J
+	public static class HsvClamp
 	{
-		public static float a(float hue)
+		public static float clampHue(float hue)
 		{
 			return UnityEngine.Mathf.Clamp(hue, 0f, 360f);
 		}
 
-		public static float A(float component)
+		public static float clampComponent(float component)
 		{
 			return UnityEngine.Mathf.Clamp01(component);
 		}
