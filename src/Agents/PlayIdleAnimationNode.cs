@@ -77,7 +77,7 @@ namespace Agents
 
 				// The counter is reset before the end hook is installed, so every loop counts from
 				// zero.
-				entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_idleCount, (int) 0);
+				entityBlackboardComponent.myBlackboard.setValue(ni.game.logic.SystemStrings.str_idleCount, 0);
 				meshAnimatorComponent.getAnimator().setEndAnimationHook(new b.VoidCallback(() =>
 				{
 					int idleCount = (int) entityBlackboardComponent.myBlackboard.getValue(ni.game.logic.SystemStrings.str_idleCount);

@@ -69,17 +69,17 @@ namespace CameraEffects
 		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreated)
 		{
 			base._unSerializeImpl(serializer, false);
-			_Amount = serializer.getFloat("_Amount", (float)0);
-			_Cloudiness = serializer.getFloat("_Cloudiness", (float)0);
-			_Direction = serializer.getFloat("_Direction", (float)0);
-			_Transparancy = serializer.getFloat("_Transparancy", (float)0);
-			_Switch0 = serializer.getFloat("_Switch0", (float)0);
-			_Switch1 = serializer.getFloat("_Switch1", (float)0);
-			_Switch2 = serializer.getFloat("_Switch2", (float)0);
-			_SwitchColor = serializer.getFloat("_SwitchColor", (float)0);
+			_Amount = serializer.getFloat("_Amount", 0f);
+			_Cloudiness = serializer.getFloat("_Cloudiness", 0f);
+			_Direction = serializer.getFloat("_Direction", 0f);
+			_Transparancy = serializer.getFloat("_Transparancy", 0f);
+			_Switch0 = serializer.getFloat("_Switch0", 0f);
+			_Switch1 = serializer.getFloat("_Switch1", 0f);
+			_Switch2 = serializer.getFloat("_Switch2", 0f);
+			_SwitchColor = serializer.getFloat("_SwitchColor", 0f);
 			// A missing color key passes an empty string to colorFromString.
 			_Color = SerializerHelper.colorFromString(serializer.getString("_Color", ""));
-			_Speed = serializer.getFloat("_Speed", (float)0);
+			_Speed = serializer.getFloat("_Speed", 0f);
 			if(callOnCreated) {
 				onCreated();
 			}

@@ -59,11 +59,11 @@ namespace CameraEffects
 		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreated)
 		{
 			base._unSerializeImpl(serializer, false);
-			_Radius = serializer.getFloat("_Radius", (float)0);
-			_Resolution = serializer.getFloat("_Resolution", (float)0);
-			_HorizontalStep = serializer.getFloat("_HorizontalStep", (float)0);
-			_VerticalStep = serializer.getFloat("_VerticalStep", (float)0);
-			_Brightness = serializer.getFloat("_Brightness", (float)0);
+			_Radius = serializer.getFloat("_Radius", 0f);
+			_Resolution = serializer.getFloat("_Resolution", 0f);
+			_HorizontalStep = serializer.getFloat("_HorizontalStep", 0f);
+			_VerticalStep = serializer.getFloat("_VerticalStep", 0f);
+			_Brightness = serializer.getFloat("_Brightness", 0f);
 			if(callOnCreated) {
 				onCreated();
 			}

@@ -48,11 +48,11 @@ namespace CameraEffects
 		protected override void _unSerializeImpl(JsonSerializer serializer, bool callOnCreated)
 		{
 			base._unSerializeImpl(serializer, false);
-			_AX = serializer.getFloat("_AX", (float)0);
-			_AY = serializer.getFloat("_AY", (float)0);
-			_BX = serializer.getFloat("_BX", (float)0);
-			_BY = serializer.getFloat("_BY", (float)0);
-			_TimeScale = serializer.getFloat("_TimeScale", (float)0);
+			_AX = serializer.getFloat("_AX", 0f);
+			_AY = serializer.getFloat("_AY", 0f);
+			_BX = serializer.getFloat("_BX", 0f);
+			_BY = serializer.getFloat("_BY", 0f);
+			_TimeScale = serializer.getFloat("_TimeScale", 0f);
 			if(callOnCreated) {
 				onCreated();
 			}

@@ -598,8 +598,8 @@ namespace dracula
             {
                 // Components are reused if present and added otherwise, so calling the handler
                 // again does not duplicate them.
-                JobSpeedComponent jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
-                ValueComponent runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
+                JobSpeedComponent jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>(GameContext.entityEngine.getBag<JobSpeedComponent>());
+                ValueComponent runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>(GameContext.entityEngine.getBag<ValueComponent>());
 
                 // Workers get both character and worker run and job multipliers. Other characters
                 // get the role speed and only the character job multiplier.
@@ -628,8 +628,8 @@ namespace dracula
 
             GameContext.gameObjectDescriptorManager.registerRoleTypeHandler(Str.create("people"), delegate (Entity character, Str role)
             {
-                var jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>((EntityRef)GameContext.entityEngine.getBag<JobSpeedComponent>());
-                var runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>((EntityRef)GameContext.entityEngine.getBag<ValueComponent>());
+                var jobLogic = character.getComponent<JobSpeedComponent>(JobSpeedComponent.index) ?? character.add<JobSpeedComponent>(GameContext.entityEngine.getBag<JobSpeedComponent>());
+                var runLogic = character.getComponent<ValueComponent>(ValueComponent.index) ?? character.add<ValueComponent>(GameContext.entityEngine.getBag<ValueComponent>());
 
                 // The "people" role always uses the plain character speed and character
                 // multipliers.

@@ -351,7 +351,7 @@ namespace dracula.ui
 				if (this.myBonusProgressbars[group] != null)
 				{
 					this.myBonusProgressbars[group].setValue(0f, false);
-					this.myBonusProgressbars[group].setMaxValue((float)ConfigValues.BoosterVerticalProgressbarTime());
+					this.myBonusProgressbars[group].setMaxValue(ConfigValues.BoosterVerticalProgressbarTime());
 				}
 				if (this.myChangeBonusButtons[group] != null)
 				{
@@ -595,7 +595,7 @@ namespace dracula.ui
 				if (this.myBonusProgressbars[group] != null)
 				{
 					this.myBonusProgressbars[group].setValue(0f, false);
-					this.myBonusProgressbars[group].setMaxValue((float)ConfigValues.BoosterVerticalProgressbarTime());
+					this.myBonusProgressbars[group].setMaxValue(ConfigValues.BoosterVerticalProgressbarTime());
 					if (this.myBonusProgressJobs[group] != null)
 					{
 						GameContext.gameplayProcessor.removeJob(this.myBonusProgressJobs[group]);
@@ -605,7 +605,7 @@ namespace dracula.ui
 					int deltaTime = ConfigValues.BoosterVerticalProgressbarTime() / 20;
 					this.myBonusProgressJobs[group] = GameContext.gameplayProcessor.addJob(deltaTime, delegate()
 					{
-						float num = this.myBonusProgressbars[group].getValue() + (float)deltaTime;
+						float num = this.myBonusProgressbars[group].getValue() + deltaTime;
 						this.myBonusProgressbars[group].setValue(num, false);
 						if (num >= this.myBonusProgressbars[group].getMaxValue())
 						{
@@ -661,7 +661,7 @@ namespace dracula.ui
 					// Scales the shared bar's duration by this slot's share of the summed slot
 					// widths. Summed widths are 0.86 + 0.4 + 0.4 = 1.66, so slot 3 gets 0.86/1.66
 					// of BoosterHorizontalProgressbarTime.
-					float num2 = (float)ConfigValues.BoosterHorizontalProgressbarTime() * bonusMultilineProgressbarWidth / this.getBonusMultilineProgressbarFullWidth();
+					float num2 = ConfigValues.BoosterHorizontalProgressbarTime() * bonusMultilineProgressbarWidth / this.getBonusMultilineProgressbarFullWidth();
 					// The bar grows by this much on each 100 ms tick, so it fills its width in
 					// about num2 milliseconds. For example, if num2 is 5180 ms, there are 51.8
 					// ticks of 0.86/51.8 each.

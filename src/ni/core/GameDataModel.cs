@@ -97,7 +97,7 @@ namespace ni.core
 		public IComparable getVariableValue(Str name)
 		{
 			string value = myVariables.getString(name.String, null);
-			return value == null ? null : (IComparable)float.Parse(value, CultureInfo.InvariantCulture);
+			return value == null ? null : float.Parse(value, CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -87,7 +87,7 @@ namespace ni.game.logic
 			int number;
 			if (parameter != null)
 			{
-				myParameter = int.TryParse(parameter.Value, out number) ? (object)number : parameter.Value;
+				myParameter = int.TryParse(parameter.Value, out number) ? number : parameter.Value;
 			}
 		}
 

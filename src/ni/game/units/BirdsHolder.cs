@@ -190,7 +190,7 @@ namespace ni.game.units
 				// this getter.
 				if (pathFollowBrainComponent == null)
 				{
-					pathFollowBrainComponent = bird.add<e.ValueComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.ValueComponent>());
+					pathFollowBrainComponent = bird.add<e.ValueComponent>(GameConfig.GameContext.entityEngine.getBag<e.ValueComponent>());
 				}
 				UnitsManager.insertBrain(bird, Emotion.BehaviorTreeStore.Find(ni.game.logic.SystemStrings.str_pathFollowing));
 				pathFollowBrainComponent.getValue = () => mySpeed;

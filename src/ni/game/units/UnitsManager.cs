@@ -20,9 +20,9 @@ namespace ni.game.units
 		/// </summary>
 		public static void insertBrain(D.Entity entity, Emotion.BehaviorNode startBrainTask)
 		{
-			entity.add<e.RotationComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.RotationComponent>());
-			entity.add<e.PathFollowComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.PathFollowComponent>());
-			e.BrainComponent brainComponent = entity.add<e.BrainComponent>((D.EntityRef) GameConfig.GameContext.entityEngine.getBag<e.BrainComponent>());
+			entity.add<e.RotationComponent>(GameConfig.GameContext.entityEngine.getBag<e.RotationComponent>());
+			entity.add<e.PathFollowComponent>(GameConfig.GameContext.entityEngine.getBag<e.PathFollowComponent>());
+			e.BrainComponent brainComponent = entity.add<e.BrainComponent>(GameConfig.GameContext.entityEngine.getBag<e.BrainComponent>());
 			brainComponent.myBrain = new Emotion.BehaviorTreeRunner(entity, new Emotion.Environment());
 			brainComponent.myBrain.SetRootTask(startBrainTask);
 		}
