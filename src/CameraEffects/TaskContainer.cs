@@ -83,9 +83,9 @@ namespace CameraEffects
 				// task template.
 				if (!this.Context.Panel.myTask.isComplete() && e.TRIGGER_SUB_CONDITION.getOp() == ">=")
 				{
-					int num = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getValue());
-					int num2 = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getCalcVar().getValue());
-					string arg = string.Format(GameContext.locale.getText(dracula.DraculaStrings.str_taskTemplateKey), ni.utils.str.StringUtils.formatInt(num2), ni.utils.str.StringUtils.formatInt(num));
+					int target = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getValue());
+					int current = ni.utils.math.TypeConvert.asInt(e.TRIGGER_SUB_CONDITION.getCalcVar().getValue());
+					string arg = string.Format(GameContext.locale.getText(dracula.DraculaStrings.str_taskTemplateKey), ni.utils.str.StringUtils.formatInt(current), ni.utils.str.StringUtils.formatInt(target));
 					this.Context.Panel.myTaskText.setTextAsIs(string.Format(this.Context.localizedTaskText, arg));
 					// The text width has changed, so the line must move.
 					this.Context.Panel.UpdateCompleteLinePosition();
@@ -177,16 +177,16 @@ namespace CameraEffects
                 this.myTaskText.setTextAsIs(context.localizedTaskText);
 				this.UpdateCompleteLinePosition();
 			}
-			bool flag = this.myTask.isComplete();
-			if (flag)
+			bool isComplete = this.myTask.isComplete();
+			if (isComplete)
 			{
 				// A task that is already complete gets the full-width line at once, with no
 				// animation. Example: text width 2 and original width 1.05 give scale (2 + 0.1) /
 				// 1.05 = 2.
 				this.myTaskCompleteLine.transform.localScale = new Vector3((this.myTaskTextWidth + 0.1f) / this.myTaskCompleteLineOriginalWidth, 1f, 1f);
 			}
-			this.myTaskCompleteLine.setActive(flag);
-			this.myTaskText.setFontStyle(flag ? str_TaskCompletedTextFontStyle : str_TaskTextFontStyle);
+			this.myTaskCompleteLine.setActive(isComplete);
+			this.myTaskText.setFontStyle(isComplete ? str_TaskCompletedTextFontStyle : str_TaskTextFontStyle);
 			// Registered for every task, whether or not the text shows progress.
 			this.myTaskOnChangeStateDelegate = this.myTask.addOnChangeStateDelegate(new Task.OnChangeStateDelegate(context.ApplyCompletionState));
 		}
@@ -214,8 +214,8 @@ namespace CameraEffects
 			{
 				// The tween must pass a boxed float, or the cast throws. The value scales the full
 				// width: 1 spans the text plus 0.1, and 0.5 spans half of that.
-				float num = (float)e;
-				this.myTaskCompleteLine.transform.localScale = new Vector3((this.myTaskTextWidth + 0.1f) / this.myTaskCompleteLineOriginalWidth * num, 1f, 1f);
+				float scale = (float)e;
+				this.myTaskCompleteLine.transform.localScale = new Vector3((this.myTaskTextWidth + 0.1f) / this.myTaskCompleteLineOriginalWidth * scale, 1f, 1f);
 			}
 		}
 	}

@@ -340,9 +340,9 @@ namespace GameConfig {
       if (node == null || node.Value == null) {
         return 0;
       }
-      int l = 0;
-      NIMathUtils.TryParse(node.Value, out l);
-      return l;
+      int value = 0;
+      NIMathUtils.TryParse(node.Value, out value);
+      return value;
     }
 
     /// <summary>
@@ -354,9 +354,9 @@ namespace GameConfig {
         return 0;
       }
 
-      float l = 0;
-      NIMathUtils.TryParse(node.Value, out l);
-      return l;
+      float value = 0;
+      NIMathUtils.TryParse(node.Value, out value);
+      return value;
     }
 
     /// <summary>
@@ -388,24 +388,24 @@ namespace GameConfig {
     /// Looks up only keys registered by LoadValues. Keys are matched as Str values created from
     /// this text.
     /// </summary>
-    public static int GetInt(string num) {
-      return GetInt(ni.utils.str.Str.create(num));
+    public static int GetInt(string key) {
+      return GetInt(ni.utils.str.Str.create(key));
     }
 
     public static int GetInt(ni.utils.str.Str key) {
       return _intHashMap.get(key);
     }
 
-    public static float GetFloat(string num) {
-      return GetFloat(ni.utils.str.Str.create(num));
+    public static float GetFloat(string key) {
+      return GetFloat(ni.utils.str.Str.create(key));
     }
 
     public static float GetFloat(ni.utils.str.Str key) {
       return _floatHashMap.get(key);
     }
 
-    public static bool GetBool(string num) {
-      return GetBool(ni.utils.str.Str.create(num));
+    public static bool GetBool(string key) {
+      return GetBool(ni.utils.str.Str.create(key));
     }
 
     /// <summary>
@@ -415,8 +415,8 @@ namespace GameConfig {
       return _boolHashMap.get(key);
     }
 
-    public static ni.utils.str.Str GetString(string num) {
-      return GetString(ni.utils.str.Str.create(num));
+    public static ni.utils.str.Str GetString(string key) {
+      return GetString(ni.utils.str.Str.create(key));
     }
 
     public static ni.utils.str.Str GetString(ni.utils.str.Str key) {

@@ -127,16 +127,16 @@ namespace dracula.ui
 				// meant to bring such tasks into the visible range.
 				if (tasksCountThatFitIntoWindow < tasksCount)
 				{
-					bool flag = false;
+					bool hasIncompleteHiddenTask = false;
 					for (int i = tasksCountThatFitIntoWindow; i < tasksCount; i++)
 					{
 						if (!this.myDraculaLevel.getTask(i).isComplete())
 						{
-							flag = true;
+							hasIncompleteHiddenTask = true;
 							break;
 						}
 					}
-					if (flag)
+					if (hasIncompleteHiddenTask)
 					{
 						this.myDraculaLevel.sortTasks();
 						for (int j = 0; j < tasksCount; j++)
@@ -157,33 +157,33 @@ namespace dracula.ui
 
 		private int getTasksCountThatFitIntoWindow()
 		{
-			int num = this.myDraculaLevel.getTasksCount();
+			int count = this.myDraculaLevel.getTasksCount();
 			// Shrinks the count until the summed task widths fit inside the back panel width minus
 			// a 1.89 margin. The result can reach zero, and then no task is shown.
-			for (float num2 = this.myTasksBack.getWindowWidth() - 1.89f; this.getContainersWidth(num) >= num2; num--)
+			for (float maxWidth = this.myTasksBack.getWindowWidth() - 1.89f; this.getContainersWidth(count) >= maxWidth; count--)
 			{
 			}
-			return num;
+			return count;
 		}
 
 		private float getContainersWidth(int tasksCount)
 		{
-			float num = 0f;
+			float width = 0f;
 			for (int i = 0; i < tasksCount; i++)
 			{
-				num += this.myTaskUIContainers[i].GetTextEndOffset();
+				width += this.myTaskUIContainers[i].GetTextEndOffset();
 			}
-			return num;
+			return width;
 		}
 
 		private void addTaskUIContainers(int tasksCount)
 		{
 			for (int i = this.myTaskUIContainers.Count; i < tasksCount; i++)
 			{
-				TaskContainer s = BaseObject.createObject<TaskContainer>(null, true);
-				this.myTasksBack.addChild(s, default(Vector3), false);
-				s.setActive(false);
-				this.myTaskUIContainers.Add(s);
+				TaskContainer container = BaseObject.createObject<TaskContainer>(null, true);
+				this.myTasksBack.addChild(container, default(Vector3), false);
+				container.setActive(false);
+				this.myTaskUIContainers.Add(container);
 			}
 		}
 
@@ -194,11 +194,11 @@ namespace dracula.ui
 
 		private void arrangeTasks(int tasksCount)
 		{
-			float num = 1.2f;
+			float x = 1.2f;
 			for (int i = 0; i < tasksCount; i++)
 			{
-				this.myTaskUIContainers[i].transform.localPosition = new Vector3(num, -0.52f, -0.25f);
-				num += this.myTaskUIContainers[i].GetTextEndOffset();
+				this.myTaskUIContainers[i].transform.localPosition = new Vector3(x, -0.52f, -0.25f);
+				x += this.myTaskUIContainers[i].GetTextEndOffset();
 			}
 		}
 
@@ -220,20 +220,20 @@ namespace dracula.ui
 			{
 				// Counts the consecutive filled central groups 3, 4 and 5. A group is counted only
 				// if all lower central groups also have boosters.
-				int num = 0;
+				int filledCentralGroups = 0;
 				if (this.myDraculaLevel.getBoostersAmountInGroup(3) > 0)
 				{
-					num++;
+					filledCentralGroups++;
 					if (this.myDraculaLevel.getBoostersAmountInGroup(4) > 0)
 					{
-						num++;
+						filledCentralGroups++;
 						if (this.myDraculaLevel.getBoostersAmountInGroup(5) > 0)
 						{
-							num++;
+							filledCentralGroups++;
 						}
 					}
 				}
-				this.myBoosterManager.setCentralBoosterPositions(num);
+				this.myBoosterManager.setCentralBoosterPositions(filledCentralGroups);
 			}
 		}
 
@@ -605,9 +605,9 @@ namespace dracula.ui
 					int deltaTime = ConfigValues.BoosterVerticalProgressbarTime() / 20;
 					this.myBonusProgressJobs[group] = GameContext.gameplayProcessor.addJob(deltaTime, delegate()
 					{
-						float num = this.myBonusProgressbars[group].getValue() + deltaTime;
-						this.myBonusProgressbars[group].setValue(num, false);
-						if (num >= this.myBonusProgressbars[group].getMaxValue())
+						float value = this.myBonusProgressbars[group].getValue() + deltaTime;
+						this.myBonusProgressbars[group].setValue(value, false);
+						if (value >= this.myBonusProgressbars[group].getMaxValue())
 						{
 							GameContext.gameplayProcessor.removeJob(this.myBonusProgressJobs[group]);
 							this.myBonusProgressJobs[group] = null;
@@ -656,20 +656,20 @@ namespace dracula.ui
 					{
 						GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[index]);
 					}
-					float num = 100f;
+					float tickTime = 100f;
 					float bonusMultilineProgressbarWidth = this.getBonusMultilineProgressbarWidth(index);
 					// Scales the shared bar's duration by this slot's share of the summed slot
 					// widths. Summed widths are 0.86 + 0.4 + 0.4 = 1.66, so slot 3 gets 0.86/1.66
 					// of BoosterHorizontalProgressbarTime.
-					float num2 = ConfigValues.BoosterHorizontalProgressbarTime() * bonusMultilineProgressbarWidth / this.getBonusMultilineProgressbarFullWidth();
+					float fillTime = ConfigValues.BoosterHorizontalProgressbarTime() * bonusMultilineProgressbarWidth / this.getBonusMultilineProgressbarFullWidth();
 					// The bar grows by this much on each 100 ms tick, so it fills its width in
-					// about num2 milliseconds. For example, if num2 is 5180 ms, there are 51.8
+					// about fillTime milliseconds. For example, if fillTime is 5180 ms, there are 51.8
 					// ticks of 0.86/51.8 each.
-					float num3 = this.getBonusMultilineProgressbarWidth(index) / (num2 / num);
+					float widthPerTick = this.getBonusMultilineProgressbarWidth(index) / (fillTime / tickTime);
 					// The slot index is copied into a local so that the repeating job refers to
 					// this slot's arrays.
-					int cm = index;
-					this.myBonusMultilineProgressJobs[index] = GameContext.gameplayProcessor.addJob((int)num, delegate()
+					int slotIndex = index;
+					this.myBonusMultilineProgressJobs[index] = GameContext.gameplayProcessor.addJob((int)tickTime, delegate()
 					{
 						// Ticks keep firing while a group 3–5 booster is running but do not
 						// advance the bar. onFinishBooster sets the flag again.
@@ -677,24 +677,24 @@ namespace dracula.ui
 						{
 							return;
 						}
-						if (this.myBonusMultilineProgressbars[cm] != null)
+						if (this.myBonusMultilineProgressbars[slotIndex] != null)
 						{
-							float num4 = Mathf.Clamp(this.myBonusMultilineProgressbars[cm].getPartWidth(2) + num3, 0f, bonusMultilineProgressbarWidth);
-							this.myBonusMultilineProgressbars[cm].setPartWidth(2, num4);
-							this.myBonusMultilineProgressbars[cm].applyModifications();
-							if (num4 >= bonusMultilineProgressbarWidth)
+							float width = Mathf.Clamp(this.myBonusMultilineProgressbars[slotIndex].getPartWidth(2) + widthPerTick, 0f, bonusMultilineProgressbarWidth);
+							this.myBonusMultilineProgressbars[slotIndex].setPartWidth(2, width);
+							this.myBonusMultilineProgressbars[slotIndex].applyModifications();
+							if (width >= bonusMultilineProgressbarWidth)
 							{
-								GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[cm]);
-								this.myBonusMultilineProgressJobs[cm] = null;
-								this.setBonusButtonAvailable(cm, true);
+								GameContext.gameplayProcessor.removeJob(this.myBonusMultilineProgressJobs[slotIndex]);
+								this.myBonusMultilineProgressJobs[slotIndex] = null;
+								this.setBonusButtonAvailable(slotIndex, true);
 								// When a bar fills, the run hands over to the next slot. The index
 								// is cleared first so that the next slot can claim it. Slots with
 								// no multiline bar or zero width are passed over by the width
 								// checks.
-								if (cm <= ConfigValues.BoostersCount() - 1)
+								if (slotIndex <= ConfigValues.BoostersCount() - 1)
 								{
 									this.myActiveBonusMultilineProgressbarIndex = 0;
-									this.restartBonusMultilineProgressbar(cm + 1);
+									this.restartBonusMultilineProgressbar(slotIndex + 1);
 								}
 							}
 						}
@@ -856,10 +856,10 @@ namespace dracula.ui
 			/// </summary>
 			public static Str getNextListValue(Str currentValue, List<Str> values)
 			{
-				int num = values.IndexOf(currentValue);
-				if (num >= 0 && num < values.Count - 1)
+				int index = values.IndexOf(currentValue);
+				if (index >= 0 && index < values.Count - 1)
 				{
-					return values[num + 1];
+					return values[index + 1];
 				}
 				return values[0];
 			}
@@ -931,12 +931,12 @@ namespace dracula.ui
 
 			private float getBonusMultilineProgressbarFullWidth()
 			{
-				float num = 0f;
+				float width = 0f;
 				for (int i = 1; i <= ConfigValues.BoostersCount(); i++)
 				{
-					num += this.getBonusMultilineProgressbarWidth(i);
+					width += this.getBonusMultilineProgressbarWidth(i);
 				}
-				return num;
+				return width;
 			}
 
 			public void setCentralBoosterPositions(int centerBoostersCount)
@@ -966,12 +966,12 @@ namespace dracula.ui
 			{
 				// The spacing between slots 1 and 2 is kept while slot 1 is pinned near the left
 				// edge. Slots 6 and 7 are handled the same way against the right edge.
-				float num = this.myBonuses[2].transform.position.x - this.myBonuses[1].transform.position.x;
+				float spacing = this.myBonuses[2].transform.position.x - this.myBonuses[1].transform.position.x;
 				this.myBonuses[1].transform.position = PositionHelper.setX(this.myBonuses[1].transform.position, CameraUtils.getMinX16x9() + 1.78f);
-				this.myBonuses[2].transform.position = PositionHelper.setX(this.myBonuses[2].transform.position, this.myBonuses[1].transform.position.x + num);
-				num = this.myBonuses[7].transform.position.x - this.myBonuses[6].transform.position.x;
+				this.myBonuses[2].transform.position = PositionHelper.setX(this.myBonuses[2].transform.position, this.myBonuses[1].transform.position.x + spacing);
+				spacing = this.myBonuses[7].transform.position.x - this.myBonuses[6].transform.position.x;
 				this.myBonuses[7].transform.position = PositionHelper.setX(this.myBonuses[7].transform.position, CameraUtils.getMaxX16x9() - 2.04f);
-				this.myBonuses[6].transform.position = PositionHelper.setX(this.myBonuses[6].transform.position, this.myBonuses[7].transform.position.x - num);
+				this.myBonuses[6].transform.position = PositionHelper.setX(this.myBonuses[6].transform.position, this.myBonuses[7].transform.position.x - spacing);
 			}
 
 			private static readonly Str str_used_activebooster = Str.create("used.activebooster");
