@@ -10,7 +10,7 @@ namespace Agents
 		public TweenNode(int duration, GameConfig.TweenEase easing) : base("TweenNode")
 		{
 			// The duration is in milliseconds, so 500 becomes 0.5 seconds.
-			myDelay = duration / (float) 1000;
+			myDelay = duration / 1000f;
 		}
 		
 		public override ni.ai.b3.NodeResult Execute(D.Entity entity, Emotion.BehaviorTreeRunner blackboard, ni.ai.b3.NodeResult result = ni.ai.b3.NodeResult.Running)

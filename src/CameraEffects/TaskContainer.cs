@@ -206,7 +206,7 @@ namespace CameraEffects
 		{
 			// Measures the text again instead of using the cached width, then adds a 0.5 gap.
 			// Example: width 2 gives 2.5.
-			return 0.5f + this.myTaskText.getTextWidth();
+			return defaultXOffset + this.myTaskText.getTextWidth();
 		}
 		private void OnLineScaleUpdate(object e)
 		{

@@ -47,9 +47,6 @@ namespace GameConfig
 		}
 
 		/// <summary>
-		/// Whether a tween stopped before its end puts its target back as it was at its start.
-		/// </summary>
-		/// <summary>
 		/// Back to its start, ready to play again.
 		/// </summary>
 		public void rewind()

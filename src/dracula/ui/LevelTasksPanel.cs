@@ -194,7 +194,7 @@ namespace dracula.ui
 
 		private void arrangeTasks(int tasksCount)
 		{
-			float x = 1.2f;
+			float x = initialXOffset;
 			for (int i = 0; i < tasksCount; i++)
 			{
 				this.myTaskUIContainers[i].transform.localPosition = new Vector3(x, -0.52f, -0.25f);
