@@ -29,9 +29,8 @@ namespace GameConfig {
     /// <summary>
     /// Each key is read and then registered in its type's map under the same name, so the typed
     /// getter and the GetInt, GetFloat and GetString lookups agree. A new key needs both steps to
-    /// be reachable by name. Calling this again re-reads the already loaded json and adds the same
-    /// keys to the maps again; whether that replaces or duplicates them depends on the map's own
-    /// add.
+    /// be reachable by name. Calling this again re-reads the already loaded json and puts the same
+    /// keys in the maps again, replacing them.
     /// </summary>
     public static void LoadValues() {
       _NewbieMode3StarsExtraTime = getInt("NewbieMode3StarsExtraTime");
